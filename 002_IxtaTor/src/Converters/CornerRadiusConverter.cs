@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Quadalor_Common.Definitions;
+
+namespace IxtaTor.Converters
+{
+    /// <summary>
+    /// 设置率为按钮高度一半
+    /// </summary>
+    public class CornerRadiusConverter : IMultiValueConverter
+    {
+        /// <summary>
+        /// Parameter format "from:height|equation:x/2|corner:15". It takes a dimension, applies the
+        /// formula and writes it to the sides whose bits are set. Despite the name it returns a
+        /// Thickness.
+        /// </summary>
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var brush = new Thickness(0, 0, 0, 0);
+            var control = (Control)values[0];
+            var para = parameter.ToString();
+            double arg = 0;
+            int flag = 0;
+
+            if (control != null && control != System.Windows.DependencyProperty.UnsetValue)
+            {
+                var paras = toKeyValuePairs(para);
+                if (paras.Keys.Contains("from"))
+                {
+                    var from = paras.First(x => x.Key == "from");
+                    if (from.Value == "height")
+                    {
+                        // Height uses ActualHeight but width uses the declared Width, which is NaN
+                        // when unset.
+                        arg = control.ActualHeight;
+                    }
+                    else if(from.Value == "width")
+                    {
+                        arg = control.Width;
+                    }
+                }
+
+                if (paras.Keys.Contains("equation"))
+                {
+                    var equation = paras.First(x => x.Key == "equation");
+                    var str = equation.Value; 
+                    // An invalid formula returns false rather than a Thickness.
+                    if (!IsValidArithmeticExpression(str) || !str.ToLower().Contains("x".ToLower()))
+                    {
+                        return false;
+                    }
+                    // Example: height 30 with "x/2" computes "30/2" = 15. The decimal separator of
+                    // the culture can break non-integer values.
+                    str = str.Replace("x", arg.ToString());
+                    DataTable dt = new DataTable();
+                    double.TryParse(dt.Compute(str, "").ToString(),out arg);
+                }
+                if (paras.Keys.Contains("corner"))
+                {
+                    flag = int.Parse(paras.First(x => x.Key == "corner").Value);
+                    // Bits 1, 2, 4 and 8 set Left, Top, Right and Bottom; 15 sets all four.
+                    if ((flag & 1) > 0)
+                    {
+                        brush.Left =  arg ;
+                    }
+                    if ((flag & 2) > 0)
+                        brush.Top = arg ;
+                    if ((flag & 4) > 0)
+                        brush.Right = arg;
+                    if ((flag & 8) > 0)
+                        brush.Bottom = arg;
+
+                }
+
+            }
+
+            return brush;
+
+        }
+
+        static bool IsValidArithmeticExpression(string str)
+        {
+            // Allows only digits, spaces, operators, parentheses and lowercase x.
+            string pattern = @"^[-+*/() x\d\s]+$";
+            return Regex.IsMatch(str, pattern);
+        }
+
+        /// <summary>
+        /// Splits on '|' and then ':'. Duplicate keys throw, and text after a second ':' is
+        /// dropped.
+        /// </summary>
+        private Dictionary<string, string> toKeyValuePairs(string para)
+        {
+            Dictionary<string, string> dic = new Dictionary<string, string>();
+            var paras = para.Split('|');
+            for (int i = 0; i < paras.Length; i++)
+            {
+                var item = paras[i];
+                if (item.Contains(':'))
+                {
+                    var item1 = item.Split(':');
+                    dic.Add(item1[0], item1[1]);
+                } else
+                {
+                    dic.Add(item, "");
+                }
+            }
+            return dic;
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

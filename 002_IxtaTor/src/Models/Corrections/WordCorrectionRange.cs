@@ -1,0 +1,53 @@
+using System.Linq;
+using Quadalor_Common.Models.Corrections;
+using Quadalor_Common.Util;
+
+namespace IxtaTor.Models.Corrections
+{
+    /// <summary>
+    /// Plain range of Word text; Count is never assigned here and stays 0.
+    /// </summary>
+    public class WordCorrectionRange : CorrectionRangeAbstract
+    {
+        private string text = string.Empty;
+        private int start;
+        private int end;
+        private int count;
+
+
+        public override string Text { get => text; set => text = value; }
+        public override int Start { get => start; set => start = value; }
+        public override int End { get => end; set => end = value; }
+        public override int Count => count;
+
+
+
+        public WordCorrectionRange() : base()
+        {
+        }
+
+        /// <summary>
+        /// Without an explicit end, End is start plus the raw text length; with one, the given
+        /// value is ignored and End comes from StringHelper.GetWordTextLength instead.
+        /// </summary>
+        public WordCorrectionRange(string _t, int _s, int  _e = -1) : base(_t, _s, _e)
+        {
+            Text = _t;
+            Start = _s;
+            chars = Text.ToCharArray().ToList();
+            End = _e == -1 ? _s + _t.Length : _s+StringHelper.GetWordTextLength(_t);
+        }
+        /// <summary>
+        /// Position queries are not supported on this range type; use Start and End directly.
+        /// </summary>
+        public override int GetStartPosition(bool containUnvisibleCharacter)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public override int GetEndPosition(bool containUnvisibleCharacter)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
+}
