@@ -60,7 +60,7 @@ namespace Microsoft.Office.Interop.Word
             WindowActivate?.Invoke(doc, doc.ActiveWindow);
         }
 
-        internal bool Closing(Document doc)
+        internal void Closing(Document doc)
         {
             bool cancel = false;
             DocumentBeforeClose?.Invoke(doc, ref cancel);
@@ -73,7 +73,6 @@ namespace Microsoft.Office.Interop.Word
                     Documents.List.LastOrDefault()?.Activate();
                 }
             }
-            return !cancel;
         }
 
         internal void SelectionChanged(Selection selection)
@@ -220,15 +219,17 @@ namespace Microsoft.Office.Interop.Word
         }
 
         /// <summary>
-        /// Replaces the text of target, which then spans the new text. New characters take the
-        /// format of the first one replaced. Other ranges keep their place in the text around it.
+        /// Replaces the text of target, short of the final paragraph mark, and target then spans
+        /// the new text. New characters take the format of the first one replaced. Other ranges
+        /// keep their place in the text around it.
         /// </summary>
         internal void Replace(Range target, string value)
         {
             value ??= "";
             lock (ranges)
             {
-                int start = target.Start, end = target.End, delta = value.Length - (end - start);
+                int start = System.Math.Min(target.Start, Text.Length - 1), end = System.Math.Min(target.End, Text.Length - 1);
+                int delta = value.Length - (end - start);
                 CharacterFormat format = Formats[System.Math.Min(start, Formats.Count - 1)];
                 Text.Remove(start, end - start).Insert(start, value);
                 Formats.RemoveRange(start, end - start);
