@@ -1,4 +1,5 @@
 // Stand-in for Word's object model (Microsoft.Office.Interop.Word): the application, its documents and their events, over in-memory documents.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -43,6 +44,7 @@ namespace Microsoft.Office.Interop.Word
 
         internal void Opened(Document doc, bool isNew)
         {
+            ActiveDocument = doc;
             if (isNew)
             {
                 NewDocument?.Invoke(doc);
@@ -66,11 +68,11 @@ namespace Microsoft.Office.Interop.Word
             DocumentBeforeClose?.Invoke(doc, ref cancel);
             if (!cancel)
             {
-                Documents.List.Remove(doc);
+                Documents.Items.Remove(doc);
                 if (ActiveDocument == doc)
                 {
                     ActiveDocument = null;
-                    Documents.List.LastOrDefault()?.Activate();
+                    Documents.Items.LastOrDefault()?.Activate();
                 }
             }
         }
@@ -84,7 +86,7 @@ namespace Microsoft.Office.Interop.Word
     public class Documents : IEnumerable<Document>
     {
         private readonly Application application;
-        internal readonly List<Document> List = new List<Document>();
+        internal readonly List<Document> Items = new List<Document>();
         private int created;
 
         internal Documents(Application application)
@@ -112,14 +114,14 @@ namespace Microsoft.Office.Interop.Word
 
         private Document Add(Document doc, bool isNew)
         {
-            List.Add(doc);
+            Items.Add(doc);
             application.Opened(doc, isNew);
             return doc;
         }
 
         public IEnumerator<Document> GetEnumerator()
         {
-            return List.ToList().GetEnumerator();
+            return Items.ToList().GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -144,7 +146,7 @@ namespace Microsoft.Office.Interop.Word
         internal readonly Application Application;
         internal readonly StringBuilder Text = new StringBuilder();
         internal readonly List<CharacterFormat> Formats = new List<CharacterFormat>();
-        private readonly List<System.WeakReference<Range>> ranges = new List<System.WeakReference<Range>>();
+        private readonly List<WeakReference<Range>> ranges = new List<WeakReference<Range>>();
         private int pruneAt = 64;
         private Sections sections;
 
@@ -214,7 +216,7 @@ namespace Microsoft.Office.Interop.Word
                     ranges.RemoveAll(r => !r.TryGetTarget(out _));
                     pruneAt = ranges.Count * 2 + 64;
                 }
-                ranges.Add(new System.WeakReference<Range>(range));
+                ranges.Add(new WeakReference<Range>(range));
             }
         }
 
@@ -228,13 +230,13 @@ namespace Microsoft.Office.Interop.Word
             value ??= "";
             lock (ranges)
             {
-                int start = System.Math.Min(target.Start, Text.Length - 1), end = System.Math.Min(target.End, Text.Length - 1);
+                int start = Math.Min(target.Start, Text.Length - 1), end = Math.Min(target.End, Text.Length - 1);
                 int delta = value.Length - (end - start);
-                CharacterFormat format = Formats[System.Math.Min(start, Formats.Count - 1)];
+                CharacterFormat format = Formats[start];
                 Text.Remove(start, end - start).Insert(start, value);
                 Formats.RemoveRange(start, end - start);
                 Formats.InsertRange(start, value.Select(c => format.Copy()));
-                int Map(int p) => p <= start ? p : p >= end ? p + delta : System.Math.Min(p, start + value.Length);
+                int Map(int p) => p <= start ? p : p >= end ? p + delta : Math.Min(p, start + value.Length);
                 foreach (var reference in ranges)
                 {
                     if (reference.TryGetTarget(out Range range) && range != target)

@@ -1,4 +1,5 @@
 // Stand-in for the parts of a Word document (Microsoft.Office.Interop.Word): notes, sections, pictures, fields and the like, as plain holders.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -96,7 +97,7 @@ namespace Microsoft.Office.Interop.Word
             this.section = section;
         }
 
-        public Section this[int Index] => Index == 1 ? section : throw new System.ArgumentOutOfRangeException(nameof(Index));
+        public Section this[int Index] => Index == 1 ? section : throw new ArgumentOutOfRangeException(nameof(Index));
     }
 
     public class Section
@@ -135,7 +136,7 @@ namespace Microsoft.Office.Interop.Word
             this.primary = primary;
         }
 
-        public HeaderFooter this[WdHeaderFooterIndex Index] => Index == WdHeaderFooterIndex.wdHeaderFooterPrimary ? primary : throw new System.ArgumentOutOfRangeException(nameof(Index));
+        public HeaderFooter this[WdHeaderFooterIndex Index] => Index == WdHeaderFooterIndex.wdHeaderFooterPrimary ? primary : throw new ArgumentOutOfRangeException(nameof(Index));
     }
 
     public class HeaderFooter

@@ -1,4 +1,5 @@
 // Stand-in for Word's ranges, selection and font (Microsoft.Office.Interop.Word): offsets into an in-memory document's text.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -29,7 +30,7 @@ namespace Microsoft.Office.Interop.Word
             set
             {
                 start = Clamp(value);
-                end = System.Math.Max(start, end);
+                end = Math.Max(start, end);
             }
         }
 
@@ -39,7 +40,7 @@ namespace Microsoft.Office.Interop.Word
             set
             {
                 end = Clamp(value);
-                start = System.Math.Min(start, end);
+                start = Math.Min(start, end);
             }
         }
 
@@ -112,7 +113,7 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>
         /// The format at Start, which a collapsed range reports as its own.
         /// </summary>
-        internal CharacterFormat FormatAtStart => Document.Formats[System.Math.Min(start, Document.Formats.Count - 1)];
+        internal CharacterFormat FormatAtStart => Document.Formats[Math.Min(start, Document.Formats.Count - 1)];
 
         internal void Move(int start, int end)
         {
@@ -127,7 +128,7 @@ namespace Microsoft.Office.Interop.Word
 
         private int Clamp(int position)
         {
-            return System.Math.Max(0, System.Math.Min(position, Document.Text.Length));
+            return Math.Max(0, Math.Min(position, Document.Text.Length));
         }
     }
 
@@ -200,13 +201,13 @@ namespace Microsoft.Office.Interop.Word
         /// </summary>
         public int Superscript => 0;
 
-        internal int Get(System.Func<CharacterFormat, int> value)
+        internal int Get(Func<CharacterFormat, int> value)
         {
             var values = range.Formats().DefaultIfEmpty(range.FormatAtStart).Select(value).Distinct().ToList();
             return values.Count == 1 ? values[0] : 9999999;
         }
 
-        internal void Set(System.Action<CharacterFormat> change)
+        internal void Set(Action<CharacterFormat> change)
         {
             foreach (var format in range.Formats())
             {
