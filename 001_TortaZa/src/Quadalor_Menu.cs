@@ -1,6 +1,5 @@
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Ribbon;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
