@@ -18,7 +18,6 @@ using System.Windows;
 using GlobalModule = Quadalor_Common.Globals.Global;
 using Quadalor_Common.UI;
 using Quadalor_Common.Models.Events;
-using IxtaTor.UserControls.Controls;
 using Quadalor_Common.Models.Configuration.Entities;
 
 namespace IxtaTor.Models.Mistakes

@@ -8,7 +8,6 @@ using Quadalor_Common.Common;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Util;
 using IxtaTor.Models.Mistakes;
-using IxtaTor.Views.Resources.Bushs;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Views.Presentations.Page.Correct;
 using TortaZa.Model.HostApplications;

@@ -19,8 +19,6 @@ using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Models.Events;
 using Quadalor_Common.Models.Responses.Corrections;
 using Quadalor_Common.Util;
-using IxtaTor.CustomControls;
-using IxtaTor.Definitions;
 using IxtaTor.Models.Mistakes;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
