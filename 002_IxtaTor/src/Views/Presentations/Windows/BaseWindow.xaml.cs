@@ -21,6 +21,9 @@ namespace IxtaTor.Views.Presentations.Windows
             this.ViewModel = new BaseWindowViewModel();
             this.ViewModel.Host= this;
             this.DataContext = this.ViewModel;
+            // Closing runs the view model's closing command (by default it empties the window;
+            // polishing and correcting set it to cancel their work).
+            this.Closing += (_, __) => this.ViewModel.WindowClosingCommand?.CommandAction?.Invoke();
         }
 
         /// <summary>

@@ -16,6 +16,16 @@ namespace IxtaTor.Views.Presentations.Windows
             {
                 Close();
             };
+            // Back runs the closing command (a page may set it to go back); when that leaves the
+            // window empty, as the default one does, the window closes.
+            btnBackeWindow.Click += (s, e) =>
+            {
+                this.ViewModel.WindowClosingCommand.CommandAction?.Invoke();
+                if (this.ViewModel.ActiveContent == null)
+                {
+                    Close();
+                }
+            };
             // This replaces the view model the BaseWindow constructor created, so the window keeps
             // only the MainWindowV00 one.
             this.ViewModel = new MainWindowV00ViewModel();
