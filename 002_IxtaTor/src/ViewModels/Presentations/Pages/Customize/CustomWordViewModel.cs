@@ -201,7 +201,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                             Mistake.IgnoreMistakes();
                         }
                     }
-                    QuadalorMessageBox.ShowMessageBox(result.GetMessage(),showRightTopClose: true,isSuccess: result.IsSuccess(),"提示",360,210);
+                    QuadalorMessageBox.ShowMessageBox(result.GetMessage(),iconvisible: true,isSuccess: result.IsSuccess(),"提示",360,210);
                     // The dialog closes with a true result even when the add failed; the message
                     // box above carries the outcome.
                     Host.DialogResult = true;

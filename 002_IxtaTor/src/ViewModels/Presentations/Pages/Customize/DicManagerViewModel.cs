@@ -397,7 +397,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
 
                         // The view model is given the word object itself, so edits made in the
                         // dialog change this row directly.
-                        viewModel.Initialize(word, SelectedCustomWordType);
+                        viewModel.Initialize(word, SelectedCustomWordType, null);
                         viewModel.CancelCommand = new CommandBase
                         {
                             CommandAction = () =>
@@ -498,7 +498,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                             editWindow.ViewModel.AddContent(leaderView);
                         }
 
-                        viewModel.Initialize(word, SelectedCustomWordType);
+                        viewModel.Initialize(word, SelectedCustomWordType, null);
                         viewModel.CancelCommand = new CommandBase
                         {
                             CommandAction = () =>
