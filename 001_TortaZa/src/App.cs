@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IxtaTor.Models.Mistakes;
+using MelteDex.Models.Corrections;
+using Microsoft.Office.Interop.Word;
+using Quadalor_Common.Definitions;
+using Quadalor_Common.Logger;
+using Quadalor_Common.Models.Corrections;
+using Quadalor_Common.Models.Corrections.CorrectionMistakes;
+using Quadalor_Common.Util;
+using Serilog;
+using TortaZa.Model.Corrections;
+
+namespace TortaZa
+{
+    /// <summary>
+    /// The add-in's WPF application: IxtaTor's App (settings, paths, resources) plus the state of
+    /// the corrections this add-in runs.
+    /// </summary>
+    public class App : IxtaTor.App
+    {
+        /// <summary>
+        /// Logging starts before IxtaTor's Initialize writes its first entry, in AppPath\logs.
+        /// </summary>
+        static App()
+        {
+            Log.Logger = new FileLogger(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AssemblyCompany, AssemblyProduct, "logs"));
+        }
+
+        public static Environments CurrentEnvironment { get; set; } = Environments.Release;
+
+        public static CorrectionHostFactoryAbstract CorrectionHostFactory { get; set; } = new WordCorrectionHostFactory();
+
+        /// <summary>
+        /// The corrections kept per document, for each host product.
+        /// </summary>
+        public static CorrectionInformationCollection CorrectionMistakeTemporary { get; } = new CorrectionInformationCollection();
+
+        public static bool UseCorrectionType { get; set; }
+
+        public static CorrectionTypeModel CorrectionType { get; set; }
+
+        public static List<MistakeTypeModel> SelectedMistakeTypes { get; set; }
+
+        public static HighAccuracyOrFullItem Expectation { get; set; }
+
+        /// <summary>
+        /// Loads the mistake types the user chooses from; reload fetches them again after a login
+        /// or an industry switch, otherwise they are fetched only once.
+        /// </summary>
+        public static void LoadMistakeType(bool reload)
+        {
+            if (reload || SelectedMistakeTypes is null)
+            {
+                SelectedMistakeTypes = LoadMistakeType();
+            }
+        }
+
+        public static void ResetSettingUserInfo()
+        {
+            Setting.UserInfo = new Quadalor_Common.Models.Configuration.Entities.UserInfoSetting();
+            SettingHelper.Save();
+        }
+
+        /// <summary>
+        /// The file path for a cached resource of one document; its folder is created.
+        /// </summary>
+        public static string GetAppSpecialPath(AppdataResourceTypes type, string fileHash, string fileName)
+        {
+            string folder = Path.Combine(AppPath, type == AppdataResourceTypes.WordImageCache ? "Word\\Formula" : "Word\\Polish", fileHash);
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, fileName);
+        }
+
+        /// <summary>
+        /// The stored correction of a document, or a new empty one.
+        /// </summary>
+        public static CorrectionInformationEntity GetCorrectionInformation(string fullName, HostProducts product)
+        {
+            return CorrectionMistakeTemporary.FindName(fullName, product) ?? new CorrectionInformationEntity { FullPath = fullName };
+        }
+
+        public static bool IsRangeInTable(Range range, CorrectionInformationEntity info)
+        {
+            return (bool)range.get_Information(WdInformation.wdWithInTable);
+        }
+    }
+}
