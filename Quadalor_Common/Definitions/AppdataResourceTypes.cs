@@ -1,0 +1,8 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum AppdataResourceTypes
+    {
+        PolishCache,
+        WordImageCache
+    }
+}

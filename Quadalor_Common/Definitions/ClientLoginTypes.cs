@@ -1,0 +1,13 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum ClientLoginTypes
+    {
+        Mianfei,
+        account,
+        wechat,
+        phoneNumber,
+        inLan,
+        All,
+        Other
+    }
+}

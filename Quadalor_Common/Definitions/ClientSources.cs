@@ -1,0 +1,9 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum ClientSources
+    {
+        WordAddin,
+        WordAddinPolish,
+        CliClient
+    }
+}

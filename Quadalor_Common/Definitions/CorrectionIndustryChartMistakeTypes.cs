@@ -1,0 +1,6 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum CorrectionIndustryChartMistakeTypes
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum ErrorMaps
+    {
+        NotUpdateLevel
+    }
+}

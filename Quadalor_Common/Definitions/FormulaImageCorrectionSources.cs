@@ -1,0 +1,10 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum FormulaImageCorrectionSources
+    {
+        OMath,
+        Shape,
+        InlineShape,
+        Table
+    }
+}

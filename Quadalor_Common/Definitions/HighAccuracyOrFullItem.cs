@@ -1,0 +1,9 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum HighAccuracyOrFullItem
+    {
+        Expectation,
+        HighAccuracy,
+        FullItem
+    }
+}

@@ -1,0 +1,30 @@
+namespace Quadalor_Common.Definitions
+{
+    /// <summary>
+    /// Read from Systemd.MediumLine by name. App.GetOemName drops the line suffix for 0 (Default).
+    /// </summary>
+    public enum MediumLines
+    {
+        Default,
+        Web,
+        Api,
+        Cli,
+        Dvd,
+        OfflineLine,
+        ToOfficeV10,
+        Local,
+        Experimental,
+        MicrosoftCloud,
+        PublicCloud,
+        PrivateServer,
+        File,
+        wor,
+        none,
+        essay,
+        远程校对,
+        文通平台,
+        私有云校对,
+        本地内部校对,
+        本地公共校对
+    }
+}

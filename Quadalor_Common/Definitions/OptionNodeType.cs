@@ -1,0 +1,10 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum OptionNodeType
+    {
+        Radio,
+        Multiple,
+        CustomRadio,
+        Title
+    }
+}

@@ -1,0 +1,13 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum UpgradeBranches
+    {
+        General,
+        Master,
+        Develop,
+        Alpha,
+        Enterprise,
+        StandardBranch,
+        PublishmentBranch
+    }
+}

@@ -1,0 +1,8 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum UpgradeCueType
+    {
+        Login,
+        Menu
+    }
+}
