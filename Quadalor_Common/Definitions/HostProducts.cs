@@ -1,0 +1,9 @@
+namespace Quadalor_Common.Definitions
+{
+    public enum HostProducts
+    {
+        Word,
+        MicrosoftWord = Word, // one CorrectionMistakeTemporary bucket: DocumentAssembly writes Word, report/history read these
+        Wps = Word
+    }
+}
