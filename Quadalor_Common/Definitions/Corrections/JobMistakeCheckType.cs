@@ -1,0 +1,7 @@
+namespace Quadalor_Common.Definitions.Corrections
+{
+    public enum JobMistakeCheckType
+    {
+        Note
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quadalor_Common.Models.Events
+{
+    public enum CorrectionMistakeCheckedEvents
+    {
+    }
+}
