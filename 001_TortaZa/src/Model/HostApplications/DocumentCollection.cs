@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using Serilog;
 using Quadalor_Common.Definitions;
-using TortaZa.Controller;
-using TortaZa.Controller.Actions;
-using TortaZa.Controller.Corrections;
-using TortaZa.Wrapper.Corrections;
 
 namespace TortaZa.Model.HostApplications
 {
