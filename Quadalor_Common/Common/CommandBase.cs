@@ -23,30 +23,17 @@ namespace Quadalor_Common.Common
             return CanExecuteFunc == null || CanExecuteFunc();
         }
 
-        public void Execute(object parameter)
+        public virtual void Execute(object parameter)
         {
             CommandAction?.Invoke();
         }
     }
 
-    public class CommandBase<T> : ICommand
+    public class CommandBase<T> : CommandBase
     {
-        public Action<T> CommandAction { get; set; }
+        public new Action<T> CommandAction { get; set; }
 
-        public Func<bool> CanExecuteFunc { get; set; }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return CanExecuteFunc == null || CanExecuteFunc();
-        }
-
-        public void Execute(object parameter)
+        public override void Execute(object parameter)
         {
             Execute(parameter is T value ? value : default);
         }
