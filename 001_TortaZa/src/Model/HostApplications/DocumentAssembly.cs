@@ -28,6 +28,7 @@ using TortaZa.ViewModels.Presentations.Page.Correct;
 using TortaZa.ViewModels.Presentations.Page.Polish;
 using TortaZa.Views.Forms.TaskPanels;
 using Core = Quadalor_Common.Core;
+using CorrectionMistakes = Quadalor_Common.Models.Corrections.CorrectionMistakes;
 using Office = Microsoft.Office.Core;
 using Task = System.Threading.Tasks.Task;
 using Word = Microsoft.Office.Interop.Word;
