@@ -63,7 +63,11 @@ namespace TortaZa
                 return null;
             }
             Word.Document doc = Application.ActiveDocument;
-            var assembly = documents.Find(doc.FullName) ?? RegistAssembly(doc).Result;
+            var assembly = documents.Find(doc.FullName);
+            if (assembly is null)
+            {
+                return RegistAssembly(doc).Result;
+            }
             SetActiveAssembly(documents, doc);
             return assembly;
         }
