@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 
 namespace Stubs.Server
 {
-    public class QuadalorServer : IDisposable
+    public partial class QuadalorServer : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
 
@@ -36,7 +36,20 @@ namespace Stubs.Server
             Route("customWord/get", form => Authorized(form, user => Ok(new { list = new object[0] })));
             Route("account/equities", form => Authorized(form, user => Ok(new { CharacterResidue = 0, ShowEquities = false })));
             Route("mistakeType/get", form => JsonConvert.DeserializeObject(MistakeTypes));
+            RouteCorrection();
+            RouteCustomWords();
+            RouteHistory();
+            RouteAccount();
         }
+
+        // Each job's endpoints live in a file of their own (QuadalorServer.<Job>.cs).
+        partial void RouteCorrection();
+
+        partial void RouteCustomWords();
+
+        partial void RouteHistory();
+
+        partial void RouteAccount();
 
         public void Route(string path, Func<NameValueCollection, object> handler)
         {
