@@ -133,5 +133,17 @@ namespace TortaZa
                 assembly.IsActive = false;
             }
         }
+
+        /// <summary>
+        /// Puts saved mistakes back on the active document: each is found again in its text as a Word
+        /// mistake (one no longer found is left out) and the task panel lists them as a saved result.
+        /// </summary>
+        public void LoadHistory(List<Quadalor_Common.Models.Corrections.CorrectionMistake> mistakes)
+        {
+            var assembly = GetActiveDocumentAssembly();
+            var located = mistakes.Select(assembly.ReLocateMistake).Where(x => x is not null).ToList();
+            assembly.ShowTaskPanel(true);
+            assembly.Proof.ViewModel.Initialize(located, true);
+        }
     }
 }

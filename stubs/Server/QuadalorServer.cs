@@ -125,7 +125,7 @@ namespace Stubs.Server
                     var form = HttpUtility.ParseQueryString(reader.ReadToEnd());
                     var path = context.Request.Url.AbsolutePath.Substring(basePath.Length).Trim('/');
                     object answer = routes.TryGetValue(path, out var handler) ? handler(form) : Fail(404, "no api " + path);
-                    var bytes = System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
+                    var bytes = answer as byte[] ?? System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
                     context.Response.ContentType = "application/json; charset=utf-8";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();

@@ -16,7 +16,6 @@ using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
 using TortaZa.ViewModels.Presentations.Page.TaskPanel;
-using TortaZa.Views.Forms.Menus;
 
 namespace TortaZa.ViewModels.Forms.Menus
 {

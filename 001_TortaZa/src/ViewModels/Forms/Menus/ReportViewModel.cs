@@ -6,7 +6,6 @@ using Quadalor_Common.Models.Corrections.CorrectionMistakes;
 using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
-using TortaZa.Views.HostApplication.Accounts;
 using TortaZa.Views.Presentations.Page.Export;
 
 namespace TortaZa.ViewModels.Forms.Menus

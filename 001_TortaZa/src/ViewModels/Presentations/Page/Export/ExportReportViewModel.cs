@@ -237,7 +237,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Export
                     highlight = false
                 }
             };
-            int pageNum = DocumentAssembly.GetIndexPageNumber(mistake.GetFirstRange());
+            int pageNum = DocumentAssembly.GetIndexPageNumber((Microsoft.Office.Interop.Word.Range)mistake.GetFirstRange());
             // A negative page index means the page is unknown, and the cell is left empty.
             details.pageNum = pageNum < 0 ? "" : "第" + pageNum.ToString() + "页";
             return details;
