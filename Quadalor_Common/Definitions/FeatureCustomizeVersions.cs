@@ -2,6 +2,7 @@ namespace Quadalor_Common.Definitions
 {
     public enum FeatureCustomizeVersions
     {
-        OldWay
+        OldWay,
+        NewWay
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Quadalor_Common.Util
 {
@@ -20,6 +22,20 @@ namespace Quadalor_Common.Util
         public static string UpperCaseFirst(string value)
         {
             return string.IsNullOrEmpty(value) ? value : char.ToUpper(value[0]) + value.Substring(1);
+        }
+
+        /// <summary>
+        /// 枚举的下一个值，末尾回到第一个
+        /// </summary>
+        public static Enum Next(this Enum value)
+        {
+            var values = Enum.GetValues(value.GetType()).Cast<Enum>().ToList();
+            return values[(values.IndexOf(value) + 1) % values.Count];
+        }
+
+        public static List<string> EnumToStringList(this Enum value)
+        {
+            return Enum.GetNames(value.GetType()).ToList();
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Stubs.Server
             basePath = new Uri(prefix).AbsolutePath;
             Route("user/login", form => Login(form["account"]));
             Route("user/logout", form => sessions.Remove(form["token"]) ? Ok(null) : Fail(401, "token 不存在"));
-            Route("customWord/get", form => Authorized(form, user => Ok(new { list = new object[0] })));
+            Route("customWord/get", form => Authorized(form, user => Ok(new { list = Words(user, form["word_type"], form["keyword"]) })));
             Route("account/equities", form => Authorized(form, user => Ok(new { CharacterResidue = 0, ShowEquities = false })));
             Route("mistakeType/get", form => JsonConvert.DeserializeObject(MistakeTypes));
             RouteCorrection();

@@ -7,7 +7,6 @@ using System.Windows.Data;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using Quadalor_Common.Util;
-using static Quadalor_Common.Definitions.Enums;
 
 namespace IxtaTor.Converters
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Quadalor_Common.Definitions;
-using IxtaTor.Models.CustomizeWord;
+using Quadalor_Common.Models.CustomWords;
 
 namespace IxtaTor.DataTemplateSelectors
 {

@@ -23,7 +23,7 @@ namespace IxtaTor.Models.Controls
         /// Registered with TextHelper as owner type rather than ComboBoxHelper.
         /// </summary>
         public static readonly DependencyProperty PlaceHolderProperty =
-    DependencyProperty.RegisterAttached("PlaceHolder", typeof(string), typeof(TextHelper)
+    DependencyProperty.RegisterAttached("PlaceHolder", typeof(string), typeof(ComboBoxHelper)
         , new FrameworkPropertyMetadata("请填写内容", OnPlaceHolderChanged));
         public static string GetPlaceHolder(DependencyObject obj)
         {

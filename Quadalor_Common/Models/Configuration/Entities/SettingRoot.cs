@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Quadalor_Common.Definitions;
+using Quadalor_Common.Models.CustomWords;
 
 namespace Quadalor_Common.Models.Configuration.Entities
 {
@@ -29,6 +30,7 @@ namespace Quadalor_Common.Models.Configuration.Entities
         public FeatureSetting Feature { get; set; } = new FeatureSetting();
         public PublishmentSetting Publishment { get; set; } = new PublishmentSetting();
         public NetworkSetting Network { get; set; } = new NetworkSetting();
+        public List<CustomWordTypeModel> CustomWordTypes { get; set; } = new List<CustomWordTypeModel>();
     }
 
     public class FeatureSetting

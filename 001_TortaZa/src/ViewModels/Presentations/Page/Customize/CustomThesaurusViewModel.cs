@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Quadalor_Common.Common;
 using Quadalor_Common.Definitions;
-using IxtaTor.Models.CustomizeWord;
+using Quadalor_Common.Models.CustomWords;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Views.Presentations.Page.Customize;
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Quadalor_Common.Common;
 using Quadalor_Common.Definitions;
-using Quadalor_Common.Exceptions;
 using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Models.CustomWords;
 using IxtaTor.Views.Presentations.Windows;

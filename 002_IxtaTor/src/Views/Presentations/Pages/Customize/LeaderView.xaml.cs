@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Quadalor_Common.Models.Commons;
-using Quadalor_Common.Models.Leaders;
 using IxtaTor.ViewModels.Presentations.Pages.Customize;
 using IxtaTor.Views.Presentations.Windows;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Quadalor_Common.Models.Common.Values;
 using IxtaTor.ViewModels.Presentations.Pages.Sys;
 using IxtaTor.Views.Presentations.Windows;
 

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     public class BatchAddWordsResult
     {

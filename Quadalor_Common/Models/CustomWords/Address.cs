@@ -1,4 +1,4 @@
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     /// <summary>
     /// One AddressData array per level, one to five. A level missing from the reply stays null

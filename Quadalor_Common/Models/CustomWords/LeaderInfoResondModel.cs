@@ -1,4 +1,4 @@
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     /// <summary>
     /// Reply to customWord.getLeaderSelections. Its data becomes PredefinedLeaderInfo.

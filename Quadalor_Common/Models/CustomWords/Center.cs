@@ -1,9 +1,9 @@
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     /// <summary>
-    /// Three levels of MechanismModel entries, the same shape as Center.
+    /// Three levels of MechanismModel entries, the same shape as City.
     /// </summary>
-    public class City
+    public class Center
     {
         public MechanismModel[] level_one { get; set; }
         public MechanismModel[] level_two { get; set; }

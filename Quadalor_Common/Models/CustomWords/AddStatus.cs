@@ -1,4 +1,4 @@
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     /// <summary>
     /// Per-word outcome carrying the word's type, text, reason and a message.

@@ -11,10 +11,9 @@ using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using Quadalor_Common.Models.CustomWords;
-using Quadalor_Common.Models.Offlines;
 using Quadalor_Common.Util;
 
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     /// <summary>
     /// One custom word category. It loads, adds, edits and batch-imports its words or leaders
@@ -26,6 +25,7 @@ namespace IxtaTor.Models.CustomizeWord
         public bool IsProcessing { get => isProcessing; set { if (isProcessing != value) { isProcessing = value; NotifyPropertyChanged(); } } }
 
         public string Name { get; set; }
+        public string Title { get; set; }
         public string WordReasonName { get; set; }
         public bool IsWordReasonNameNecessary { get; set; }
         public int MaxCharacterLength { get; set; } = 10;
@@ -42,14 +42,14 @@ namespace IxtaTor.Models.CustomizeWord
         public LeadersData PredefinedLeaderInfo { get => predefinedLeaderInfo;set { if (predefinedLeaderInfo != value) { predefinedLeaderInfo = value; NotifyPropertyChanged(); } } }
 
         /// <summary>
-        /// The three credential values are copied from Service.LoginedUser when the model is built,
-        /// so a later login does not reach an existing instance.
+        /// The three credential values are read from Service.LoginedUser at each call, since the
+        /// word types come from the settings before anyone logs in.
         /// </summary>
-        public string token { get; set; } = Service.LoginedUser.Token;
+        public string token => Service.LoginedUser?.Token;
 
-        public string midu_user_id { get; set; } = Service.LoginedUser.Id;
+        public string midu_user_id => Service.LoginedUser?.Id;
 
-        public string midu_user_token { get; set; } = Service.LoginedUser.Token;
+        public string midu_user_token => Service.LoginedUser?.Token;
 
         public CustomWordTypeModel()
         {
@@ -343,6 +343,37 @@ namespace IxtaTor.Models.CustomizeWord
 
             // Reloads whatever the outcome, so the list shows any part of the batch that the
             // server stored.
+            GetCustomWords();
+            IsProcessing = false;
+            return customWordsResult ?? new BatchAddWordsResult();
+        }
+
+
+        /// <summary>
+        /// Batch import of an Excel file: its content goes base64 in the "file" field to the same
+        /// APIs as AddWords, and the server reads the words from its rows.
+        /// </summary>
+        public async System.Threading.Tasks.Task<BatchAddWordsResult> AddBatchWords(System.IO.Stream Excel, CustomWordTypeModel WordType)
+        {
+            IsProcessing = true;
+
+            var content = new System.IO.MemoryStream();
+            using (Excel)
+            {
+                Excel.CopyTo(content);
+            }
+            var url = WordType.TypeId == CustomizeWordTypes.Leader ? Service.GetUrl("customWord.addBatchLeader") :
+                Service.GetUrl("customWord.addBatchWord");
+
+            BatchAddWordsResult customWordsResult = await getHttpResults<BatchAddWordsResult>(new List<KeyValuePair<string, string>>()
+            {
+                new KeyValuePair<string, string>("token", token),
+                new KeyValuePair<string, string>("word_type", Converter.EnumToIntString(WordType.TypeId)),
+                new KeyValuePair<string, string>("file", Convert.ToBase64String(content.ToArray())),
+                new KeyValuePair<string, string>("midu_user_id", midu_user_id),
+                new KeyValuePair<string, string>("midu_user_token", midu_user_token)
+            }, url);
+
             GetCustomWords();
             IsProcessing = false;
             return customWordsResult ?? new BatchAddWordsResult();

@@ -1,6 +1,6 @@
 using Quadalor_Common.Models.CustomWords;
 
-namespace IxtaTor.Models.CustomizeWord
+namespace Quadalor_Common.Models.CustomWords
 {
     /// <summary>
     /// One page of leaders together with its page info.
