@@ -1,0 +1,98 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using NPOI.XSSF.UserModel;
+using Quadalor_Common.Core;
+using Quadalor_Common.Definitions;
+using Quadalor_Common.Models;
+using Quadalor_Common.Models.Configuration.Entities;
+using Quadalor_Common.Models.CustomWords;
+using Quadalor_Common.Util;
+using Stubs.Server;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The custom dictionary through the word types the shipped settings hold, against the stand-in
+    /// server; the theme colours saved in the settings.
+    /// </summary>
+    public class CustomizeTests
+    {
+        private static string ShippedSetting => Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting");
+
+        private static QuadalorServer StartSignedIn(out SettingRoot setting)
+        {
+            SettingHelper.Init(ShippedSetting, typeof(SettingRoot), false);
+            setting = (SettingRoot)SettingHelper.setting;
+            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
+            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
+            server.Start();
+            Service.LoginedUser = new Account { Id = "writer", Token = server.SignIn("writer") };
+            return server;
+        }
+
+        [Fact]
+        public void AddedWordIsListedThenDeleted()
+        {
+            using (StartSignedIn(out var setting))
+            {
+                var wrongWords = setting.Systemd.CustomWordTypes.Find(x => x.TypeId == CustomizeWordTypes.错词);
+                var added = wrongWords.AddWord(new CustomWordModel { word_type = wrongWords.TypeId, word_text = "环保督查", word_reason = "环保督察" }).Result;
+                var again = wrongWords.AddWord(new CustomWordModel { word_type = wrongWords.TypeId, word_text = "环保督查" }).Result;
+                wrongWords.GetCustomWords();
+                var word = wrongWords.CustomWords.Single();
+                var deleted = wrongWords.HandleWords(3, 2, word.detection_lexicon_id.ToString()).Result;
+
+                Assert.True(added.IsSuccess());
+                Assert.False(again.IsSuccess());
+                Assert.Equal(("环保督察", CustomWordStatusEnums.启用), (word.word_reason, word.word_status));
+                Assert.True(deleted.IsSuccess());
+                Assert.Empty(wrongWords.CustomWords);
+            }
+        }
+
+        [Fact]
+        public void LeadersImportedFromBothSheetsKeepTheirLevel()
+        {
+            var workbook = new XSSFWorkbook();
+            var central = workbook.CreateSheet("中央领导人信息");
+            central.CreateRow(0).CreateCell(0).SetCellValue("姓名");
+            central.CreateRow(1).CreateCell(0).SetCellValue("张三");
+            var local = workbook.CreateSheet("地方领导人信息");
+            local.CreateRow(0).CreateCell(0).SetCellValue("地方领导人");
+            local.CreateRow(1).CreateCell(0).SetCellValue("姓名");
+            var row = local.CreateRow(2);
+            row.CreateCell(0).SetCellValue("李四");
+            row.CreateCell(9).SetCellValue("市长");
+            var file = new MemoryStream();
+            workbook.Write(file, true);
+            file.Position = 0;
+
+            using (StartSignedIn(out var setting))
+            {
+                var leaders = setting.Systemd.CustomWordTypes.Find(x => x.TypeId == CustomizeWordTypes.LeaderDuty);
+                var result = leaders.AddBatchWords(file, leaders).Result;
+
+                Assert.Equal(2, result.data.succ_arr.Length);
+                Assert.Equal(new[] { ("张三", GovernmentLevel.Central, (string)null), ("李四", GovernmentLevel.Local, "市长") },
+                    leaders.Leaders.Select(x => (x.word_text, x.administrative_type, x.duty_str)));
+            }
+        }
+
+        [Fact]
+        public void ThemeColourIsSavedInTheSettings()
+        {
+            var path = Path.GetTempFileName();
+            File.Copy(ShippedSetting, path, true);
+            SettingHelper.Init(path, typeof(SettingRoot), false);
+            ((SettingRoot)SettingHelper.setting).Custom.Theme.HighMistakeLevelColor.Values = "#00FF00";
+            SettingHelper.Save();
+            SettingHelper.Init(path, typeof(SettingRoot), false);
+            var theme = ((SettingRoot)SettingHelper.setting).Custom.Theme;
+
+            Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), theme.HighMistakeLevelColor.GetSelectColor("#FF0000").ToArgb());
+            Assert.True(theme.NormalMistakeLevelColor.IsDefault());
+        }
+    }
+}
