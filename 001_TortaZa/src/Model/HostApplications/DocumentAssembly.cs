@@ -442,7 +442,7 @@ namespace TortaZa.Model.HostApplications
         public void Polish(PolishingViewModel viewModle)
         {
             ClearMistakes();
-            Proof.ViewModel.Initialize(null, false, CorrectionTaskPanelSubdivides.DictionarysGenerate);
+            Proof.ViewModel.Initialize(null, false, CorrectionTaskPanelSubdivides.AIPolish);
             CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
             Task correctionTask = Task.Run(() =>
             {
@@ -566,7 +566,7 @@ namespace TortaZa.Model.HostApplications
                     Serilog.Log.Information("润色结果总数：{0}", mistakes.Count);
                     viewModle.Control.Dispatcher.Invoke(() =>
                     {
-                        Proof.ViewModel.Initialize(mistakes, false, CorrectionTaskPanelSubdivides.DictionarysGenerate);
+                        Proof.ViewModel.Initialize(mistakes, false, CorrectionTaskPanelSubdivides.AIPolish);
                     });
                     viewModle.Chronograph.Count();  //定位计时
 
@@ -577,7 +577,7 @@ namespace TortaZa.Model.HostApplications
                     viewModle.Chronograph.Count();  //定位计时
                     if (string.IsNullOrEmpty(errorMessage))
                     {
-                        viewModle.CorrectStatus = TaskPanelStatusEum.Error;
+                        viewModle.CorrectStatus = TaskPanelStatusEum.Empty;
                     }
                     else
                     {

@@ -7,14 +7,12 @@ using Quadalor_Common.Interfaces.Corrections;
 using Quadalor_Common.Models;
 using Quadalor_Common.Models.Corrections;
 using Group = System.Text.RegularExpressions.Group;
-using Story = Quadalor_Common.Definitions.Story;
 using Quadalor_Common.Definitions;
 using System.Windows;
 
 using Microsoft.Office.Interop.Word;
 using Quadalor_Common.Models.Events;
 using Range = Microsoft.Office.Interop.Word.Range;
-using Quadalor_Common.Styles;
 using Newtonsoft.Json;
 
 namespace IxtaTor.Models.Mistakes

@@ -23,7 +23,6 @@ using Quadalor_Common.Models.Events;
 using Quadalor_Common.UI;
 using Quadalor_Common.Util;
 using Quadalor_Common.Interfaces.Corrections;
-using Quadalor_Common.Text;
 using IxtaTor.Views.Presentations.Pages.Customize;
 using IxtaTor.Views.Presentations.Windows;
 
@@ -304,7 +303,7 @@ namespace IxtaTor.Models.Mistakes
             }
             Word.WdColor backgroundColor = this.ToWdColor(setting.Custom.Theme.CorrectedistakeLevelColor.GetSelectColor(), System.Drawing.Color.White);
             Word.WdColor underLineColor = ToWdColor(Quadalor_Common.UI.Colors.CorrectedColor);
-            Word.WdUnderline underline = Word.WdUnderline.wdUnderlineThick;
+            Word.WdUnderline underline = Word::WdUnderline.wdUnderlineThick;
             bool isFill = true;
 
             if (isFix)
@@ -455,15 +454,15 @@ namespace IxtaTor.Models.Mistakes
 
             }
          }
-         return Word.WdColor.wdColorAutomatic;
+         return Word::WdColor.wdColorAutomatic;
       }
       public void SetBackgroundColor(Word.WdColor c)
       {
          // Automatic is saved as white, so restoring the saved style paints the background white
          // rather than leaving it automatic.
-         if (c == Word.WdColor.wdColorAutomatic)
+         if (c == Word::WdColor.wdColorAutomatic)
          {
-            c = Word.WdColor.wdColorWhite;
+            c = Word::WdColor.wdColorWhite;
          }
          StyleDic["Word.BackgroundColor"] = c;
       }
@@ -482,13 +481,13 @@ namespace IxtaTor.Models.Mistakes
                return (Word.WdColor)lastColor;
             }
          }
-         return Word.WdColor.wdColorAutomatic;
+         return Word::WdColor.wdColorAutomatic;
       }
       public void SetUnderlineColor(Word.WdColor c)
       {
-         if (c == Word.WdColor.wdColorAutomatic)
+         if (c == Word::WdColor.wdColorAutomatic)
          {
-            c = Word.WdColor.wdColorWhite;
+            c = Word::WdColor.wdColorWhite;
          }
          StyleDic["Word.UnderlineColor"] = c;
       }
@@ -509,7 +508,7 @@ namespace IxtaTor.Models.Mistakes
                return (Word.WdUnderline)u;
             }
          }
-         return Word.WdUnderline.wdUnderlineNone;
+         return Word::WdUnderline.wdUnderlineNone;
       }
       public void SetUnderLine(Word.WdUnderline u)
       {

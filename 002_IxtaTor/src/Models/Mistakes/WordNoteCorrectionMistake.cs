@@ -6,15 +6,12 @@ using Quadalor_Common.Definitions;
 using Quadalor_Common.Interfaces.Corrections;
 using Quadalor_Common.Models.Corrections;
 using Group = System.Text.RegularExpressions.Group;
-using Story = Quadalor_Common.Definitions.Story;
 using Quadalor_Common.Definitions;
 using System.Windows;
 
 using Microsoft.Office.Interop.Word;
 using Quadalor_Common.Models.Events;
-using MistakeDefinitions = Quadalor_Common.Styles.CorrectionMistakeDefinitions;
 using Range = Microsoft.Office.Interop.Word.Range;
-using Quadalor_Common.Styles;
 
 namespace IxtaTor.Models.Mistakes
 {

@@ -15,7 +15,6 @@ using Quadalor_Common.Util;
 using WColors = Quadalor_Common.UI.Colors;
 using System.Windows.Documents;
 using System.Windows;
-using GlobalModule = Quadalor_Common.Globals.Global;
 using Quadalor_Common.UI;
 using Quadalor_Common.Models.Events;
 using Quadalor_Common.Models.Configuration.Entities;

@@ -7,11 +7,11 @@ namespace Quadalor_Common.Models.Corrections.CorrectionMistakes
         Add,
         AddRed,
         Del,
-        Delete,
         MODIFIED,
-        ADD,
         REMOVE,
-        DELETE,
-        NameTitile
+        NameTitile,
+        Delete = Del, // DiffContent emits Add/Del; the mistake views read these spellings
+        ADD = Add,
+        DELETE = Del
     }
 }
