@@ -14,6 +14,7 @@ namespace Tests
     /// The add-in's start: the shipped settings load, their API map reaches Service, and the saved token
     /// is probed the way the ribbon's auto-login does it.
     /// </summary>
+    [Collection("Service")]
     public class StartTests
     {
         [Fact]

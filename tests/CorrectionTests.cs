@@ -1,0 +1,49 @@
+using System.IO;
+using System.Linq;
+using IxtaTor.Models.Corrections;
+using Quadalor_Common.Core;
+using Quadalor_Common.Models;
+using Quadalor_Common.Models.Configuration.Entities;
+using Quadalor_Common.Util;
+using Stubs.Server;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The correction path: the uploaded text goes to the service, and the mistakes it answers with
+    /// (positions in the uploaded text) are placed in the document through the dictionary.
+    /// </summary>
+    [Collection("Service")]
+    public class CorrectionTests
+    {
+        [Fact]
+        public void CorrectedWordIsPlacedInTheDocumentPastHiddenCharacters()
+        {
+            SettingHelper.Init(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting"), typeof(SettingRoot), false);
+            var setting = (SettingRoot)SettingHelper.setting;
+            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
+
+            // The document line holds a hidden field mark the uploaded text leaves out.
+            string article = "请\x01按装软件\r";
+            string upload = HostHelper.ReplaceSpecialChars(article, true);
+            var fragment = new WordCorrectionFragment();
+            fragment.AddCorrectionRange(new WordCorrectionRange(article, 0), new WordCorrectionRange(upload, 0), null, null);
+            var dictionary = new WordCorrectionDictionary();
+            dictionary.Add(fragment);
+
+            using (var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values))
+            {
+                server.Start();
+                Service.LoginedUser = new Account { Id = "reader", Token = server.SignIn("reader") };
+                var result = (CorrectBriefResult)Service.CorrectAsync(dictionary.Text, "1", "", DebugHelper.GetUniqueKey("", 16), DebugHelper.GetIndex(1, 1), Path.GetTempFileName(), "doc.docx", "").Result;
+
+                var mistake = result.checklist.Single();
+                dictionary.Relocate(mistake, 0, false, "Upload");
+                Assert.Equal("安装", mistake.Suggestions[0].Suggestion);
+                Assert.Equal(article.IndexOf("按装"), mistake.PositionStart);
+                Assert.Equal(article.IndexOf("按装") + 2, mistake.PositionEnd);
+            }
+        }
+    }
+}
