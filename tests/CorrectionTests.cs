@@ -17,13 +17,23 @@ namespace Tests
     [Collection("Service")]
     public class CorrectionTests
     {
-        [Fact]
-        public void CorrectedWordIsPlacedInTheDocumentPastHiddenCharacters()
+        /// <summary>
+        /// The service the shipped settings name, started, with a signed-in user.
+        /// </summary>
+        private static QuadalorServer StartService()
         {
             SettingHelper.Init(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting"), typeof(SettingRoot), false);
             var setting = (SettingRoot)SettingHelper.setting;
             Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
+            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
+            server.Start();
+            Service.LoginedUser = new Account { Id = "reader", Token = server.SignIn("reader") };
+            return server;
+        }
 
+        [Fact]
+        public void CorrectedWordIsPlacedInTheDocumentPastHiddenCharacters()
+        {
             // The document line holds a hidden field mark the uploaded text leaves out.
             string article = "请\x01按装软件\r";
             string upload = HostHelper.ReplaceSpecialChars(article, true);
@@ -32,10 +42,8 @@ namespace Tests
             var dictionary = new WordCorrectionDictionary();
             dictionary.Add(fragment);
 
-            using (var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values))
+            using (StartService())
             {
-                server.Start();
-                Service.LoginedUser = new Account { Id = "reader", Token = server.SignIn("reader") };
                 var result = (CorrectBriefResult)Service.CorrectAsync(dictionary.Text, "1", "", DebugHelper.GetUniqueKey("", 16), DebugHelper.GetIndex(1, 1), Path.GetTempFileName(), "doc.docx", "").Result;
 
                 var mistake = result.checklist.Single();
@@ -43,6 +51,24 @@ namespace Tests
                 Assert.Equal("安装", mistake.Suggestions[0].Suggestion);
                 Assert.Equal(article.IndexOf("按装"), mistake.PositionStart);
                 Assert.Equal(article.IndexOf("按装") + 2, mistake.PositionEnd);
+            }
+        }
+
+        /// <summary>
+        /// A polish runs as a task: the progress query answers a number while it runs (the add-in
+        /// moves its bar), then the polished mistakes.
+        /// </summary>
+        [Fact]
+        public void PolishTaskAnswersProgressThenItsMistakes()
+        {
+            using (StartService())
+            {
+                var started = (CorrectBriefResult)Service.PolishAsync("我们进行了研究的的结果", Path.GetTempFileName()).Result;
+                Assert.True(started.async);
+
+                Assert.True(double.TryParse(Service.GetPolishProgressAsync(started.task_id).Result.ToString(), out double progress) && progress < 100);
+                var done = Assert.IsType<CorrectBriefResult>(Service.GetPolishProgressAsync(started.task_id).Result);
+                Assert.Equal(new[] { "研究了", "的" }, done.checklist.Select(x => x.Suggestions[0].Suggestion));
             }
         }
     }
