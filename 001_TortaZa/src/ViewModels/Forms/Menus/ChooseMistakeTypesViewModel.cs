@@ -2,7 +2,6 @@ using Quadalor_Common.Core;
 using Quadalor_Common.Interfaces.Menus;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Views.Presentations.Page.Correct;
-using TortaZa.Views.HostApplication.Accounts;
 using System;
 
 namespace TortaZa.ViewModels.Forms.Menus

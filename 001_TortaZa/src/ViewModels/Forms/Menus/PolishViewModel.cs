@@ -4,7 +4,6 @@ using Quadalor_Common.Interfaces.Menus;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
 using TortaZa.ViewModels.Presentations.Page.TaskPanel;
-using TortaZa.Views.Forms.Menus;
 using TortaZa.Views.Presentations.Page.Polish;
 
 namespace TortaZa.ViewModels.Forms.Menus

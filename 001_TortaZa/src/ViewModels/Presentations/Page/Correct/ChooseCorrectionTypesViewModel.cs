@@ -10,7 +10,6 @@ using System.Windows.Input;
 using Quadalor_Common.Common;
 using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
-using Quadalor_Common.Models.Commons.Acquires;
 using Quadalor_Common.Models.Commons.Structions;
 using Quadalor_Common.Models.Configuration.Entities;
 using Quadalor_Common.Models.Corrections;

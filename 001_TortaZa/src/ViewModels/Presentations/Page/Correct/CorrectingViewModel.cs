@@ -10,10 +10,8 @@ using Quadalor_Common.Models.Configuration.Entities;
 using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Util;
 using TortaZa.Model.HostApplications;
-using TortaZa.Util;
 using TortaZa.Views.Presentations.Page.Correct;
 using IxtaTor.Views.Presentations.Windows;
-using TortaZa.Util.Definitions;
 
 namespace TortaZa.ViewModels.Presentations.Page.Correct
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Quadalor_Common.Common;
 using Quadalor_Common.Definitions;
-using TortaZa.Properties;
 using TortaZa.Views.Presentations.Page.Account;
 using TortaZa.Views.Forms.Accounts;
 using System.Windows.Forms;
@@ -46,6 +45,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
             set { if (value != errorMessage)
                 {
                     errorMessage = value;
+                    NotifyPropertyChanged("ErrorMessage");
                     DispachErrorCommand();
                 }
             }

@@ -7,7 +7,6 @@ using Serilog;
 using Quadalor_Common.Common;
 using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
-using Quadalor_Common.Models.Polishes;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Views.Presentations.Page.Polish;
 using Application = Microsoft.Office.Interop.Word.Application;

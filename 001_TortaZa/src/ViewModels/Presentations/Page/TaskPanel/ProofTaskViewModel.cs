@@ -184,7 +184,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel {
                     if (mistakes == null) {
                         ViewModelHoster.Clear();
                     }
-                    if (subdivide == CorrectionTaskPanelSubdivides.AIPolish) {
+                    if (subdivide == CorrectionTaskPanelSubdivides.AIPolish || subdivide == CorrectionTaskPanelSubdivides.DictionarysGenerate) {
                         addViewModel(ViewModelSource[nameof(AIPolishViewModel)]);
                     } else if (subdivide == CorrectionTaskPanelSubdivides.template || subdivide == CorrectionTaskPanelSubdivides.option) {
                         UpgradeBranches branch = App.Setting.Systemd.Publishment.UpdateBranch.GetValues<UpgradeBranches>();
@@ -280,6 +280,21 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel {
         }
 
         /// <summary>
+        /// The shown view (class name less "ViewModel") of each subdivide whose name differs from it;
+        /// the industry view hands chapter, formula, chart, literature and note on to its own views.
+        /// </summary>
+        private static readonly Dictionary<string, string> SubViewModelNames = new Dictionary<string, string> {
+            { nameof(CorrectionTaskPanelSubdivides.template), "StandardCheck" },
+            { nameof(CorrectionTaskPanelSubdivides.publishment), "Publishment" },
+            { nameof(CorrectionTaskPanelSubdivides.speech), "Speeches" },
+            { nameof(CorrectionTaskPanelSubdivides.chapter), "PublishingIndustry" },
+            { nameof(CorrectionTaskPanelSubdivides.formula), "PublishingIndustry" },
+            { nameof(CorrectionTaskPanelSubdivides.chart), "PublishingIndustry" },
+            { nameof(CorrectionTaskPanelSubdivides.literature), "PublishingIndustry" },
+            { nameof(CorrectionTaskPanelSubdivides.note), "PublishingIndustry" }
+        };
+
+        /// <summary>
         /// 初始化子视图模型
         /// </summary>
         /// <param name="mistakes"></param>
@@ -291,7 +306,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel {
             // speechViewModel; the name comparison is case-sensitive, so a subdivide whose prefix
             // does not match a shown class name is silently ignored.
             string[] parts = subdivide.ToString().Split('_');
-            string vmName = parts[0];
+            string vmName = SubViewModelNames.TryGetValue(parts[0], out string className) ? className : parts[0];
             // Only views currently shown are searched, so a subdivide whose view was not added
             // does nothing.
             ProofTaskSubOption viewModel = ViewModelHoster.ToList().Find(x => x.GetType().Name == vmName + "ViewModel");

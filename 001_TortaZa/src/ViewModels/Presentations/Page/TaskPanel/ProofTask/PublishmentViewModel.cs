@@ -1,4 +1,3 @@
-using MahApps.Metro;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Npoi.Mapper;
@@ -14,20 +13,14 @@ using Quadalor_Common.Common;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Interfaces.Base;
 using Quadalor_Common.Interfaces.Corrections;
-using Quadalor_Common.Interfaces.Editor;
 using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Models.Events;
-using Quadalor_Common.Models.Responses.Corrections;
 using Quadalor_Common.Util;
 using IxtaTor.Models.Mistakes;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
-using TortaZa.Processors.Apis;
-using TortaZa.Properties;
-using TortaZa.ViewModels.Presentations.Page.DocumentControlls;
 using TortaZa.Views.Forms.TaskPanels;
 using TortaZa.Views.Presentations.Page.Account;
-using TortaZa.Views.Presentations.Page.TaskPanels.Controls;
 using Word = Microsoft.Office.Interop.Word;
 
 namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask

@@ -11,7 +11,6 @@ using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Interfaces.Base;
 using Quadalor_Common.Interfaces.Corrections;
-using Quadalor_Common.Models.Client;
 using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Util;
 using TortaZa.Model.HostApplications;

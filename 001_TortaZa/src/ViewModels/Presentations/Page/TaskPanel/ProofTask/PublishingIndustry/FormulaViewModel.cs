@@ -3,19 +3,13 @@ using System.Collections.Generic;
 using System.Windows;
 using Quadalor_Common.Common;
 using Quadalor_Common.Models.Corrections;
-using Quadalor_Common.Notification;
 using System.Linq;
 using System.Collections.ObjectModel;
 using Quadalor_Common.Definitions;
-using Quadalor_Common.Enum;
 using Quadalor_Common.Util;
-using TortaZa.Services;
-using Quadalor_Common.Request;
 using IxtaTor.Models.Mistakes;
 using TortaZa.Model.Corrections;
 using TortaZa.Model.HostApplications;
-using TortaZa.Services.Corrections;
-using Quadalor_Common.Models.Excels;
 
 namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIndustry
 {

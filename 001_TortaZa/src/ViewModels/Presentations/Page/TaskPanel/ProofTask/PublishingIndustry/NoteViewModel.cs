@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quadalor_Common.Common;
 using Quadalor_Common.Models.Corrections;
-using Quadalor_Common.Models.Happyness;
 using Quadalor_Common.Interfaces.Corrections;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Definitions.Corrections;

@@ -1,0 +1,17 @@
+using Quadalor_Common.Interfaces.Menus;
+using TortaZa.Model.HostApplications;
+
+namespace TortaZa.ViewModels.Forms.Menus
+{
+    /// <summary>
+    /// Selects the previous mistake of the task panel's checked view.
+    /// </summary>
+    public class PrevMistakeViewModel : IInvocable
+    {
+        public void Invoke()
+        {
+            DocumentAssembly documentAssembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            documentAssembly.Proof.ViewModel.PrevMistake();
+        }
+    }
+}
