@@ -40,6 +40,7 @@ namespace Stubs.Server
             RouteCustomWords();
             RouteHistory();
             RouteAccount();
+            RouteMistakeTypes();
         }
 
         // Each job's endpoints live in a file of their own (QuadalorServer.<Job>.cs).
@@ -50,6 +51,8 @@ namespace Stubs.Server
         partial void RouteHistory();
 
         partial void RouteAccount();
+
+        partial void RouteMistakeTypes();
 
         public void Route(string path, Func<NameValueCollection, object> handler)
         {
