@@ -184,7 +184,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel {
                     if (mistakes == null) {
                         ViewModelHoster.Clear();
                     }
-                    if (subdivide == CorrectionTaskPanelSubdivides.AIPolish || subdivide == CorrectionTaskPanelSubdivides.DictionarysGenerate) {
+                    if (subdivide == CorrectionTaskPanelSubdivides.AIPolish) {
                         addViewModel(ViewModelSource[nameof(AIPolishViewModel)]);
                     } else if (subdivide == CorrectionTaskPanelSubdivides.template || subdivide == CorrectionTaskPanelSubdivides.option) {
                         UpgradeBranches branch = App.Setting.Systemd.Publishment.UpdateBranch.GetValues<UpgradeBranches>();
