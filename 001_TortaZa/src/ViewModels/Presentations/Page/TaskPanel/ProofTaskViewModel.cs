@@ -11,6 +11,7 @@ using Quadalor_Common.Definitions;
 using Quadalor_Common.Interfaces.Corrections;
 using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Util;
+using IxtaTor.Models.Mistakes;
 using TortaZa.Model.HostApplications;
 using TortaZa.Views.Forms.TaskPanels;
 using TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask;

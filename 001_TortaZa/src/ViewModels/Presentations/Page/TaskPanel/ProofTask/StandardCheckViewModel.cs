@@ -773,7 +773,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         UpgradeLevelView upgradeLevelView = new UpgradeLevelView((BaseWindow) mainWindowV00);
         ((FrameworkElement) mainWindowV00).Width = 1100.0;
         ((FrameworkElement) mainWindowV00).Height = 650.0;
-        ((BaseWindow) mainWindowV00).ViewModel.AddContent((FrameworkElement) upgradeLevelView, showStyle: false);
+        ((BaseWindow) mainWindowV00).ViewModel.AddContent((FrameworkElement) upgradeLevelView, useOutSource: false);
         ((BaseWindow) mainWindowV00).ViewModel.Initialize();
         bool? nullable = ((Window) mainWindowV00).ShowDialog();
         if (!nullable.GetValueOrDefault())
@@ -785,7 +785,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         UpgradedView upgradedView = new UpgradedView((BaseWindow) mainWindowV00);
         ((FrameworkElement) mainWindowV00).Width = 460.0;
         ((FrameworkElement) mainWindowV00).Height = 360.0;
-        ((BaseWindow) mainWindowV00).ViewModel.AddContent((FrameworkElement) upgradedView, showStyle: false);
+        ((BaseWindow) mainWindowV00).ViewModel.AddContent((FrameworkElement) upgradedView, useOutSource: false);
         ((BaseWindow) mainWindowV00).ViewModel.Initialize();
         bool? nullable = ((Window) mainWindowV00).ShowDialog();
         if (!nullable.HasValue)
