@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Quadalor_Common.Common;
+using Quadalor_Common.Logger;
 using IxtaTor.Views.Presentations.Windows;
 
 namespace TortaZa.Views.Presentations.Components {

@@ -1,3 +1,4 @@
+using MahApps.Metro;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Npoi.Mapper;
