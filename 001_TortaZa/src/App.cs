@@ -12,6 +12,7 @@ using Quadalor_Common.Models.Corrections.CorrectionMistakes;
 using Quadalor_Common.Util;
 using Serilog;
 using TortaZa.Model.Corrections;
+using TortaZa.ViewModels.Forms.Menus;
 
 namespace TortaZa
 {
@@ -58,6 +59,22 @@ namespace TortaZa
             }
         }
 
+        /// <summary>
+        /// Checks for a newer version as the check-update button does; called after a login and an
+        /// industry switch, whose callers do not catch, so failures are only logged.
+        /// </summary>
+        public static void CheckUpdate()
+        {
+            try
+            {
+                new CheckUpdateViewModel().Invoke();
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "CheckUpdate failed");
+            }
+        }
+
         public static void ResetSettingUserInfo()
         {
             Setting.UserInfo = new Quadalor_Common.Models.Configuration.Entities.UserInfoSetting();
@@ -75,11 +92,17 @@ namespace TortaZa
         }
 
         /// <summary>
-        /// The stored correction of a document, or a new empty one.
+        /// The stored correction of a document; a new empty one is stored on first use.
         /// </summary>
         public static CorrectionInformationEntity GetCorrectionInformation(string fullName, HostProducts product)
         {
-            return CorrectionMistakeTemporary.FindName(fullName, product) ?? new CorrectionInformationEntity { FullPath = fullName };
+            var info = CorrectionMistakeTemporary.FindName(fullName, product);
+            if (info is null)
+            {
+                info = new CorrectionInformationEntity { FullPath = fullName };
+                CorrectionMistakeTemporary.Add(info, product);
+            }
+            return info;
         }
 
         public static bool IsRangeInTable(Range range, CorrectionInformationEntity info)

@@ -18,12 +18,10 @@ using TortaZa.ViewModels.Forms.Menus;
 using TortaZa.ViewModels.Presentations.Page.Account;
 using TortaZa.ViewModels.Presentations.Page.Offlines;
 using Serilog;
-using Quadalor_Common.Dbs.Entities;
 using Quadalor_Common.Core;
 using IxtaTor.Views.Presentations.Windows;
 using System.Windows.Controls;
 using System.Windows;
-using TortaZa.Model.Client.Bootstrapping;
 using Quadalor_Common.Interfaces.Menus;
 
 namespace TortaZa
@@ -94,7 +92,7 @@ namespace TortaZa
                     }
                     else if (mediumLineType == MediumLines.Dvd)
                     {
-                        var vm = new DvdActivationViewModel(true);
+                        var vm = new ViewModels.Presentations.Page.Offlines.DvdActivationViewModel(true);
                         vm.checkActiveStatusAsync();
                     }
                     else if (mediumLineType == MediumLines.OfflineLine)

@@ -7,7 +7,8 @@ namespace Quadalor_Common.Definitions
         wechat,
         phoneNumber,
         inLan,
-        All,
+        // InternalUserLoginViewModel saves the internal login as All, UserLoginViewModel as inLan.
+        All = inLan,
         Other
     }
 }

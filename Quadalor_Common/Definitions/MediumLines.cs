@@ -18,13 +18,14 @@ namespace Quadalor_Common.Definitions
         PublicCloud,
         PrivateServer,
         File,
-        wor,
-        none,
-        essay,
         远程校对,
         文通平台,
         私有云校对,
         本地内部校对,
-        本地公共校对
+        本地公共校对,
+        // The editions UserLoginViewModel.CheckToken probes, under the names the rest of the code uses.
+        wor = Web,
+        none = Api,
+        essay = Cli
     }
 }

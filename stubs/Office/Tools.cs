@@ -19,7 +19,7 @@ namespace Microsoft.Office.Tools
     /// <summary>
     /// The host shows Control when Visible is true. Changing Visible raises VisibleChanged.
     /// </summary>
-    public class CustomTaskPane
+    public class CustomTaskPane : IDisposable
     {
         private bool visible;
 
@@ -48,6 +48,11 @@ namespace Microsoft.Office.Tools
                     VisibleChanged?.Invoke(this, EventArgs.Empty);
                 }
             }
+        }
+
+        public void Dispose()
+        {
+            Control.Dispose();
         }
     }
 }

@@ -94,6 +94,8 @@ namespace Microsoft.Office.Interop.Word
             this.application = application;
         }
 
+        public int Count => Items.Count;
+
         /// <summary>
         /// Opens a document named FileName whose text is Text (the file itself is not read), makes
         /// it active and raises DocumentOpen, then WindowActivate.

@@ -22,6 +22,7 @@ namespace Microsoft.Office.Interop.Word
         wdActiveEndSectionNumber = 2,
         wdActiveEndPageNumber = 3,
         wdNumberOfPagesInDocument = 4,
+        wdWithInTable = 12,
     }
 
     public enum WdNumberingRule

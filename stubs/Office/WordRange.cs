@@ -100,6 +100,8 @@ namespace Microsoft.Office.Interop.Word
                     return 1;
                 case WdInformation.wdNumberOfPagesInDocument:
                     return PageAt(Document.Text.Length);
+                case WdInformation.wdWithInTable:
+                    return Document.Tables.Exists(t => t.Range.Start <= start && end <= t.Range.End);
                 default:
                     return PageAt(end);
             }

@@ -18,11 +18,9 @@ using Quadalor_Common.Util;
 
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
-using TortaZa.Views.Forms.Menus;
 
 using Newtonsoft.Json.Linq;
 using Quadalor_Common.Models.Corrections.CorrectionMistakes;
-using Quadalor_Common.Models.Services.Entities;
 using System.Xml.Linq;
 using System.Diagnostics;
 

@@ -9,7 +9,6 @@ using Quadalor_Common.Models;
 using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
-using TortaZa.Views.Forms.Menus;
 
 namespace TortaZa.ViewModels.Forms.Menus
 {

@@ -3,7 +3,6 @@ using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Interfaces.Menus;
 using IxtaTor.Views.Presentations.Windows;
-using TortaZa.Views.HostApplication.Accounts;
 using TortaZa.Views.Presentations.Page.Sys;
 
 namespace TortaZa.ViewModels.Forms.Menus

@@ -219,7 +219,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             }
 
             //发送升级信息
-            bool ret = Service.ApplyUpgradeForm(this.AccountName, this.AccountMobile, this.CompanyName, this.Demand, natureCode: "", sceneName: "", productName: "", applyType: Quadalor_Common.Definitions.UpgradeApplyType.Normal, cueType: Quadalor_Common.Definitions.UpgradeCueType.Login);
+            bool ret = Service.ApplyUpgradeForm(this.AccountName, this.AccountMobile, this.CompanyName, "", "", "", this.Demand, natureCode: "", sceneName: "", productName: "", applyType: Quadalor_Common.Definitions.UpgradeApplyType.Normal, cueType: Quadalor_Common.Definitions.UpgradeCueType.Login);
             if (ret)
             {
                 Host.DialogResult = ret;

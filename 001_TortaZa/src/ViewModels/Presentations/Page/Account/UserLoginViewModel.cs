@@ -19,8 +19,6 @@ using Quadalor_Common.Models;
 using Quadalor_Common.Models.CustomWords;
 using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
-using TortaZa.Common;
-using TortaZa.Model.ApiParam;
 using TortaZa.Model.Login;
 using TortaZa.Views.Presentations.Page.Account;
 

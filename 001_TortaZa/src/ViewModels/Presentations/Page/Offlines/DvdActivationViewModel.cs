@@ -1,4 +1,3 @@
-using MahApps.Metro.Controls;
 
 using Microsoft.Office.Core;
 

@@ -4,7 +4,6 @@ using Serilog.Filters;
 using System.Drawing;
 using System.IO;
 using Quadalor_Common.Common;
-using Quadalor_Common.WordOperations;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Views.Presentations.Page.Offlines;
 using Bitmap = System.Drawing.Bitmap;
