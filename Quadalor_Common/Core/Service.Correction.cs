@@ -25,15 +25,6 @@ namespace Quadalor_Common.Core
         private const int MaxRetryTime = 3;
 
         /// <summary>
-        /// The local lines correct through the service the settings name; there is nothing to start
-        /// on this machine.
-        /// </summary>
-        public static void StartLocalCorrectServer()
-        {
-            Log.Information("Local correction uses {0}", GetUrl("correct.text"));
-        }
-
-        /// <summary>
         /// Refreshes the signed-in user's residues before a correction.
         /// </summary>
         public static Task PostEquities()
