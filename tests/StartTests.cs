@@ -1,32 +1,49 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using IxtaTor.Models.Offlines.Activations;
+using Newtonsoft.Json;
 using Quadalor_Common.Core;
+using Quadalor_Common.Core.ApiCode.Common;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using Quadalor_Common.Models.Configuration.Entities;
 using Quadalor_Common.Util;
 using Stubs.Server;
+using TortaZa.Views.Forms.Sys;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// The add-in's start: the shipped settings load, their API map reaches Service, and the saved token
-    /// is probed the way the ribbon's auto-login does it.
+    /// The add-in's start and the account jobs: the shipped settings load, their API map reaches Service,
+    /// the saved token is probed the way the ribbon's auto-login does it, sign-in and sign-out, the DVD
+    /// activation at the local server, and the settings form.
     /// </summary>
     [Collection("Service")]
     public class StartTests
     {
+        private static readonly string ShippedSetting = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting");
+
+        /// <summary>
+        /// The service the shipped settings name, started.
+        /// </summary>
+        private static QuadalorServer StartService()
+        {
+            SettingHelper.Init(ShippedSetting, typeof(SettingRoot), false);
+            var setting = (SettingRoot)SettingHelper.setting;
+            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
+            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
+            server.Start();
+            return server;
+        }
+
         [Fact]
         public void SavedTokenIsProbedAgainstTheServiceTheSettingsName()
         {
-            SettingHelper.Init(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting"), typeof(SettingRoot), false);
-            var setting = (SettingRoot)SettingHelper.setting;
-            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
-
-            using (var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values))
+            using (var server = StartService())
             {
-                server.Start();
                 string token = server.SignIn("reader");
                 var valid = Service.GetWordList(CustomizeWordTypes.Common, "", new Account { Id = "reader", Token = token }).Result;
                 var stale = Service.GetWordList(CustomizeWordTypes.Common, "", new Account { Id = "reader", Token = "stale" }).Result;
@@ -34,6 +51,57 @@ namespace Tests
                 Assert.Equal(200, valid.code);
                 Assert.Contains("token", stale.GetMessage().ToLower());
             }
+        }
+
+        /// <summary>
+        /// The logout confirmation clears the user on AllSuccessed and on TokenIsNotExisted alike.
+        /// </summary>
+        [Fact]
+        public void SignInSetsTheUserAndSignOutEndsItsSession()
+        {
+            using (StartService())
+            {
+                var result = Service.Login("reader", "secret").Result;
+                Assert.Equal("reader", Service.LoginedUser.Id);
+                Assert.Equal(result.account.Token, Service.LoginedUser.Token);
+
+                Assert.Equal(ReturnCode.AllSuccessed, Service.LogOut().Result.code);
+                Assert.Equal(ReturnCode.TokenIsNotExisted, Service.LogOut().Result.code);
+                Service.LoginedUser = null;
+            }
+        }
+
+        /// <summary>
+        /// The DVD edition's local server answers the activation the way the page sends it, and refuses.
+        /// </summary>
+        [Fact]
+        public void DvdActivationIsRefusedByTheLocalServer()
+        {
+            Service.StartLocalCorrectServer();
+            var body = JsonConvert.SerializeObject(new ActiveRequestModel { CDKEY = "ABCD-EFGH", machineCode = "0123456789ABCDEF0123" });
+            var client = new WebClient { Encoding = System.Text.Encoding.UTF8 };
+            client.Headers[HttpRequestHeader.ContentType] = "application/json";
+            var result = JsonConvert.DeserializeObject<ActiveResultModel>(client.UploadString("http://localhost:7000/api/v5/client_cd/activation", body));
+
+            Assert.NotEqual(20000, result.code);
+        }
+
+        [Fact]
+        public void SettingFormSavesTheEndPointThatTheSettingsThenHold()
+        {
+            string file = Path.GetTempFileName();
+            File.Copy(ShippedSetting, file, true);
+            SettingHelper.Init(file, typeof(SettingRoot), false);
+            using (var form = new frmSetting())
+            {
+                form.Show();
+                form.Controls.OfType<TextBox>().Single().Text = "http://127.0.0.1:5081/api/";
+                form.Controls.OfType<Button>().Single().PerformClick();
+            }
+            SettingHelper.Init(file, typeof(SettingRoot), false);
+
+            Assert.Equal("http://127.0.0.1:5081/api/", ((SettingRoot)SettingHelper.setting).Systemd.Network.ApiEndPoint.Values);
+            File.Delete(file);
         }
     }
 }
