@@ -43,5 +43,14 @@ namespace Quadalor_Common.Util
             image.Save(stream, format);
             return Image.FromStream(stream);
         }
+
+        /// <summary>
+        /// Scales actual, keeping its proportions, to just fit inside desired.
+        /// </summary>
+        public static Size CalculateScale(Size actual, Size desired)
+        {
+            double scale = Math.Min((double)desired.Width / actual.Width, (double)desired.Height / actual.Height);
+            return new Size((int)(actual.Width * scale), (int)(actual.Height * scale));
+        }
     }
 }
