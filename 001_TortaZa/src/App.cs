@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using IxtaTor.Models.Mistakes;
@@ -56,7 +57,22 @@ namespace TortaZa
             if (reload || SelectedMistakeTypes is null)
             {
                 SelectedMistakeTypes = LoadMistakeType();
+                CorrectionType = new CorrectionTypeModel { SelfId = -1, Name = "所有错误", Children = ToCorrectionTypes(SelectedMistakeTypes, -1) };
             }
+        }
+
+        /// <summary>
+        /// The same mistake types as the correction type tree: categories by main_id, leaves by their
+        /// first ability id, checked as the types are.
+        /// </summary>
+        private static ObservableCollection<CorrectionTypeModel> ToCorrectionTypes(IEnumerable<MistakeTypeModel> types, int parentId)
+        {
+            return new ObservableCollection<CorrectionTypeModel>((types ?? new List<MistakeTypeModel>()).Select(x =>
+            {
+                var leaves = (x.list ?? new List<MistakeTypeModel>()).Concat(x.subclass ?? new List<MistakeTypeModel>()).ToList();
+                int id = leaves.Count == 0 && x.ability_ids.Length > 0 ? x.ability_ids[0] : x.main_id;
+                return new CorrectionTypeModel { SelfId = id, ParentId = parentId, Name = x.main_cate, Extend = x.duplicate_content_number, Selected = x.IsChecked, Children = ToCorrectionTypes(leaves, id) };
+            }));
         }
 
         /// <summary>

@@ -43,8 +43,8 @@ namespace Stubs.Server
 
         partial void RouteCorrection()
         {
-            Route("correct/text", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form["text"], WrongWords, 1, 1, "字词错误"), importantnote = new object[0] }));
-            Route("correct/phonetic", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form["text"], WrongReadings, 16, 1, "注音错误") }));
+            Route("correct/text", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form["text"], WrongWords, 1, 101, "错别字"), importantnote = new object[0] }));
+            Route("correct/phonetic", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form["text"], WrongReadings, 16, 5, "注音错误") }));
             Route("correct/format", form => Authorized(form, user => Ok(Numbering(form["text"] ?? ""))));
             Route("correct/formula", form => Authorized(form, user => Ok(Formulas(JObject.Parse(form["data"] ?? "{}")))));
             Route("correct/ignoreReport", form => Authorized(form, user => Report(user, form["word"])));
