@@ -16,6 +16,8 @@ namespace TortaZa.ViewModels.Forms.Menus
             DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
             if (asse != null)
             {
+                // The mistake types a saved sign-in has not loaded yet are what CorrectNew checks for.
+                App.LoadMistakeType(false);
                 asse.ShowTaskPanel(false);
                 MainWindowV10 window = new MainWindowV10();
                 StartCorrectView control = new StartCorrectView(window);
