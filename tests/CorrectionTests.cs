@@ -14,23 +14,8 @@ namespace Tests
     /// The correction path: the uploaded text goes to the service, and the mistakes it answers with
     /// (positions in the uploaded text) are placed in the document through the dictionary.
     /// </summary>
-    [Collection("Service")]
     public class CorrectionTests
     {
-        /// <summary>
-        /// The service the shipped settings name, started, with a signed-in user.
-        /// </summary>
-        private static QuadalorServer StartService()
-        {
-            SettingHelper.Init(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting"), typeof(SettingRoot), false);
-            var setting = (SettingRoot)SettingHelper.setting;
-            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
-            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
-            server.Start();
-            Service.LoginedUser = new Account { Id = "reader", Token = server.SignIn("reader") };
-            return server;
-        }
-
         [Fact]
         public void CorrectedWordIsPlacedInTheDocumentPastHiddenCharacters()
         {
@@ -42,7 +27,7 @@ namespace Tests
             var dictionary = new WordCorrectionDictionary();
             dictionary.Add(fragment);
 
-            using (StartService())
+            using (ShippedService.Start("reader"))
             {
                 var result = (CorrectBriefResult)Service.CorrectAsync(dictionary.Text, "1", "", DebugHelper.GetUniqueKey("", 16), DebugHelper.GetIndex(1, 1), Path.GetTempFileName(), "doc.docx", "").Result;
 
@@ -61,7 +46,7 @@ namespace Tests
         [Fact]
         public void PolishTaskAnswersProgressThenItsMistakes()
         {
-            using (StartService())
+            using (ShippedService.Start("reader"))
             {
                 var started = (CorrectBriefResult)Service.PolishAsync("我们进行了研究的的结果", Path.GetTempFileName()).Result;
                 Assert.True(started.async);

@@ -19,24 +19,12 @@ namespace Tests
     /// </summary>
     public class CustomizeTests
     {
-        private static string ShippedSetting => Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting");
-
-        private static QuadalorServer StartSignedIn(out SettingRoot setting)
-        {
-            SettingHelper.Init(ShippedSetting, typeof(SettingRoot), false);
-            setting = (SettingRoot)SettingHelper.setting;
-            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
-            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
-            server.Start();
-            Service.LoginedUser = new Account { Id = "writer", Token = server.SignIn("writer") };
-            return server;
-        }
-
         [Fact]
         public void AddedWordIsListedThenDeleted()
         {
-            using (StartSignedIn(out var setting))
+            using (ShippedService.Start("writer"))
             {
+                var setting = (SettingRoot)SettingHelper.setting;
                 var wrongWords = setting.Systemd.CustomWordTypes.Find(x => x.TypeId == CustomizeWordTypes.错词);
                 var added = wrongWords.AddWord(new CustomWordModel { word_type = wrongWords.TypeId, word_text = "环保督查", word_reason = "环保督察" }).Result;
                 var again = wrongWords.AddWord(new CustomWordModel { word_type = wrongWords.TypeId, word_text = "环保督查" }).Result;
@@ -69,8 +57,9 @@ namespace Tests
             workbook.Write(file, true);
             file.Position = 0;
 
-            using (StartSignedIn(out var setting))
+            using (ShippedService.Start("writer"))
             {
+                var setting = (SettingRoot)SettingHelper.setting;
                 var leaders = setting.Systemd.CustomWordTypes.Find(x => x.TypeId == CustomizeWordTypes.LeaderDuty);
                 var result = leaders.AddBatchWords(file, leaders).Result;
 
@@ -84,7 +73,7 @@ namespace Tests
         public void ThemeColourIsSavedInTheSettings()
         {
             var path = Path.GetTempFileName();
-            File.Copy(ShippedSetting, path, true);
+            File.Copy(ShippedService.Setting, path, true);
             SettingHelper.Init(path, typeof(SettingRoot), false);
             ((SettingRoot)SettingHelper.setting).Custom.Theme.HighMistakeLevelColor.Values = "#00FF00";
             SettingHelper.Save();

@@ -16,9 +16,6 @@ using Quadalor_Common.Util;
 using Stubs.Server;
 using Xunit;
 
-// Every test class serves the API on the one address the settings name, so they take turns.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
     /// <summary>
@@ -28,21 +25,10 @@ namespace Tests
     /// </summary>
     public class ExportHistoryTests
     {
-        private static QuadalorServer StartSignedIn()
-        {
-            SettingHelper.Init(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting"), typeof(SettingRoot), false);
-            var setting = (SettingRoot)SettingHelper.setting;
-            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
-            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
-            server.Start();
-            Service.LoginedUser = new Account { Id = "reader", Token = server.SignIn("reader") };
-            return server;
-        }
-
         [Fact]
         public void SavedHistoryIsFoundByTheFilesMd5ThenOnlyByName()
         {
-            using (StartSignedIn())
+            using (ShippedService.Start("reader"))
             {
                 var document = Path.GetTempFileName();
                 File.WriteAllText(document, "请按装软件");
@@ -62,7 +48,7 @@ namespace Tests
         [Fact]
         public void ReportShowsTheDifferingTextOfEachMistake()
         {
-            using (StartSignedIn())
+            using (ShippedService.Start("reader"))
             {
                 var wrong = new List<DisplayWords>();
                 var just = DiffHelper.GetDisplayWords("按装", "安装", ref wrong);
@@ -78,7 +64,7 @@ namespace Tests
         [Fact]
         public void ErrataSheetIsWrittenToTheChosenFile()
         {
-            using (StartSignedIn())
+            using (ShippedService.Start("reader"))
             {
                 var path = Path.GetTempFileName();
                 var items = new[] { new ExportMistakeItem { page = "1", word = "按装", suggest = new[] { "安装", "装上" }, context = "请按装软件" } };

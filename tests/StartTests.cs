@@ -21,28 +21,12 @@ namespace Tests
     /// the saved token is probed the way the ribbon's auto-login does it, sign-in and sign-out, the DVD
     /// activation at the local server, and the settings form.
     /// </summary>
-    [Collection("Service")]
     public class StartTests
     {
-        private static readonly string ShippedSetting = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources", "Addin.setting");
-
-        /// <summary>
-        /// The service the shipped settings name, started.
-        /// </summary>
-        private static QuadalorServer StartService()
-        {
-            SettingHelper.Init(ShippedSetting, typeof(SettingRoot), false);
-            var setting = (SettingRoot)SettingHelper.setting;
-            Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
-            var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
-            server.Start();
-            return server;
-        }
-
         [Fact]
         public void SavedTokenIsProbedAgainstTheServiceTheSettingsName()
         {
-            using (var server = StartService())
+            using (var server = ShippedService.Start())
             {
                 string token = server.SignIn("reader");
                 var valid = Service.GetWordList(CustomizeWordTypes.Common, "", new Account { Id = "reader", Token = token }).Result;
@@ -59,7 +43,7 @@ namespace Tests
         [Fact]
         public void SignInSetsTheUserAndSignOutEndsItsSession()
         {
-            using (StartService())
+            using (ShippedService.Start())
             {
                 var result = Service.Login("reader", "secret").Result;
                 Assert.Equal("reader", Service.LoginedUser.Id);
@@ -90,7 +74,7 @@ namespace Tests
         public void SettingFormSavesTheEndPointThatTheSettingsThenHold()
         {
             string file = Path.GetTempFileName();
-            File.Copy(ShippedSetting, file, true);
+            File.Copy(ShippedService.Setting, file, true);
             SettingHelper.Init(file, typeof(SettingRoot), false);
             using (var form = new frmSetting())
             {
