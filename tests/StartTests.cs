@@ -87,5 +87,22 @@ namespace Tests
             Assert.Equal("http://127.0.0.1:5081/api/", ((SettingRoot)SettingHelper.setting).Systemd.Network.ApiEndPoint.Values);
             File.Delete(file);
         }
+
+        /// <summary>
+        /// Switching industry saves UpdateBranch; the update check and the about page then take that branch.
+        /// </summary>
+        [Fact]
+        public void SwitchedBranchIsTheOneCheckedForUpdates()
+        {
+            string file = Path.GetTempFileName();
+            File.Copy(ShippedService.Setting, file, true);
+            SettingHelper.Init(file, typeof(SettingRoot), false);
+            ((SettingRoot)SettingHelper.setting).Systemd.Publishment.UpdateBranch.Values = UpgradeBranches.PublishmentBranch.ToString();
+            SettingHelper.Save();
+            SettingHelper.Init(file, typeof(SettingRoot), false);
+
+            Assert.Equal(UpgradeBranches.PublishmentBranch, ((SettingRoot)SettingHelper.setting).Systemd.Publishment.SelectedUpdateBranch.Alias);
+            File.Delete(file);
+        }
     }
 }

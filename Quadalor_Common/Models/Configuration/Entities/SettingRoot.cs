@@ -46,7 +46,11 @@ namespace Quadalor_Common.Models.Configuration.Entities
         public SettingItem ForceUpdate { get; set; } = new SettingItem();
         public SettingItem UpdateBranch { get; set; } = new SettingItem();
         public BranchUpdateSetting[] Branches { get; set; } = new BranchUpdateSetting[0];
-        public BranchUpdateSetting SelectedUpdateBranch { get; set; } = new BranchUpdateSetting();
+        /// <summary>
+        /// Branches 中 UpdateBranch 所指的一项：切换行业改的是 UpdateBranch，检查更新与关于页读的是这一项
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public BranchUpdateSetting SelectedUpdateBranch => System.Array.Find(Branches, x => string.Equals(x.Alias.ToString(), UpdateBranch.Values, System.StringComparison.OrdinalIgnoreCase)) ?? new BranchUpdateSetting();
     }
 
     /// <summary>
