@@ -15,9 +15,12 @@ namespace Quadalor_Common.Models.Configuration
             return bool.TryParse(Values, out var value) && value;
         }
 
+        /// <summary>
+        /// 枚举值；未保存的值（如首次登录前、登出后的 LoginType）读作 default
+        /// </summary>
         public T GetValues<T>() where T : struct
         {
-            return (T)Enum.Parse(typeof(T), Values, true);
+            return string.IsNullOrEmpty(Values) ? default : (T)Enum.Parse(typeof(T), Values, true);
         }
     }
 
