@@ -56,6 +56,20 @@ namespace Tests
         }
 
         /// <summary>
+        /// The upgrade's demonstration application, as its page sends it: accepted, and the company it names
+        /// is offered by the next company search.
+        /// </summary>
+        [Fact]
+        public void UpgradeApplicationNamesACompanyTheSearchThenOffers()
+        {
+            using (ShippedService.Start("reader"))
+            {
+                Assert.True(Service.ApplyUpgradeForm("reader", "13800000000", "东城出版社", "北京", "出版", "编辑部", "演示", UpgradeApplyType.Normal, UpgradeCueType.Menu));
+                Assert.Contains("东城出版社", Service.SearchOrganization("出版").Result);
+            }
+        }
+
+        /// <summary>
         /// The DVD edition's local server answers the activation the way the page sends it, and refuses.
         /// </summary>
         [Fact]
