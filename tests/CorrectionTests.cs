@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IxtaTor.Models.Corrections;
 using Quadalor_Common.Core;
 using Quadalor_Common.Models;
 using Quadalor_Common.Models.Configuration.Entities;
+using Quadalor_Common.Models.Corrections;
+using Quadalor_Common.Models.Events;
 using Quadalor_Common.Util;
 using Stubs.Server;
 using Xunit;
@@ -55,6 +58,29 @@ namespace Tests
                 var done = Assert.IsType<CorrectBriefResult>(Service.GetPolishProgressAsync(started.task_id).Result);
                 Assert.Equal(new[] { "研究了", "的" }, done.checklist.Select(x => x.Suggestions[0].Suggestion));
             }
+        }
+
+        /// <summary>
+        /// Accepting a suggestion raises Modified the way the Word mistake does; the panel, which
+        /// subscribes an occurrence twice (with its own list and again for the group), hears it once, as Accept.
+        /// </summary>
+        [Fact]
+        public void AcceptedMistakeReachesThePanelOnceAsItsAccept()
+        {
+            var mistake = new Occurrence();
+            var heard = new List<CorrectionMistakeModifiedEvents>();
+            CorrectionMistakeModifiedEventPublisher.CorrectionMistakeModifiedDelegate panel = (m, e) => heard.Add(e);
+            mistake.ModifiedEventPublisher.CorrectionMistakeModified += panel;
+            mistake.ModifiedEventPublisher.CorrectionMistakeModified += panel;
+
+            mistake.Accept();
+
+            Assert.Equal(CorrectionMistakeModifiedEvents.Accept, Assert.Single(heard));
+        }
+
+        private class Occurrence : CorrectionMistake
+        {
+            public void Accept() => ModifiedEventPublisher(this, CorrectionMistakeModifiedEvents.Modified);
         }
     }
 }
