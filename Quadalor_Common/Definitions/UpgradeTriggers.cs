@@ -2,6 +2,11 @@ namespace Quadalor_Common.Definitions
 {
     public enum UpgradeTriggers
     {
-        ShutdownAddin
+        ShutdownAddin,
+
+        /// <summary>
+        /// The user checks for updates with the check-update button.
+        /// </summary>
+        Manual
     }
 }
