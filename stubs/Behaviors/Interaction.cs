@@ -110,7 +110,7 @@ namespace Microsoft.Xaml.Behaviors
     }
 
     /// <summary>
-    /// Executes Command with CommandParameter, or with the event's arguments when PassEventArgsToCommand.
+    /// Executes Command with CommandParameter.
     /// </summary>
     public class InvokeCommandAction : TriggerAction
     {
@@ -132,14 +132,11 @@ namespace Microsoft.Xaml.Behaviors
             set { SetValue(CommandParameterProperty, value); }
         }
 
-        public bool PassEventArgsToCommand { get; set; }
-
         public override void Invoke(object parameter)
         {
-            object argument = PassEventArgsToCommand ? parameter : CommandParameter;
-            if (Command != null && Command.CanExecute(argument))
+            if (Command != null && Command.CanExecute(CommandParameter))
             {
-                Command.Execute(argument);
+                Command.Execute(CommandParameter);
             }
         }
 

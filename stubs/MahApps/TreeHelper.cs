@@ -26,42 +26,20 @@ namespace MahApps.Metro.Controls
         }
 
         /// <summary>
-        /// All descendants of type T, through the visual tree and, where it has none yet, the logical tree.
+        /// All descendants of type T in the visual tree.
         /// </summary>
-        public static IEnumerable<T> FindChildren<T>(this DependencyObject source, bool forceUsingTheVisualTreeHelper = false) where T : DependencyObject
+        public static IEnumerable<T> FindChildren<T>(this DependencyObject source) where T : DependencyObject
         {
-            foreach (DependencyObject child in GetChildObjects(source, forceUsingTheVisualTreeHelper))
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(source); i++)
             {
+                DependencyObject child = VisualTreeHelper.GetChild(source, i);
                 if (child is T found)
                 {
                     yield return found;
                 }
-                foreach (T descendant in FindChildren<T>(child, forceUsingTheVisualTreeHelper))
+                foreach (T descendant in FindChildren<T>(child))
                 {
                     yield return descendant;
-                }
-            }
-        }
-
-        private static IEnumerable<DependencyObject> GetChildObjects(DependencyObject parent, bool forceUsingTheVisualTreeHelper)
-        {
-            if (parent is Visual || parent is System.Windows.Media.Media3D.Visual3D)
-            {
-                int count = VisualTreeHelper.GetChildrenCount(parent);
-                if (count > 0 || forceUsingTheVisualTreeHelper)
-                {
-                    for (int i = 0; i < count; i++)
-                    {
-                        yield return VisualTreeHelper.GetChild(parent, i);
-                    }
-                    yield break;
-                }
-            }
-            foreach (object child in LogicalTreeHelper.GetChildren(parent))
-            {
-                if (child is DependencyObject dependencyObject)
-                {
-                    yield return dependencyObject;
                 }
             }
         }
