@@ -7,7 +7,6 @@ using IxtaTor.Models.Mistakes;
 using MelteDex.Models.Corrections;
 using Microsoft.Office.Interop.Word;
 using Quadalor_Common.Definitions;
-using Quadalor_Common.Logger;
 using Quadalor_Common.Models.Corrections;
 using Quadalor_Common.Models.Corrections.CorrectionMistakes;
 using Quadalor_Common.Util;
@@ -18,19 +17,12 @@ using TortaZa.ViewModels.Forms.Menus;
 namespace TortaZa
 {
     /// <summary>
-    /// The add-in's WPF application: IxtaTor's App (settings, paths, resources) plus the state of
-    /// the corrections this add-in runs.
+    /// IxtaTor's App (settings, paths, resources) plus the state of the corrections this add-in runs.
+    /// Every member is static: the ribbon's Load creates the one WPF application as IxtaTor.App,
+    /// since a XAML-backed class cannot be constructed from another assembly.
     /// </summary>
     public class App : IxtaTor.App
     {
-        /// <summary>
-        /// Logging starts before IxtaTor's Initialize writes its first entry, in AppPath\logs.
-        /// </summary>
-        static App()
-        {
-            Log.Logger = new FileLogger(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AssemblyCompany, AssemblyProduct, "logs"));
-        }
-
         public static Environments CurrentEnvironment { get; set; } = Environments.Release;
 
         public static CorrectionHostFactoryAbstract CorrectionHostFactory { get; set; } = new WordCorrectionHostFactory();

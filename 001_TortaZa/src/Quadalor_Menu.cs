@@ -45,7 +45,7 @@ namespace TortaZa
                 // view models and windows used later need it.
                 if (System.Windows.Application.Current == null)
                 {
-                    new App();
+                    new IxtaTor.App();
                 }
 
                 this.tabQuadalor.Label = App.Setting.Systemd.ProductName.Values;

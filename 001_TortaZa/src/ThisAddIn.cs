@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using IxtaTor.Models.Interface;
 using Quadalor_Common.Definitions;
+using Quadalor_Common.Logger;
 using Serilog;
 using TortaZa.Model.HostApplications;
 using Word = Microsoft.Office.Interop.Word;
@@ -21,6 +22,8 @@ namespace TortaZa
 
         private void ThisAddIn_Startup(object sender, EventArgs e)
         {
+            // Logging starts before the ribbon's Load runs IxtaTor's Initialize, in AppPath\logs.
+            Log.Logger = new FileLogger(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), App.AssemblyCompany, App.AssemblyProduct, "logs"));
             Application.NewDocument += doc => RegistAssembly(doc);
             Application.DocumentOpen += doc => RegistAssembly(doc);
             Application.WindowActivate += (doc, window) => SetActiveAssembly(documents, doc);
