@@ -56,6 +56,21 @@ namespace Tests
         }
 
         /// <summary>
+        /// Sign-in carries the account's own version: Trial until the run's own call on the server says otherwise.
+        /// </summary>
+        [Fact]
+        public void SignInCarriesTheAccountsOwnVersion()
+        {
+            using (var server = ShippedService.Start())
+            {
+                server.SetVersion("editor", "Official");
+                Assert.Equal(UserTypeEnum.Trial, Service.Login("newcomer", "secret").Result.account.Version);
+                Assert.Equal(UserTypeEnum.Official, Service.Login("editor", "secret").Result.account.Version);
+                Service.LoginedUser = null;
+            }
+        }
+
+        /// <summary>
         /// The upgrade's demonstration application, as its page sends it: accepted, and the company it names
         /// is offered by the next company search.
         /// </summary>

@@ -1,7 +1,8 @@
 // Stand-in for the account endpoints of the service (sign-in by code, WeChat binding, upgrade applications) and
 // for the local server's DVD activation. Codes are not really sent: any non-empty code is taken; a WeChat code
-// gives a binding token that only binding turns into an account; upgrade applications are stored but pay for
-// nothing; the activation, a licence check, always refuses.
+// gives a binding token that only binding turns into an account; each account signs in as Trial unless a test's or
+// a run's own call to SetVersion says otherwise; upgrade applications are stored but pay for nothing; the
+// activation, a licence check, always refuses.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,6 +12,26 @@ namespace Stubs.Server
     {
         /// <summary>Organisations named in upgrade applications, searched by SearchOrganization.</summary>
         private readonly List<string> organizations = new List<string>();
+
+        /// <summary>account → version (a UserTypeEnum name); an account not in it is Trial.</summary>
+        private readonly Dictionary<string, string> versions = new Dictionary<string, string>();
+
+        /// <summary>Makes account sign in as version (a UserTypeEnum name, e.g. "Official"); only a test or a run calls it.</summary>
+        public void SetVersion(string account, string version)
+        {
+            lock (versions)
+            {
+                versions[account] = version;
+            }
+        }
+
+        private string VersionOf(string account)
+        {
+            lock (versions)
+            {
+                return versions.TryGetValue(account, out var version) ? version : "Trial";
+            }
+        }
 
         partial void RouteAccount()
         {

@@ -78,7 +78,7 @@ namespace Stubs.Server
         {
             var token = SignIn(account);
             return token is null ? Fail(400, "请输入登录账号")
-                : new { code = 200, msg = "", account = new { Id = account, Token = token, Name = account, Username = account, Version = "Trial" } };
+                : new { code = 200, msg = "", account = new { Id = account, Token = token, Name = account, Username = account, Version = VersionOf(account) } };
         }
 
         /// <summary>Opens a session for any non-empty account and returns its token.</summary>
