@@ -1,6 +1,7 @@
 // Stand-in for the Miniblink WPF browser control (a native browser engine, not served here): it renders
-// nothing; it keeps the address it is sent to and raises the events a loaded page raises, so the code that
-// hosts it runs.
+// nothing; it keeps the address it is sent to and, after LoadUri returns, raises on its dispatcher the events
+// the WeChat QR sign-in page raises: the page ready, its QR frame ready, then a confirmed scan's redirect to
+// http://127.0.0.1:5500/ with a fresh code, so the code that hosts it runs.
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -40,8 +41,15 @@ namespace Miniblink
                 history.Push(Url);
             }
             Url = url;
-            UrlChanged?.Invoke(this, new UrlChangedEventArgs { Url = url });
-            DocumentReady?.Invoke(this, new DocumentReadyEventArgs());
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                UrlChanged?.Invoke(this, new UrlChangedEventArgs { Url = url });
+                DocumentReady?.Invoke(this, new DocumentReadyEventArgs());
+                DocumentReady?.Invoke(this, new DocumentReadyEventArgs());
+                history.Push(Url);
+                Url = "http://127.0.0.1:5500/?code=" + Guid.NewGuid().ToString("N");
+                UrlChanged?.Invoke(this, new UrlChangedEventArgs { Url = Url });
+            }));
         }
 
         public void GoBack()
