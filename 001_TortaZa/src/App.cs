@@ -44,7 +44,21 @@ namespace TortaZa
 
         public static CorrectionTypeModel CorrectionType { get; set; }
 
-        public static List<MistakeTypeModel> SelectedMistakeTypes { get; set; }
+        private static List<MistakeTypeModel> selectedMistakeTypes;
+
+        /// <summary>
+        /// The mistake types chosen; setting them (a load, or a confirmed choice) rebuilds CorrectionType
+        /// from them, so the correction follows the choice.
+        /// </summary>
+        public static List<MistakeTypeModel> SelectedMistakeTypes
+        {
+            get { return selectedMistakeTypes; }
+            set
+            {
+                selectedMistakeTypes = value;
+                CorrectionType = new CorrectionTypeModel { SelfId = -1, Name = "所有错误", Children = ToCorrectionTypes(value, -1) };
+            }
+        }
 
         public static HighAccuracyOrFullItem Expectation { get; set; }
 
@@ -57,7 +71,6 @@ namespace TortaZa
             if (reload || SelectedMistakeTypes is null)
             {
                 SelectedMistakeTypes = LoadMistakeType();
-                CorrectionType = new CorrectionTypeModel { SelfId = -1, Name = "所有错误", Children = ToCorrectionTypes(SelectedMistakeTypes, -1) };
             }
         }
 
