@@ -43,8 +43,8 @@ namespace Stubs.Server
 
         partial void RouteCorrection()
         {
-            Route("correct/text", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form["text"], WrongWords, 1, 101, "错别字"), importantnote = new object[0] }));
-            Route("correct/phonetic", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form["text"], WrongReadings, 16, 5, "注音错误") }));
+            Route("correct/text", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form, WrongWords, 1, 101, "错别字"), importantnote = new object[0] }));
+            Route("correct/phonetic", form => Authorized(form, user => new { code = 200, msg = "", checklist = Find(form, WrongReadings, 16, 5, "注音错误") }));
             Route("correct/format", form => Authorized(form, user => Ok(Numbering(form["text"] ?? ""))));
             Route("correct/formula", form => Authorized(form, user => Ok(Formulas(JObject.Parse(form["data"] ?? "{}")))));
             Route("correct/ignoreReport", form => Authorized(form, user => Report(user, form["word"])));
@@ -52,6 +52,16 @@ namespace Stubs.Server
             Route("polish/start", form => Authorized(form, user => StartPolish(form["text"] ?? "")));
             Route("polish/progress", form => Authorized(form, user => PolishProgress(form["task_id"])));
             Route("polish/stop", form => Authorized(form, user => { lock (polishTasks) { return polishTasks.Remove(form["task_id"] ?? "") ? Ok(null) : Fail(404, "任务不存在"); } }));
+        }
+
+        /// <summary>
+        /// The mistakes of one kind in the form's text, when its ability (belongId) is among the
+        /// form's comma-separated ability list; a form with no list (the phonetic call) asks for all.
+        /// </summary>
+        private static List<object> Find(NameValueCollection form, Dictionary<string, string> table, int typeId, int belongId, string typeName)
+        {
+            string ability = form["ability"];
+            return ability is null || ability.Split(',').Contains(belongId.ToString()) ? Find(form["text"], table, typeId, belongId, typeName) : new List<object>();
         }
 
         /// <summary>
