@@ -22,6 +22,7 @@ namespace Example
             string endPoint = ((SettingRoot)SettingHelper.setting).Systemd.Network.ApiEndPoint.Values;
             using (var server = new QuadalorServer(endPoint))
             {
+                server.MistakeTypes = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "mistakeTypes.json"));
                 server.Start();
                 Console.WriteLine("Service stand-in listening on " + endPoint);
                 var word = new Word.Application();

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IxtaTor.Models.Corrections;
+using IxtaTor.Models.Mistakes;
+using Newtonsoft.Json;
 using Quadalor_Common.Core;
 using Quadalor_Common.Models;
 using Quadalor_Common.Models.Configuration.Entities;
@@ -32,13 +34,35 @@ namespace Tests
 
             using (ShippedService.Start("reader"))
             {
-                var result = (CorrectBriefResult)Service.CorrectAsync(dictionary.Text, "1", "", DebugHelper.GetUniqueKey("", 16), DebugHelper.GetIndex(1, 1), Path.GetTempFileName(), "doc.docx", "").Result;
+                var result = (CorrectBriefResult)Service.CorrectAsync(dictionary.Text, "101", "", DebugHelper.GetUniqueKey("", 16), DebugHelper.GetIndex(1, 1), Path.GetTempFileName(), "doc.docx", "").Result;
 
                 var mistake = result.checklist.Single();
                 dictionary.Relocate(mistake, 0, false, "Upload");
                 Assert.Equal("安装", mistake.Suggestions[0].Suggestion);
                 Assert.Equal(article.IndexOf("按装"), mistake.PositionStart);
                 Assert.Equal(article.IndexOf("按装") + 2, mistake.PositionEnd);
+            }
+        }
+
+        /// <summary>
+        /// A mistake-type choice saved the way the confirm sends it (错别字 unchecked) comes back from the
+        /// next load, and a correction sent with its abilities reports no wrong word.
+        /// </summary>
+        [Fact]
+        public void SavedMistakeTypeChoiceComesBackAndLimitsTheCorrection()
+        {
+            using (ShippedService.Start("reader"))
+            {
+                var defaulted = new Defaulted { ability = "5", duplicate_content_number = "2" };
+                Service.SetCorrectionTypesDefault(JsonConvert.SerializeObject(defaulted)).Wait();
+
+                var types = JsonConvert.DeserializeObject<MistakeTypeRespondModel>(Service.getMistakeTypesFromServer().Result).data.listNew;
+                var leaves = types.SelectMany(x => x.list).ToDictionary(x => x.main_cate, x => x.IsChecked);
+                Assert.False(leaves["错别字"]);
+                Assert.True(leaves["注音错误"]);
+                Assert.Equal("2", types.Single(x => x.main_id == 0).duplicate_content_number);
+                var result = (CorrectBriefResult)Service.CorrectAsync("请按装软件", defaulted.ability, "", DebugHelper.GetUniqueKey("", 16), DebugHelper.GetIndex(1, 1), Path.GetTempFileName(), "doc.docx", "").Result;
+                Assert.Empty(result.checklist);
             }
         }
 

@@ -18,7 +18,7 @@ namespace Tests
 
         /// <summary>
         /// The shipped settings loaded, their API map given to Service, and the service they name
-        /// started; with an account, that user signed in.
+        /// started with the shipped mistake types; with an account, that user signed in.
         /// </summary>
         public static QuadalorServer Start(string account = null)
         {
@@ -26,6 +26,7 @@ namespace Tests
             var setting = (SettingRoot)SettingHelper.setting;
             Service.ApiMapping = setting.Systemd.Network.ApiMaps.ToDictionary(x => x.Key, x => x.Value);
             var server = new QuadalorServer(setting.Systemd.Network.ApiEndPoint.Values);
+            server.MistakeTypes = File.ReadAllText(Path.Combine(Path.GetDirectoryName(Setting), "mistakeTypes.json"));
             server.Start();
             if (account != null)
             {

@@ -23,7 +23,7 @@ namespace Stubs.Server
         /// <summary>token → account name</summary>
         private readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
 
-        /// <summary>The mistake types the service offers, as the add-in's mistakeTypes.json holds them.</summary>
+        /// <summary>The mistake types the service offers, as the add-in's mistakeTypes.json holds them; whoever starts the server sets them.</summary>
         public string MistakeTypes { get; set; } = "{\"code\":200,\"data\":{\"list\":[],\"listNew\":[]}}";
 
         /// <summary>Serves the API under prefix, e.g. http://127.0.0.1:5080/api/.</summary>
@@ -35,7 +35,6 @@ namespace Stubs.Server
             Route("user/logout", form => sessions.Remove(form["token"]) ? Ok(null) : Fail(401, "token 不存在"));
             Route("customWord/get", form => Authorized(form, user => Ok(new { list = Words(user, form["word_type"], form["keyword"]) })));
             Route("account/equities", form => Authorized(form, user => Ok(new { CharacterResidue = 0, ShowEquities = false })));
-            Route("mistakeType/get", form => JsonConvert.DeserializeObject(MistakeTypes));
             RouteCorrection();
             RouteCustomWords();
             RouteHistory();
