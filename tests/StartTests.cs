@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Windows.Forms;
 using IxtaTor.Models.Offlines.Activations;
 using Newtonsoft.Json;
@@ -70,7 +71,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// The DVD edition's local server answers the activation the way the page sends it, and refuses.
+        /// The DVD edition's local server, the program the add-in starts, answers the activation the way the page sends it, and refuses.
         /// </summary>
         [Fact]
         public void DvdActivationIsRefusedByTheLocalServer()
@@ -79,7 +80,19 @@ namespace Tests
             var body = JsonConvert.SerializeObject(new ActiveRequestModel { CDKEY = "ABCD-EFGH", machineCode = "0123456789ABCDEF0123" });
             var client = new WebClient { Encoding = System.Text.Encoding.UTF8 };
             client.Headers[HttpRequestHeader.ContentType] = "application/json";
-            var result = JsonConvert.DeserializeObject<ActiveResultModel>(client.UploadString("http://localhost:7000/api/v5/client_cd/activation", body));
+            string answer = null;
+            for (int i = 0; answer is null && i < 100; i++)
+            {
+                try
+                {
+                    answer = client.UploadString("http://localhost:7000/api/v5/client_cd/activation", body);
+                }
+                catch (WebException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            var result = JsonConvert.DeserializeObject<ActiveResultModel>(answer);
 
             Assert.NotEqual(20000, result.code);
         }

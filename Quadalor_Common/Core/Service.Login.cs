@@ -1,16 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Threading.Tasks;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using Quadalor_Common.Util;
-using Stubs.Server;
 
 namespace Quadalor_Common.Core
 {
     public static partial class Service
     {
-        private static QuadalorServer localCorrectServer;
+        private static Process localCorrectServer;
 
         /// <summary>
         /// 账号密码登录；成功时 LoginedUser 为登录的账号
@@ -102,14 +103,15 @@ namespace Quadalor_Common.Core
         }
 
         /// <summary>
-        /// 启动本机的校对服务（光盘版、离线版），其激活接口在 http://localhost:7000/api/
+        /// 启动本机的校对服务（光盘版、离线版，程序目录下的 LocalServer.exe，随本进程结束），其激活接口在 http://localhost:7000/api/
         /// </summary>
         public static void StartLocalCorrectServer()
         {
             if (localCorrectServer is null)
             {
-                localCorrectServer = new QuadalorServer("http://localhost:7000/api/");
-                localCorrectServer.Start();
+                string exe = Path.Combine(GetProgramPath(), "LocalServer.exe");
+                string args = "http://localhost:7000/api/ " + Process.GetCurrentProcess().Id;
+                localCorrectServer = Type.GetType("Mono.Runtime") is null ? Process.Start(exe, args) : Process.Start("mono", "\"" + exe + "\" " + args);
             }
         }
     }
