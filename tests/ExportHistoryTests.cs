@@ -32,7 +32,8 @@ namespace Tests
             {
                 var document = Path.GetTempFileName();
                 File.WriteAllText(document, "请按装软件");
-                var mistakes = new List<CorrectionMistake> { new CorrectionMistake { Word = "按装", PositionStart = 1 } };
+                // WordCorrectionMistake names WPF types and does not load under Mono; this mistake sets its commands the same way.
+                var mistakes = new List<CorrectionMistake> { new IxtaTor.Models.Mistakes.WordFormulaCorrectionMistake { Word = "按装", PositionStart = 1 } };
                 var saved = Service.SaveHistory(new CorrectHistoryEntity { fileName = "a.docx", fileMd5 = EncryptUtil.GetFileMD5(document), sourceJson = JsonConvert.SerializeObject(mistakes) }).Result;
                 Service.CheckResponse(saved, out ApiResult result);
                 File.AppendAllText(document, "。");

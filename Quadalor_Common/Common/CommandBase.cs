@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Newtonsoft.Json;
 
 namespace Quadalor_Common.Common
 {
@@ -8,8 +9,10 @@ namespace Quadalor_Common.Common
     /// </summary>
     public class CommandBase : ICommand
     {
+        [JsonIgnore]
         public Action CommandAction { get; set; }
 
+        [JsonIgnore]
         public Func<bool> CanExecuteFunc { get; set; }
 
         public event EventHandler CanExecuteChanged
@@ -31,6 +34,7 @@ namespace Quadalor_Common.Common
 
     public class CommandBase<T> : CommandBase
     {
+        [JsonIgnore]
         public new Action<T> CommandAction { get; set; }
 
         public override void Execute(object parameter)

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Quadalor_Common.Models;
@@ -54,7 +56,9 @@ namespace Quadalor_Common.Core
             {
                 form.Add(new KeyValuePair<string, string>(pairs[i], pairs[i + 1]));
             }
-            var response = await httpClient.PostAsync(GetUrl(key), new FormUrlEncodedContent(form)).ConfigureAwait(false);
+            // FormUrlEncodedContent on .NET Framework refuses values over 65,519 characters; this is the same body without that limit.
+            var body = string.Join("&", form.Select(x => WebUtility.UrlEncode(x.Key) + "=" + WebUtility.UrlEncode(x.Value)));
+            var response = await httpClient.PostAsync(GetUrl(key), new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded")).ConfigureAwait(false);
             return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
         }
 
