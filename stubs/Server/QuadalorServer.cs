@@ -41,6 +41,7 @@ namespace Stubs.Server
             RouteHistory();
             RouteAccount();
             RouteMistakeTypes();
+            RouteFiles();
         }
 
         // Each job's endpoints live in a file of their own (QuadalorServer.<Job>.cs).
@@ -53,6 +54,8 @@ namespace Stubs.Server
         partial void RouteAccount();
 
         partial void RouteMistakeTypes();
+
+        partial void RouteFiles();
 
         public void Route(string path, Func<NameValueCollection, object> handler)
         {
@@ -127,9 +130,10 @@ namespace Stubs.Server
                 {
                     var form = HttpUtility.ParseQueryString(reader.ReadToEnd());
                     var path = context.Request.Url.AbsolutePath.Substring(basePath.Length).Trim('/');
-                    object answer = routes.TryGetValue(path, out var handler) ? handler(form) : Fail(404, "no api " + path);
-                    var bytes = answer as byte[] ?? System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
-                    context.Response.ContentType = "application/json; charset=utf-8";
+                    object answer = routes.TryGetValue(path, out var handler) || TryPrefix(path, form, out handler) ? handler(form) : Fail(404, "no api " + path);
+                    var file = answer as FileAnswer;
+                    var bytes = file?.Content ?? answer as byte[] ?? System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
+                    context.Response.ContentType = file?.ContentType ?? "application/json; charset=utf-8";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
                 }

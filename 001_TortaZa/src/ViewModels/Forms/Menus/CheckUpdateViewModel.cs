@@ -45,7 +45,7 @@ namespace TortaZa.ViewModels.Forms.Menus
             // The updater is started before the version check and does not depend on its result.
             Process.Start(assemblyStartInfo);
             string oemName = App.GetOemName(true);
-            string updateurl = "https://download.updates.example/" + oemName + "/office/" + "Word" + "/latest.xml";
+            string updateurl = Service.GetUrl("update") + oemName + "/office/" + "Word" + "/latest.xml";
             Uri url = new Uri(updateurl);
             Log.Information("下载版本文件{0} ", updateurl);
             // Removes the old copy first; File.Delete does not throw when the file is missing.
