@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using NPOI.XSSF.UserModel;
 using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
@@ -66,6 +67,31 @@ namespace Tests
                 Assert.Equal(2, result.data.succ_arr.Length);
                 Assert.Equal(new[] { ("张三", GovernmentLevel.Central, (string)null), ("李四", GovernmentLevel.Local, "市长") },
                     leaders.Leaders.Select(x => (x.word_text, x.administrative_type, x.duty_str)));
+            }
+        }
+
+        [Fact]
+        public void DownloadedTemplateFilledInImportsItsWords()
+        {
+            using (ShippedService.Start("writer"))
+            {
+                var setting = (SettingRoot)SettingHelper.setting;
+                var wrongWords = setting.Systemd.CustomWordTypes.Find(x => x.TypeId == CustomizeWordTypes.错词);
+                var url = setting.Systemd.Network.ApiEndPoint.Values.TrimEnd('/') + "/assets/excel/" + wrongWords.Name + ".xlsx";
+                var workbook = new XSSFWorkbook(new MemoryStream(new WebClient().DownloadData(url)));
+                var sheet = workbook.GetSheetAt(0);
+                foreach (var (word, right) in new[] { ("环保督查", "环保督察"), ("截止目前", "截至目前") })
+                {
+                    var row = sheet.CreateRow(sheet.LastRowNum + 1);
+                    row.CreateCell(0).SetCellValue(word);
+                    row.CreateCell(1).SetCellValue(right);
+                }
+                var file = new MemoryStream();
+                workbook.Write(file, true);
+                file.Position = 0;
+                wrongWords.AddBatchWords(file, wrongWords).Wait();
+
+                Assert.Equal(new[] { ("环保督查", "环保督察"), ("截止目前", "截至目前") }, wrongWords.CustomWords.Select(x => (x.word_text, x.word_reason)));
             }
         }
 
