@@ -874,7 +874,7 @@ namespace IxtaTor.Models.Mistakes
       {
          if (mistake.Range != null)
          {
-            mistake.DispatchMarkMistake(this.Confidence, new string[0], init);
+            mistake.DispatchMarkMistake(this.Confidence, new string[0], !init);
             if (init)
             {
                MistakeList.Remove(mistake);
