@@ -125,9 +125,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                     var childrenList = pNode.Children;
                     // Walks down the first-child chain of hidden levels to the one just above this
                     // heading. For outline level 4 it descends twice (i = 2, 3), from the level-2
-                    // placeholder's children to the level-3 placeholder's children.
+                    // placeholder's children to the level-3 placeholder's children. A level the
+                    // chain lacks gets a hidden node, as CreateFakeTree builds them.
                     for (int i = 2; i < node.OutlineLevel; i++)
                     {
+                        if (childrenList.Count == 0)
+                            childrenList.Add(new TreeNodeViewModel { NodeId = -1, Visible = false, OutlineLevel = i, Children = new ObservableCollection<TreeNodeViewModel>() });
                         childrenList = childrenList[0].Children;
                     }
                     childrenList.Add(node);
@@ -139,8 +142,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             }
             else
             {
-                // Searches the whole subtree by recursing into children. A later sibling's result
-                // replaces an earlier one.
+                // Searches the whole subtree by recursing into children. A later match replaces an
+                // earlier one; a subtree without a match keeps it.
                 foreach (var item in list)
                 {
                     if (item.NodeId == node.ParentId)
@@ -151,7 +154,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                     {
                         if (item.Children.Count > 0)
                         {
-                            result = GetParentNodeById(item.Children, node);
+                            result = GetParentNodeById(item.Children, node) ?? result;
                         }
                     }
                 }
