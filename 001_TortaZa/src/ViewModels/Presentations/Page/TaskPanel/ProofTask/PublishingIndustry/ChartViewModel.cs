@@ -241,10 +241,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
         }
 
         /// <summary>
-        /// This merges two sets. The first is rows of the current numbering type whose IsChecked
-        /// equals isChecked. The second is rows passing the filter predicate. Distinct drops rows
-        /// that fall in both. With isChecked true, every predicate also requires IsChecked and
-        /// IsShow.
+        /// This gives the rows of the current numbering type that pass the filter predicate. With
+        /// isChecked true, every predicate also requires IsChecked and IsShow.
         /// </summary>
         private List<CorrectionMistake> GetMistakes(bool isChecked = false)
         {
@@ -299,11 +297,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                 default:
                     break;
             }
-            List<CorrectionMistake> types = list.Where(i => i.Type.id == correctAbilities && i.IsChecked == isChecked).ToList();
+            List<CorrectionMistake> types = list.Where(i => i.Type.id == correctAbilities).ToList();
             List<CorrectionMistake> otherShow = list.Where(showByFilter).ToList();
-            types.AddRange(otherShow);
 
-            return types.Distinct().ToList();
+            return types.Intersect(otherShow).ToList();
         }
         public override void RenderMistakes(List<CorrectionMistake> mistakes)
         {
