@@ -111,7 +111,8 @@ namespace Quadalor_Common.Models.Corrections
         }
 
         /// <summary>
-        /// A deep copy of the subtree.
+        /// A copy of the node without its children: the panels rebuild their trees from such
+        /// copies, adding only the children a document needs.
         /// </summary>
         public object Clone()
         {
@@ -127,7 +128,7 @@ namespace Quadalor_Common.Models.Corrections
                 Cell = new LatticeCell { X = Cell.X, Y = Cell.Y, XSpanSmall = Cell.XSpanSmall },
                 selected = selected,
                 isReadOnly = isReadOnly,
-                children = new ObservableCollection<CorrectionTypeModel>(Children.Select(x => (CorrectionTypeModel)x.Clone())),
+                children = new ObservableCollection<CorrectionTypeModel>(),
             };
         }
 

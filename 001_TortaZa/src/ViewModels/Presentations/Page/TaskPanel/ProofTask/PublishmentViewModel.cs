@@ -728,8 +728,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         private void DoSort(System.Windows.Controls.ListBox listBox)
         {
             // The current mistake is captured first so the same item stays selected after the list
-            // is rebuilt in the new order.
-            var currProofMistake = MistakeList[SelectIndex];
+            // is rebuilt in the new order; with none selected, none is selected after.
+            var currProofMistake = MistakeList.ElementAtOrDefault(SelectIndex);
             var tempMistakes = MistakeList.ToList();
             // Each press flips the direction; the new list replaces the old collection rather than
             // reordering it, so bindings see a fresh instance.
@@ -754,20 +754,23 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         private void DoUniqueKeyChanged(string uniqueKey)
         {
             // Read before validation so that invalid input can restore the box to the current
-            // mistake's number; an out-of-range SelectIndex throws here.
-            var currMistake = MistakeList[SelectIndex] as WordCorrectionMistake;
+            // mistake's number; with none selected the box is emptied.
+            var currMistake = MistakeList.ElementAtOrDefault(SelectIndex) as WordCorrectionMistake;
             // Accepted numbers run from 1 to the list count; anything else, including text or 0,
             // reverts the box.
             if (int.TryParse(uniqueKey, out int key) && 0 < key && key <= this.MistakeList.Count)
             {
                 var res = Array.ConvertAll(MistakeList.ToArray(), x => (WordCorrectionMistake)x);
-                var selMistake = res.FirstOrDefault(x => x.UniqueId == uniqueKey);
-                // Before jumping, all types are re-enabled and the level is switched to the one
-                // holding the target, so the target is not hidden by the current filter.
-                CorrectionType.SetSelected(true, 0);
-                DoCorrectionTypeSwitch(CorrectionType);
-                // UniqueId values are compared as strings, so input such as "05" passes the range
-                // check but matches nothing, and selMistake is then null here.
+                // The parsed number is compared, so input such as "05" finds mistake 5.
+                var selMistake = res.FirstOrDefault(x => x.UniqueId == key.ToString());
+                // Before jumping, all types of the type tree (when there is one) are re-enabled and
+                // the level is switched to the one holding the target, so the target is not hidden
+                // by the current filter.
+                if (CorrectionType != null)
+                {
+                    CorrectionType.SetSelected(true, 0);
+                    DoCorrectionTypeSwitch(CorrectionType);
+                }
                 if (selMistake.IsCorrect)
                 {
                     // The last level entry is always the CORRECT category, because Initialize adds
@@ -782,7 +785,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             }
             else
             {
-                SelectUniqueKey = currMistake.UniqueId;
+                SelectUniqueKey = currMistake?.UniqueId;
             }
         }
 
@@ -1170,7 +1173,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                                     // A negative ParentId marks the top of the tree and ends the
                                     // walk; each step prefers the working-tree node so already
                                     // attached parents are reused instead of cloned again.
-                                    parentCorrectionType = originCorrctionType.ParentId < 0 ? null : CorrectionType.FindById(originCorrctionType.ParentId) ?? App.CorrectionType.FindById(originCorrctionType.ParentId);
+                                    parentCorrectionType = originCorrctionType.ParentId < 0 ? null : CorrectionType.FindById(originCorrctionType.ParentId) ?? App.CorrectionType.FindById(originCorrctionType.ParentId)?.Clone() as CorrectionTypeModel;
                                 }
                             }
                         }
