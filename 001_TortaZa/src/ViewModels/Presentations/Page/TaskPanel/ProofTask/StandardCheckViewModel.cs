@@ -227,7 +227,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         // Selection is ignored while a bulk fix is running, so fixing every item does not jump
         // through each one. The proofread level indexes SourceMistakes and every other level
         // indexes MistakeList, matching the ItemsSource the list box shows.
-        if (!(this.MistakeList?.Count > 0) || base.SelectIndex < 0 || (base.SelectIndex >= this.MistakeList.Count || this.isModifingAllMistake))
+        if (!(this.MistakeList?.Count > 0) || base.SelectIndex < 0 || (base.SelectIndex >= (this.SelectedMistakeLevel?.CategoryID == MistakeCategoryTypes.ProveadIt ? this.SourceMistakes : this.MistakeList).Count || this.isModifingAllMistake))
           return;
         CorrectionMistake mistake;
         if (this.SelectedMistakeLevel.CategoryID != MistakeCategoryTypes.ProveadIt)
@@ -931,7 +931,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
               // Climbs from the leaf toward the root and attaches each node to its parent. It
               // stops as soon as it reaches a parent that is already in the working tree, so
               // shared ancestors are not added twice.
-              for (; clone != null; clone = clone.ParentId >= 0 ? this.CorrectionType.FindById(child.ParentId) ?? App.CorrectionType.FindById(child.ParentId) : (CorrectionTypeModel) null)
+              for (; clone != null; clone = clone.ParentId >= 0 ? this.CorrectionType.FindById(child.ParentId) ?? App.CorrectionType.FindById(child.ParentId)?.Clone() as CorrectionTypeModel : (CorrectionTypeModel) null)
               {
                 if (this.CorrectionType.FindById(child.ParentId) != null && clone.FindByAbility(child.SelfId) == null)
                 {
@@ -1065,7 +1065,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         switch (_event)
         {
           case CorrectionMistakeModifiedEvents.Accept:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && this.MistakeList[index1].MistakeList.Count == 0)
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0 && this.MistakeList[index1].MistakeList.Count == 0)
             {
               this.MistakeList[index1].IsShow = false;
               this.MistakeList[index1].IsCorrect = true;
@@ -1075,7 +1075,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
           // this one's end, it is unmarked and trimmed to begin at that end, so the two marks do
           // not overlap.
           case CorrectionMistakeModifiedEvents.Revocation:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1))
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0)
             {
               this.MistakeList[index1].AddMistake(mistake);
               mistake.IsShow = false;
@@ -1098,7 +1098,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             }
             break;
           case CorrectionMistakeModifiedEvents.Fix:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && this.MistakeList[index1].MistakeList.Count == 0)
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0 && this.MistakeList[index1].MistakeList.Count == 0)
             {
               this.MistakeList[index1].IsShow = false;
               this.MistakeList[index1].IsCorrect = true;
@@ -1106,15 +1106,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             break;
           case CorrectionMistakeModifiedEvents.Unmark:
             return;
-          // The group row is removed only when no source mistake with the same type id, level,
-          // word and first suggestion remains. RemoveAt shifts later indices, so the key table is
-          // then rebuilt.
+          // The group row is removed only when no source mistake with the same key (belongId,
+          // level, word and first suggestion) remains. RemoveAt shifts later indices, so the key
+          // table is then rebuilt.
           case CorrectionMistakeModifiedEvents.Erase:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1))
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0)
             {
               this.MistakeList[index1].MistakeList.Remove(mistake);
               this.SourceMistakes.Remove(mistake);
-              if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => x.Type.id == mistake.Type.id && x.Confidence == mistake.Confidence && x.Word == mistake.Word && x.Suggestions.FirstOrDefault<CorrectionMistakeSuggestion>() == mistake.Suggestions.FirstOrDefault<CorrectionMistakeSuggestion>())).Count<CorrectionMistake>() == 0)
+              if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => this.GetSameMistakeKey(x) == sameMistakeKey)).Count<CorrectionMistake>() == 0)
               {
                 this.MistakeList.RemoveAt(index1);
                 this.UpdateSameMistakeTable();
@@ -1268,7 +1268,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         int index = shownMistakes.IndexOf(checkedMistake) - 1;
         if (index < 0)
           return;
-        this.SelectIndex = this.MistakeList.IndexOf(shownMistakes[index]);
+        this.SelectIndex = totalMistake.IndexOf(shownMistakes[index]);
       }
     }
 
