@@ -302,10 +302,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel {
         /// <param name="isSaved"></param>
         /// <param name="subdivide"></param>
         public void InitSubViewModel(List<CorrectionMistake> mistakes, bool isSaved = false, CorrectionTaskPanelSubdivides subdivide = CorrectionTaskPanelSubdivides.template) {
-            // The view model is found by the enum text before the first underscore plus
-            // "ViewModel", e.g. AIPolish becomes AIPolishViewModel and speech becomes
-            // speechViewModel; the name comparison is case-sensitive, so a subdivide whose prefix
-            // does not match a shown class name is silently ignored.
+            // The view model is found by the enum text before the first underscore, or the class
+            // name SubViewModelNames gives for it, plus "ViewModel", e.g. AIPolish becomes
+            // AIPolishViewModel and speech becomes SpeechesViewModel; the name comparison is
+            // case-sensitive, so a subdivide whose name does not match a shown class name is
+            // silently ignored.
             string[] parts = subdivide.ToString().Split('_');
             string vmName = SubViewModelNames.TryGetValue(parts[0], out string className) ? className : parts[0];
             // Only views currently shown are searched, so a subdivide whose view was not added
