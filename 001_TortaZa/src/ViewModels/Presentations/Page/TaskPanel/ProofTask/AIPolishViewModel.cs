@@ -279,10 +279,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 {
                     DealAllMistakeButtonText = Application.Current.FindResource("ProofTaskCorrectionMistakeItemsReplaceAllTitle") as string;
                 }
-                RenderMistakes(GetLevelMistakes(true, false));
-                // The flag is cleared only on success. An exception from RenderMistakes leaves
-                // switching disabled until Initialize resets it.
-                mistakeLevelModifing = false;
+                // The flag is cleared even when RenderMistakes throws, so switching stays enabled.
+                try
+                {
+                    RenderMistakes(GetLevelMistakes(true, false));
+                }
+                finally
+                {
+                    mistakeLevelModifing = false;
+                }
             }
         }
 

@@ -142,7 +142,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                     App.Setting.Systemd.Feature.ImportantNoteSwitcher.Values = switcherState.ToString();
                     SettingHelper.Save();
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                // A call that throws is logged and the switch goes back to the saved state.
+                Log.Error(t.Exception, t.Exception.GetBaseException().Message);
+                SpeechEnabled = switcherState != QuadalorStandardSwitcher.ON;
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
         private void DoMistakeListSelectionChanged(ListBox listBox)
         {
