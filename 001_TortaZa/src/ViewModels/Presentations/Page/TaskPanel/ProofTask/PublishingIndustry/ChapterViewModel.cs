@@ -235,8 +235,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                 selectedNode = value;
 
                 // No document selection is made while isModifingAllMistake is set or the list or
-                // index is out of range.
-                if (MistakeList?.Count > 0 && SelectIndex >= 0 && SelectIndex < MistakeList.Count && !isModifingAllMistake)
+                // index is out of range (a hidden placeholder's NodeId is negative).
+                if (MistakeList?.Count > 0 && selectedNode.NodeId > 0 && selectedNode.NodeId <= MistakeList.Count && !isModifingAllMistake)
                 {
                     // NodeId is used as a 1-based position in MistakeList, so node 1 selects the
                     // first mistake.
