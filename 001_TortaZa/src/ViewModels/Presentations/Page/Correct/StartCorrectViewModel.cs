@@ -171,9 +171,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct {
 
             // 获取中文或非法字符
             UnChineseChars = GetUnchineseChars(out this.charsCount);
-            // Non-Chinese characters are counted on the raw text, blanks included, while
-            // CharsCount has blanks stripped. So this difference can go negative for
-            // whitespace-heavy text, e.g. 10 non-blank chars plus 5 spaces gives 10 - 15 = -5.
+            // Both counts leave blanks out, so the difference is the Chinese characters.
             ChineseChars = this.charsCount - UnChineseChars;
 
             // 用户资源初始化
@@ -325,7 +323,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct {
             // If getTexts failed and returned an empty string, both counts are zero and the
             // standard quota check in CanDoStartCorrect passes.
             charCount = noBlank.Length;
-            MatchCollection mts = Regex.Matches(text, pattern);
+            MatchCollection mts = Regex.Matches(noBlank, pattern);
             return mts.Count;
         }
 
