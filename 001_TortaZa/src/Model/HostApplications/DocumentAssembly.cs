@@ -41,6 +41,7 @@ namespace TortaZa.Model.HostApplications
         private ConcurrentQueue<string> phoneticSegments { get; set; }
 
         private bool dictionaryDone { get; set; }
+        private Exception dictionaryError { get; set; }
 
         private Range binaryStartRange { get; set; }
         private Range binaryEndRange { get; set; }
@@ -862,12 +863,20 @@ namespace TortaZa.Model.HostApplications
             CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
             wordsSegments = new ConcurrentQueue<SegmentQueue>();
             phoneticSegments = new ConcurrentQueue<string>();
+            dictionaryError = null;
             // Dictionary generation and correction run at the same time. They share the segment
-            // queues and the dictionaryDone flag, which is why the queues are created fresh just
-            // before.
+            // queues, the dictionaryDone flag and the dictionary's error, which is why these are
+            // reset just before.
             Task dictionaryTask = Task.Run(() =>
             {
-                this.GenerateCorrectionDictionaryNew(viewModle, cancelTokenSource);
+                try
+                {
+                    this.GenerateCorrectionDictionaryNew(viewModle, cancelTokenSource);
+                }
+                catch (Exception ex)
+                {
+                    dictionaryError = ex;
+                }
             }, cancelTokenSource.Token);
             Task correctionTask = Task.Run(() =>
             {
@@ -1568,6 +1577,13 @@ namespace TortaZa.Model.HostApplications
                     await Task.Delay(500);
 
                     int total = predictTotal;
+
+                    // A failed dictionary never sets its flag, so its error ends the correction
+                    // here and is reported by the handler below.
+                    if (dictionaryError is not null)
+                    {
+                        throw dictionaryError;
+                    }
 
                     //dequeue队列为空的条件，字典跑完并且队列被清空
                     if (dictionaryDone && wordsSegments.IsEmpty)
