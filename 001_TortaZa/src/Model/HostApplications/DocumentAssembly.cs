@@ -888,8 +888,9 @@ namespace TortaZa.Model.HostApplications
             {
                 viewModle.Host.ViewModel.DoWindowClosing();
                 cancelTokenSource.Cancel();
-                correctionTask.Dispose();
-                dictionaryTask.Dispose();
+                // Cancelling is cooperative, so each task is disposed once it has finished.
+                correctionTask.ContinueWith(t => t.Dispose());
+                dictionaryTask.ContinueWith(t => t.Dispose());
             });
         }
 
