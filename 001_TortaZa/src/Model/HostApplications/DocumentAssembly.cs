@@ -1747,21 +1747,6 @@ namespace TortaZa.Model.HostApplications
                         {
                             break;
                         }
-                        offset += StringHelper.GetWordTextLength(section.TextSegment);
-
-                        Log.Information("总字符数{0}，预计分{1}段校对，当前第{2}段", charsCount, predictTotal, page);
-                        page++;
-                        if (predictTotal > 1)
-                        {
-                            double progressValue = page < predictTotal ? (page) * 100 / predictTotal : 99;
-
-                            FakeProgressAsync(viewModel, viewModel.ProgressValue, 1, 1000, progressValue);
-                            viewModel.CharsCount = viewModel.CharsCount - section.TextSegment.Length;
-                        }
-                        else
-                        {
-                            FakeProgressAsync(viewModel, viewModel.ProgressValue, 1, 1000, 80);
-                        }
                     }
                 }
                 Task formatResult = null;
