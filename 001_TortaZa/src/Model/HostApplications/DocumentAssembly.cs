@@ -1155,8 +1155,8 @@ namespace TortaZa.Model.HostApplications
             //创建Word部分快捷方法
             Range tempRange = null;
             Range articumneRange = CurrentDocument.Range(0, 1);
-            // These shared ranges are reused by BinaryTreeSplitPage so that it does not create a
-            // new COM range on each call.
+            // These shared ranges are reused by BinaryTreeSplitPage's page probes so that they do
+            // not create a new COM range on each call.
             binaryStartRange = CurrentDocument.Range(0, 1);
             binaryEndRange = CurrentDocument.Range(0, 1);
 
@@ -2485,12 +2485,11 @@ namespace TortaZa.Model.HostApplications
                 int endIndexRange = GetIndexPageNumber(binaryEndRange);
                 if (startIndexRange.ToString() != endIndexRange.ToString())
                 {
-                    // The shared field range is reused for the recursive call. The recursion
-                    // narrows it again, so the pieces returned depend on the order of these calls.
-                    binaryStartRange.SetRange(fullRange.Start, index);
+                    // Each half gets its own range: the shared ranges are only probes, and the
+                    // pieces returned are kept and may be stretched below.
                     depth++;
-                    Range[] startPageParts = BinaryTreeSplitPage(binaryStartRange, depth);
-                    Range[] endPageParts = BinaryTreeSplitPage(binaryEndRange, depth);
+                    Range[] startPageParts = BinaryTreeSplitPage(CurrentDocument.Range(fullRange.Start, index), depth);
+                    Range[] endPageParts = BinaryTreeSplitPage(CurrentDocument.Range(index, fullRange.End), depth);
                     startIndexRange = GetIndexPageNumber(startPageParts.Last());
                     endIndexRange = GetIndexPageNumber(endPageParts.First());
                     // The two halves can meet on the same page when the page break falls inside a
