@@ -243,8 +243,8 @@ namespace TortaZa.Model.HostApplications
         }
 
         /// <summary>
-        /// The list is changed in place. Mistakes that cannot be placed are removed, and the rest
-        /// get their Word range.
+        /// The list is changed in place. Mistakes that are rejected are removed, and the rest get
+        /// their Word range where their word is found.
         /// </summary>
         public void LocateMistakes(ref List<CorrectionMistake> mistakes)
         {
@@ -285,7 +285,7 @@ namespace TortaZa.Model.HostApplications
         /// <summary>
         /// Tries the given span first. If its text does not match the word, it searches a window
         /// from 10 characters before start to 10 after the word's end. For example, start 50 and a
-        /// 4-character word search 40..64, clamped to the document.
+        /// 4-character word search 40..64, clamped to the document. Null when the word is not there.
         /// </summary>
         private Range LocateMistake(int start, int end, string word)
         {
@@ -340,6 +340,7 @@ namespace TortaZa.Model.HostApplications
             if (range != null)
             {
                 int pointer = GetRangeText(range).Length == 0 ? 0 : GetRangeText(range).IndexOf(word);
+                if (pointer < 0) return null;
                 range.Start = range.Start + pointer;
                 range.End = range.Start + word.Length;
                 string rangeTextDowngradeLocate = GetRangeText(range);
