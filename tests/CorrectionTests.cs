@@ -45,6 +45,29 @@ namespace Tests
         }
 
         /// <summary>
+        /// Words next to hidden characters are placed in the document: one with a mark inside it, a
+        /// plain character after a phonetic guide field with the same base text, and plain pinyin
+        /// that the phonetic check flags after a guide field (whose reading the phonetic text adds).
+        /// </summary>
+        [Fact]
+        public void FragmentPlacesWordsBesideHiddenCharactersAndGuideFields()
+        {
+            string marked = "请\x01按\x01装软件\r";
+            var fragment = new WordCorrectionFragment();
+            fragment.AddCorrectionRange(new WordCorrectionRange(marked, 0), new WordCorrectionRange(HostHelper.ReplaceSpecialChars(marked, true), 0), null, null);
+            Assert.Equal(new[] { 2, 5 }, fragment.UploadRelocate("按装", 0));
+
+            string field = "\n EQ \\o\\ad(\\s\\up 10(hàn),汉)\x0015";
+            fragment = new WordCorrectionFragment();
+            fragment.AddCorrectionRange(new WordCorrectionRange(field + "汉字\r", 0), new WordCorrectionRange("汉汉字\n", 0), null, null);
+            Assert.Equal(new[] { 0, field.Length + 1 }, fragment.UploadRelocate("汉汉", 0));
+
+            fragment = new WordCorrectionFragment();
+            fragment.AddCorrectionRange(new WordCorrectionRange(field + "语pinyin\r", 0), new WordCorrectionRange("汉语pinyin\n", 0), null, new WordCorrectionRange("汉hàn语pinyin\n", 0));
+            Assert.Equal(new[] { field.Length + 1, field.Length + 7 }, fragment.PhoneticRelocate("pinyin", 5));
+        }
+
+        /// <summary>
         /// A mistake-type choice saved the way the confirm sends it (错别字 unchecked) comes back from the
         /// next load, and a correction sent with its abilities reports no wrong word.
         /// </summary>

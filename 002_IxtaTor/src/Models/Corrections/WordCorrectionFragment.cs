@@ -212,10 +212,11 @@ namespace IxtaTor.Models.Corrections
                             uploadExclude = string.Empty;
                             // Each upload character equal to the next field's base text is
                             // replaced by the whole field code, so the rebuilt string can be found
-                            // in the raw text that includes hidden characters.
+                            // in the raw text that includes hidden characters. Once every field is
+                            // used, the rest are kept as they are.
                             for (int i = 0, j = 0; j < upload.Length; j++)
                             {
-                                if (matchesExclude[i].Groups[2].Value == upload[j].ToString())
+                                if (i < matchesExclude.Count && matchesExclude[i].Groups[2].Value == upload[j].ToString())
                                 {
                                     uploadExclude += matchesExclude[i].Value;
                                     i += 1;
@@ -228,9 +229,13 @@ namespace IxtaTor.Models.Corrections
                         }
                         uploadIndex = article.IndexOf(uploadExclude);
                         // visibleCharacter now holds every character in the window, so indexes
-                        // into the rebuilt article map straight to positions.
-                        positionBegin = visibleCharacter[uploadIndex].Position;
-                        positionEnd = visibleCharacter[uploadIndex + uploadExclude.Length - 1].Position + 1;
+                        // into the rebuilt article map straight to positions. When the rebuilt
+                        // string is not there, the visible match found above stands.
+                        if (uploadIndex > -1)
+                        {
+                            positionBegin = visibleCharacter[uploadIndex].Position;
+                            positionEnd = visibleCharacter[uploadIndex + uploadExclude.Length - 1].Position + 1;
+                        }
                     }
                     location[0] = positionBegin;
                     location[1] = positionEnd;
@@ -314,7 +319,11 @@ namespace IxtaTor.Models.Corrections
                 }
                 else
                 {
-                    return UploadRelocate(upload, phoneticIndex);
+                    // The phonetic index also counts readings and hidden characters that the
+                    // visible text lacks, so the search starts at the same occurrence there.
+                    int rank = StringHelper.ListSubStrings(phoneticRange.Text, upload).FindIndex(x => x[0] == phoneticIndex);
+                    List<List<int>> visibleMatches = StringHelper.ListSubStrings(string.Concat(Characters.Where(x => x.Visible).Select(x => x.C)), upload);
+                    return UploadRelocate(upload, rank >= 0 && rank < visibleMatches.Count ? visibleMatches[rank][0] : 0);
                 }
             }
             catch (Exception e)
