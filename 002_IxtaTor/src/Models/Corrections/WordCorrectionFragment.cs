@@ -284,7 +284,7 @@ namespace IxtaTor.Models.Corrections
 
                 /// 定义正则表达式的格式
                 string pattern = @"\n\s?EQ .*?\\o(?:\s?\\a[drl]{1})?\((?:.*)?\((\1)\),(.*)\)\u0015"
-                                                                            .Replace(@"\1", phonetic);
+                                                                            .Replace(@"\1", Regex.Escape(phonetic));
 
                 Regex regex = new Regex(pattern);
                 MatchCollection matches = regex.Matches(ArticleRange.Text);
