@@ -41,6 +41,7 @@ namespace TortaZa.Model.HostApplications
         private ConcurrentQueue<string> phoneticSegments { get; set; }
 
         private bool dictionaryDone { get; set; }
+        private Exception dictionaryError { get; set; }
 
         private Range binaryStartRange { get; set; }
         private Range binaryEndRange { get; set; }
@@ -242,8 +243,8 @@ namespace TortaZa.Model.HostApplications
         }
 
         /// <summary>
-        /// The list is changed in place. Mistakes that cannot be placed are removed, and the rest
-        /// get their Word range.
+        /// The list is changed in place. Mistakes that are rejected are removed, and the rest get
+        /// their Word range where their word is found.
         /// </summary>
         public void LocateMistakes(ref List<CorrectionMistake> mistakes)
         {
@@ -284,7 +285,7 @@ namespace TortaZa.Model.HostApplications
         /// <summary>
         /// Tries the given span first. If its text does not match the word, it searches a window
         /// from 10 characters before start to 10 after the word's end. For example, start 50 and a
-        /// 4-character word search 40..64, clamped to the document.
+        /// 4-character word search 40..64, clamped to the document. Null when the word is not there.
         /// </summary>
         private Range LocateMistake(int start, int end, string word)
         {
@@ -339,6 +340,7 @@ namespace TortaZa.Model.HostApplications
             if (range != null)
             {
                 int pointer = GetRangeText(range).Length == 0 ? 0 : GetRangeText(range).IndexOf(word);
+                if (pointer < 0) return null;
                 range.Start = range.Start + pointer;
                 range.End = range.Start + word.Length;
                 string rangeTextDowngradeLocate = GetRangeText(range);
@@ -862,12 +864,20 @@ namespace TortaZa.Model.HostApplications
             CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
             wordsSegments = new ConcurrentQueue<SegmentQueue>();
             phoneticSegments = new ConcurrentQueue<string>();
+            dictionaryError = null;
             // Dictionary generation and correction run at the same time. They share the segment
-            // queues and the dictionaryDone flag, which is why the queues are created fresh just
-            // before.
+            // queues, the dictionaryDone flag and the dictionary's error, which is why these are
+            // reset just before.
             Task dictionaryTask = Task.Run(() =>
             {
-                this.GenerateCorrectionDictionaryNew(viewModle, cancelTokenSource);
+                try
+                {
+                    this.GenerateCorrectionDictionaryNew(viewModle, cancelTokenSource);
+                }
+                catch (Exception ex)
+                {
+                    dictionaryError = ex;
+                }
             }, cancelTokenSource.Token);
             Task correctionTask = Task.Run(() =>
             {
@@ -879,8 +889,9 @@ namespace TortaZa.Model.HostApplications
             {
                 viewModle.Host.ViewModel.DoWindowClosing();
                 cancelTokenSource.Cancel();
-                correctionTask.Dispose();
-                dictionaryTask.Dispose();
+                // Cancelling is cooperative, so each task is disposed once it has finished.
+                correctionTask.ContinueWith(t => t.Dispose());
+                dictionaryTask.ContinueWith(t => t.Dispose());
             });
         }
 
@@ -1145,8 +1156,8 @@ namespace TortaZa.Model.HostApplications
             //创建Word部分快捷方法
             Range tempRange = null;
             Range articumneRange = CurrentDocument.Range(0, 1);
-            // These shared ranges are reused by BinaryTreeSplitPage so that it does not create a
-            // new COM range on each call.
+            // These shared ranges are reused by BinaryTreeSplitPage's page probes so that they do
+            // not create a new COM range on each call.
             binaryStartRange = CurrentDocument.Range(0, 1);
             binaryEndRange = CurrentDocument.Range(0, 1);
 
@@ -1569,6 +1580,13 @@ namespace TortaZa.Model.HostApplications
 
                     int total = predictTotal;
 
+                    // A failed dictionary never sets its flag, so its error ends the correction
+                    // here and is reported by the handler below.
+                    if (dictionaryError is not null)
+                    {
+                        throw dictionaryError;
+                    }
+
                     //dequeue队列为空的条件，字典跑完并且队列被清空
                     if (dictionaryDone && wordsSegments.IsEmpty)
                     {
@@ -1729,21 +1747,6 @@ namespace TortaZa.Model.HostApplications
                         if (hasError)
                         {
                             break;
-                        }
-                        offset += StringHelper.GetWordTextLength(section.TextSegment);
-
-                        Log.Information("总字符数{0}，预计分{1}段校对，当前第{2}段", charsCount, predictTotal, page);
-                        page++;
-                        if (predictTotal > 1)
-                        {
-                            double progressValue = page < predictTotal ? (page) * 100 / predictTotal : 99;
-
-                            FakeProgressAsync(viewModel, viewModel.ProgressValue, 1, 1000, progressValue);
-                            viewModel.CharsCount = viewModel.CharsCount - section.TextSegment.Length;
-                        }
-                        else
-                        {
-                            FakeProgressAsync(viewModel, viewModel.ProgressValue, 1, 1000, 80);
                         }
                     }
                 }
@@ -2483,12 +2486,11 @@ namespace TortaZa.Model.HostApplications
                 int endIndexRange = GetIndexPageNumber(binaryEndRange);
                 if (startIndexRange.ToString() != endIndexRange.ToString())
                 {
-                    // The shared field range is reused for the recursive call. The recursion
-                    // narrows it again, so the pieces returned depend on the order of these calls.
-                    binaryStartRange.SetRange(fullRange.Start, index);
+                    // Each half gets its own range: the shared ranges are only probes, and the
+                    // pieces returned are kept and may be stretched below.
                     depth++;
-                    Range[] startPageParts = BinaryTreeSplitPage(binaryStartRange, depth);
-                    Range[] endPageParts = BinaryTreeSplitPage(binaryEndRange, depth);
+                    Range[] startPageParts = BinaryTreeSplitPage(CurrentDocument.Range(fullRange.Start, index), depth);
+                    Range[] endPageParts = BinaryTreeSplitPage(CurrentDocument.Range(index, fullRange.End), depth);
                     startIndexRange = GetIndexPageNumber(startPageParts.Last());
                     endIndexRange = GetIndexPageNumber(endPageParts.First());
                     // The two halves can meet on the same page when the page break falls inside a
