@@ -229,7 +229,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 				{
 					string encPassword = App.Setting.UserInfo.Password.Values;
 					if (encPassword.StartsWith("Encrypted:") && encPassword.Length > 10)
-						Password = encPassword.Substring(10);
+						Password = UserLoginViewModel.UnprotectPassword(encPassword.Substring(10));
 				}
 			}
 

@@ -335,7 +335,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             return Convert.ToBase64String(data);
         }
 
-        private static string UnprotectPassword(string value)
+        internal static string UnprotectPassword(string value)
         {
             try
             {
