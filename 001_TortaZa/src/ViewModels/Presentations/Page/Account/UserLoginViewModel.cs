@@ -595,7 +595,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         {
             Console.WriteLine(111);
             Control.wxQRCode.GlobalObjectJs = this;
-            string url = $@"http://jdt.examplecorp.example/download_cj/office/wwwroot/login.html";
+            string url = $@"https://jdt.examplecorp.example/download_cj/office/wwwroot/login.html";
             Control.wxQRCode.LoadUri(url);
             Control.wxQRCode.SetCspCheckEnable(false);
             Control.wxQRCode.UrlChanged += wxQRCode_UrlChanged;
