@@ -290,14 +290,14 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 		public void DoSendSmsCode()
 		{
 			ApiResult ret = Service.GetEmailCode(Account + "@ralnolin.com").Result;
-			if (ret == null || ret.code == 200)
+			if (ret != null && ret.code == 200)
 			{
 				CountDown = 60;
 				CountDownTimer.Enabled = true;
 			}
 			else
 			{
-				QuadalorMessageBox.Fail(ret.GetMessage(), true, "提示", 360, 210);
+				QuadalorMessageBox.Fail(ret?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
 			}
 		}
 

@@ -557,8 +557,8 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 
         private void DoSendEmailCode() { 
             var r = Service.GetEmailCode(phoneNumber).Result;
-            if(r is not null && r.code != 200){
-                QuadalorMessageBox.Fail(r.GetMessage(), true, "提示", 360, 210);
+            if(r is null || r.code != 200){
+                QuadalorMessageBox.Fail(r?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
                 return;
             }
             EmailCountDown = 60;
