@@ -20,9 +20,7 @@ namespace TortaZa.ViewModels.Forms.Menus
         public void Invoke()
         {
             DocumentAssembly documentAssembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
-            // Runs before the try block, so a null document assembly throws here without being
-            // logged.
-            var exportCorrection = App.CorrectionMistakeTemporary?.FindName(documentAssembly.CurrentDocument.FullName, Quadalor_Common.Definitions.HostProducts.MicrosoftWord);
+            var exportCorrection = App.CorrectionMistakeTemporary?.FindName(documentAssembly?.CurrentDocument?.FullName, Quadalor_Common.Definitions.HostProducts.MicrosoftWord);
             try
             {
                 var viewMode = documentAssembly?.Proof?.ViewModel;
