@@ -79,7 +79,17 @@ namespace TortaZa.ViewModels.Presentations.Page.Export
             CloseCommand.CommandAction = DoClose;
             // Export starts as soon as the view model is built, so FullPath and Host must be set
             // in the object initializer or before the task reaches them.
-            Task.Run(() => GenerateReportAsync());
+            // A failure outside the download's own catch ends in the failed state with the close button.
+            Task.Run(() => GenerateReportAsync()).ContinueWith(t =>
+            {
+                Log.Error(t.Exception, "生成报告失败");
+                Message = "生成报告失败";
+                ExportingImgVisible = Visibility.Collapsed;
+                ProgressVisible = Visibility.Collapsed;
+                FailedImgVisible = Visibility.Visible;
+                MsgVisible = Visibility.Visible;
+                BtnVisible = Visibility.Visible;
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
         #region 异步任务方法
         /// <summary>
@@ -103,9 +113,8 @@ namespace TortaZa.ViewModels.Presentations.Page.Export
             List<ReportDetails> detailsList = new List<ReportDetails>();
             ProofTaskViewModel proofTaskModel = assembly?.Proof?.ViewModel;
             List<CorrectionMistake> list = proofTaskModel?.GetMistakeList();
-            // list is null when there is no proof task view model, and the foreach would then
-            // throw.
-            foreach (CorrectionMistake mistake in list)
+            // list is null when there is no proof task view model, and the report then has no rows.
+            foreach (CorrectionMistake mistake in list ?? new List<CorrectionMistake>())
             {
                 detailsList.Add(CreateItem(mistake));
             }
