@@ -69,6 +69,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Offlines
         {
             var ms = new MemoryStream();
             bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+            ms.Position = 0;
 
             var image = new System.Windows.Media.Imaging.BitmapImage();
             image.BeginInit();
