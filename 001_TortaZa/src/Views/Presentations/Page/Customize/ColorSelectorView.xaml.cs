@@ -21,12 +21,12 @@ namespace TortaZa.Views.Presentations.Page.Customize
         }
 
         /// <summary>
-        /// Unlike the other views, this one does not create its view model; it relies on ViewModel
-        /// being set first.
+        /// Unlike the other views, this one does not create its view model; it takes the caller's.
         /// </summary>
-        public ColorSelectorView(BaseWindow host)
+        public ColorSelectorView(BaseWindow host, ThemeColorSelectorViewModel viewModel)
         {
             InitializeComponent();
+            ViewModel = viewModel;
             Initialize(host);
         }
 
