@@ -29,67 +29,75 @@ namespace TortaZa.ViewModels.Forms.Menus
         {
             Log.Information("查看历史记录");
 
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
-            CorrectHistoryEntity correctHistoryEntity = new CorrectHistoryEntity();
-            string fullName = asse.UniqueId;
-            // The hash is taken from a temporary copy next to the document so the original file is
-            // not read directly.
-            string dest = Path.Combine(Path.GetDirectoryName(fullName), "dest.tmp");
-            // An unsaved document has no file on disk, so no hash can be computed.
-            if (File.Exists(fullName))
+            try
             {
-                File.Copy(fullName, dest, true);
-                correctHistoryEntity.fileMd5 = EncryptUtil.GetFileMD5(dest);
-                File.Delete(dest);
-                string result = await Service.GetHistory(correctHistoryEntity);
-                CorrectHistoryResponseEntity cresultv1 = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(result);
-                if (cresultv1 != null && cresultv1.data != null)
+                DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+                CorrectHistoryEntity correctHistoryEntity = new CorrectHistoryEntity();
+                string fullName = asse.UniqueId;
+                // The hash is taken from a temporary copy next to the document so the original file is
+                // not read directly.
+                string dest = Path.Combine(Path.GetDirectoryName(fullName), "dest.tmp");
+                // An unsaved document has no file on disk, so no hash can be computed.
+                if (File.Exists(fullName))
                 {
-                    // Existing mistakes are cleared only once history data is available, so a
-                    // failed lookup leaves the current results in place.
-                    asse.ClearMistakes();
-                    List<CorrectionMistake> minstakeList = JsonConvert.DeserializeObject<List<global::Quadalor_Common.Models.Corrections.CorrectionMistake>>(cresultv1.data.sourceJson);
-                    Globals.ThisAddIn.LoadHistory(minstakeList);
-                    QuadalorMessageBox.Success("当前结果为历史校对结果\r\n修改原文内容会导致部分结果无法还原，若体验最新能力请点击\"开始校对\"", true, "提示", 360, 210);
-                    // Keeps the in-memory cache in step with the loaded history by either adding a
-                    // new entry or replacing the existing entry's mistakes.
-                    CorrectionInformationEntity search = App.CorrectionMistakeTemporary.FindName(fullName, HostProducts.Wps);
-                    if (search == null)
+                    File.Copy(fullName, dest, true);
+                    correctHistoryEntity.fileMd5 = EncryptUtil.GetFileMD5(dest);
+                    File.Delete(dest);
+                    string result = await Service.GetHistory(correctHistoryEntity);
+                    CorrectHistoryResponseEntity cresultv1 = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(result);
+                    if (cresultv1 != null && cresultv1.data != null)
                     {
-                        CorrectionInformationEntity entity = new CorrectionInformationEntity();
-                        entity.FullPath = fullName;
-                        entity.CorrectionMistakes = minstakeList;
-                        App.CorrectionMistakeTemporary.Add(entity, HostProducts.Wps);
+                        // Existing mistakes are cleared only once history data is available, so a
+                        // failed lookup leaves the current results in place.
+                        asse.ClearMistakes();
+                        List<CorrectionMistake> minstakeList = JsonConvert.DeserializeObject<List<global::Quadalor_Common.Models.Corrections.CorrectionMistake>>(cresultv1.data.sourceJson);
+                        Globals.ThisAddIn.LoadHistory(minstakeList);
+                        QuadalorMessageBox.Success("当前结果为历史校对结果\r\n修改原文内容会导致部分结果无法还原，若体验最新能力请点击\"开始校对\"", true, "提示", 360, 210);
+                        // Keeps the in-memory cache in step with the loaded history by either adding a
+                        // new entry or replacing the existing entry's mistakes.
+                        CorrectionInformationEntity search = App.CorrectionMistakeTemporary.FindName(fullName, HostProducts.Wps);
+                        if (search == null)
+                        {
+                            CorrectionInformationEntity entity = new CorrectionInformationEntity();
+                            entity.FullPath = fullName;
+                            entity.CorrectionMistakes = minstakeList;
+                            App.CorrectionMistakeTemporary.Add(entity, HostProducts.Wps);
+                        }
+                        else
+                        {
+                            search.CorrectionMistakes = minstakeList;
+                        }
                     }
-                    else
+                    else// 获取历史结果为空。可能是因原应用文件名相同但修改了文档内容。哈希值不同导致的
                     {
-                        search.CorrectionMistakes = minstakeList;
+                        // The second lookup is by file name only; a hit there means the content
+                        // changed after the earlier check.
+                        correctHistoryEntity = new CorrectHistoryEntity();
+                        correctHistoryEntity.fileName = Path.GetFileName(fullName);
+                        string fileResult = await Service.GetHistory(correctHistoryEntity);
+                        CorrectHistoryResponseEntity cresultfile = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(fileResult);
+                        if (cresultfile != null && cresultfile.data != null)
+                        {
+                            Log.Information("文件已修改，请重新校对");
+                            QuadalorMessageBox.Fail("文件内容已变化，无法加载历史校对结果\r\n请重新点击\"开始校对\"", true, "提示", 360, 210);
+                        }
+                        else
+                        {
+                            QuadalorMessageBox.Fail("暂无结果，请先校对", true, "提示", 360, 210);
+                        }
                     }
                 }
-                else// 获取历史结果为空。可能是因原应用文件名相同但修改了文档内容。哈希值不同导致的
+                else
                 {
-                    // The second lookup is by file name only; a hit there means the content
-                    // changed after the earlier check.
-                    correctHistoryEntity = new CorrectHistoryEntity();
-                    correctHistoryEntity.fileName = Path.GetFileName(fullName);
-                    string fileResult = await Service.GetHistory(correctHistoryEntity);
-                    CorrectHistoryResponseEntity cresultfile = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(fileResult);
-                    if (cresultfile != null && cresultfile.data != null)
-                    {
-                        Log.Information("文件已修改，请重新校对");
-                        QuadalorMessageBox.Fail("文件内容已变化，无法加载历史校对结果\r\n请重新点击\"开始校对\"", true, "提示", 360, 210);
-                    }
-                    else
-                    {
-                        QuadalorMessageBox.Fail("暂无结果，请先校对", true, "提示", 360, 210);
-                    }
+                    QuadalorMessageBox.Fail("无法提取文件特征值，请先保存文件", true, "提示", 360, 210);
+                    Log.Information("file {0} not found", fullName);
+                    return;
                 }
             }
-            else
+            catch (System.Exception ex)
             {
-                QuadalorMessageBox.Fail("无法提取文件特征值，请先保存文件", true, "提示", 360, 210);
-                Log.Information("file {0} not found", fullName);
-                return;
+                Log.Error(ex, ex.Message);
+                QuadalorMessageBox.Fail("加载历史校对结果失败", true, "提示", 360, 210);
             }
         }
     }
