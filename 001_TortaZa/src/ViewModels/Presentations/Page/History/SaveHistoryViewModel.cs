@@ -205,11 +205,16 @@ namespace TortaZa.ViewModels.Presentations.Page.History {
 
                             var sourceJson = JsonConvert.SerializeObject(correctLocobjsList);
                             history.sourceJson = sourceJson;
-                            File.Copy(uniqueId, destPath, true);
-                            history.fileMd5 = EncryptUtil.GetFileMD5(destPath);
-                            File.Delete(destPath);
-                            var response = await Service.SaveHistory(history);
-                            // A null result or any code other than 200 counts as a failed save.
+                            ApiResult response = null;
+                            try {
+                                File.Copy(uniqueId, destPath, true);
+                                history.fileMd5 = EncryptUtil.GetFileMD5(destPath);
+                                File.Delete(destPath);
+                                response = await Service.SaveHistory(history);
+                            } catch (Exception ex) {
+                                Serilog.Log.Error(ex, ex.Message);
+                            }
+                            // A null result (the copy, the hash or the call failed) or any code other than 200 counts as a failed save.
                             Service.CheckResponse(response, out ApiResult result);
                             if (result != null && result.code == 200) {
                                 this.ProgressValue = 100;
