@@ -192,7 +192,7 @@ namespace TortaZa
         /// </summary>
         public static async Task<T> getHttpResults<T>(List<KeyValuePair<string, string>> RequestParams, string URL, bool IsPost = true)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             try
             {
                 var content = new FormUrlEncodedContent(RequestParams);
