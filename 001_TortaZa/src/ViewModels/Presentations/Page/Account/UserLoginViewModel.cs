@@ -335,7 +335,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             return Convert.ToBase64String(data);
         }
 
-        private static string UnprotectPassword(string value)
+        internal static string UnprotectPassword(string value)
         {
             try
             {
@@ -557,8 +557,8 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 
         private void DoSendEmailCode() { 
             var r = Service.GetEmailCode(phoneNumber).Result;
-            if(r is not null && r.code != 200){
-                QuadalorMessageBox.Fail(r.GetMessage(), true, "提示", 360, 210);
+            if(r is null || r.code != 200){
+                QuadalorMessageBox.Fail(r?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
                 return;
             }
             EmailCountDown = 60;
@@ -595,7 +595,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         {
             Console.WriteLine(111);
             Control.wxQRCode.GlobalObjectJs = this;
-            string url = $@"http://jdt.examplecorp.example/download_cj/office/wwwroot/login.html";
+            string url = $@"https://jdt.examplecorp.example/download_cj/office/wwwroot/login.html";
             Control.wxQRCode.LoadUri(url);
             Control.wxQRCode.SetCspCheckEnable(false);
             Control.wxQRCode.UrlChanged += wxQRCode_UrlChanged;
