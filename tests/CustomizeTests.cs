@@ -38,6 +38,11 @@ namespace Tests
                 Assert.Equal(("环保督察", CustomWordStatusEnums.启用), (word.word_reason, word.word_status));
                 Assert.True(deleted.IsSuccess());
                 Assert.Empty(wrongWords.CustomWords);
+
+                // Signed out, the list comes back as an error reply without data.
+                Service.LogOut().Wait();
+                wrongWords.GetCustomWords();
+                Assert.False(wrongWords.IsProcessing);
             }
         }
 
@@ -67,6 +72,9 @@ namespace Tests
                 Assert.Equal(2, result.data.succ_arr.Length);
                 Assert.Equal(new[] { ("张三", GovernmentLevel.Central, (string)null), ("李四", GovernmentLevel.Local, "市长") },
                     leaders.Leaders.Select(x => (x.word_text, x.administrative_type, x.duty_str)));
+
+                leaders.Leaders[0].IsSelected = true;
+                Assert.Equal(new[] { true, false }, leaders.Leaders.Select(x => x.IsSelected));
             }
         }
 

@@ -69,9 +69,10 @@ namespace Quadalor_Common.Models.CustomWords
             }
             else
             {
-                List<CustomWordModel> select_words = CustomWords.Where(x => x.IsSelected).ToList();
+                IEnumerable<CustomWordModel> items = word is LeaderModel ? Leaders : CustomWords;
+                List<CustomWordModel> select_words = items.Where(x => x.IsSelected).ToList();
 
-                if (select_words.Count == CustomWords.Count)
+                if (select_words.Count == items.Count())
                 {
                     IsSelectedAll = true;
                 }
@@ -173,7 +174,7 @@ namespace Quadalor_Common.Models.CustomWords
                 Leaders = new ObservableCollection<LeaderModel>();
                 CustomWords = new ObservableCollection<CustomWordModel>();
                 CustomWordListResult customWordsResult = Service.GetWordList(TypeId, "",null).Result;
-                if (customWordsResult != null && customWordsResult.data.list != null) CustomWords = new ObservableCollection<CustomWordModel>(customWordsResult.data.list);
+                if (customWordsResult != null && customWordsResult.data?.list != null) CustomWords = new ObservableCollection<CustomWordModel>(customWordsResult.data.list);
                 CustomWords.ToList().ForEach(customWord => customWord.PropertyChanged += CustomWord_PropertyChanged);
             }
 
