@@ -10,6 +10,7 @@ using Quadalor_Common.Models.Configuration.Entities;
 using Quadalor_Common.Models.CustomWords;
 using Quadalor_Common.Util;
 using Stubs.Server;
+using TortaZa.ViewModels.Presentations.Page.Customize;
 using Xunit;
 
 namespace Tests
@@ -101,6 +102,26 @@ namespace Tests
 
                 Assert.Equal(new[] { ("环保督查", "环保督察"), ("截止目前", "截至目前") }, wrongWords.CustomWords.Select(x => (x.word_text, x.word_reason)));
             }
+        }
+
+        [Fact]
+        public void SpreadsheetOpenElsewhereImportsTheWordsAroundABlankRow()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");
+            var workbook = new XSSFWorkbook();
+            var sheet = workbook.CreateSheet();
+            sheet.CreateRow(1).CreateCell(0).SetCellValue("错词");
+            sheet.CreateRow(2).CreateCell(0).SetCellValue("环保督查");
+            sheet.CreateRow(4).CreateCell(0).SetCellValue("截止目前");
+            using (var file = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+            {
+                workbook.Write(file, true);
+                file.Flush();
+                var words = new BatchImporViewModel().ReadExcelToCustomWordModelList(path, new CustomWordTypeModel { TypeId = CustomizeWordTypes.错词 });
+
+                Assert.Equal(new[] { "环保督查", "截止目前" }, words.Select(x => x.word_text));
+            }
+            File.Delete(path);
         }
 
         [Fact]

@@ -130,7 +130,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Customize
                 IWorkbook workbook;
                 ISheet sheet;
                 string fileExt = Path.GetExtension(filePath);
-                using (FileStream fs = new FileStream(filePath, FileMode.Open))
+                using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //XSSFWorkbook 适用XLSX格式，HSSFWorkbook 适用XLS格式
                     fs.Position = 0;
@@ -177,6 +177,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Customize
 
                 } : new CustomWordModel();
                 IRow row = sheet.GetRow(i);
+                if (row == null) continue;
                 if (WordType.TypeId == CustomizeWordTypes.领导人职务)
                 {
                     if (sheet.SheetName == "地方领导人信息")

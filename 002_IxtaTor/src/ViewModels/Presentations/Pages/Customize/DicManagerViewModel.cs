@@ -267,7 +267,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                                     // The stream is opened on a worker thread from the path chosen
                                     // in the import view; a missing or locked file throws inside
                                     // this task and no message box is shown.
-                                    var result = SelectedCustomWordType.AddBatchWords(new System.IO.FileStream(batchImportView.ViewModel.FilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read), SelectedCustomWordType).Result;
+                                    var result = SelectedCustomWordType.AddBatchWords(new System.IO.FileStream(batchImportView.ViewModel.FilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite), SelectedCustomWordType).Result;
 
                                     Application.Current.Dispatcher.Invoke(()=> 
                                     {
