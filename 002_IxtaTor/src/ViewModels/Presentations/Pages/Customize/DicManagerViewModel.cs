@@ -106,7 +106,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                         // Ids go to the server as one comma-separated string, e.g. 4, 7 and 9
                         // become "4,7,9".
                         string ids = string.Join(",", wordIDs);
-                        if (QuadalorMessageBox.Fail("确定启用选中的词语么?") == true)
+                        if (QuadalorMessageBox.Ask("确定启用选中的词语么?") == true)
                         {
                             Task.Run(() =>
                             {
