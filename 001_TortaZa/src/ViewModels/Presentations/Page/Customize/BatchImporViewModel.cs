@@ -77,13 +77,15 @@ namespace TortaZa.ViewModels.Presentations.Page.Customize
                 string url = baseapi.TrimEnd('/') + "/assets/excel/" + wordTypeModel.Name + ".xlsx";
                 string tempFilePath = filepath;
                 float percent = 0;
+                System.IO.Stream st = null;
+                System.IO.Stream so = null;
                 try
                 {
                     System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
                     System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();
                     long totalBytes = response.ContentLength;//要下载的文件总大小
-                    System.IO.Stream st = response.GetResponseStream();
-                    System.IO.Stream so = new System.IO.FileStream(tempFilePath, System.IO.FileMode.Create);
+                    st = response.GetResponseStream();
+                    so = new System.IO.FileStream(tempFilePath, System.IO.FileMode.Create);
                     long totalDownloadedByte = 0;
                     byte[] by = new byte[1024];
                     int osize = st.Read(by, 0, (int)by.Length);
@@ -104,6 +106,8 @@ namespace TortaZa.ViewModels.Presentations.Page.Customize
                 }
                 finally
                 {
+                    so?.Close();
+                    st?.Close();
                 }
                 QuadalorMessageBox.Success("已下载");
             }
