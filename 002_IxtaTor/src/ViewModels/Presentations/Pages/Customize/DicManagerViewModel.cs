@@ -106,7 +106,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                         // Ids go to the server as one comma-separated string, e.g. 4, 7 and 9
                         // become "4,7,9".
                         string ids = string.Join(",", wordIDs);
-                        if (QuadalorMessageBox.Fail("确定启用选中的词语么?") == true)
+                        if (QuadalorMessageBox.Ask("确定启用选中的词语么?") == true)
                         {
                             Task.Run(() =>
                             {
@@ -267,7 +267,7 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                                     // The stream is opened on a worker thread from the path chosen
                                     // in the import view; a missing or locked file throws inside
                                     // this task and no message box is shown.
-                                    var result = SelectedCustomWordType.AddBatchWords(new System.IO.FileStream(batchImportView.ViewModel.FilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read), SelectedCustomWordType).Result;
+                                    var result = SelectedCustomWordType.AddBatchWords(new System.IO.FileStream(batchImportView.ViewModel.FilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite), SelectedCustomWordType).Result;
 
                                     Application.Current.Dispatcher.Invoke(()=> 
                                     {
