@@ -488,13 +488,6 @@ namespace IxtaTor.Models.Mistakes
         /// <param name="c"></param>
         public void SetUnderlineColor(WdColor c)
         {
-            // Automatic is saved as white here too, so a later restore writes an explicit white
-            // underline colour.
-            if (c == WdColor.wdColorAutomatic)
-            {
-                c = WdColor.wdColorWhite;
-            }
-
             this.StyleDic["Word.UnderlineColor"] = c;
         }
 
@@ -652,9 +645,9 @@ namespace IxtaTor.Models.Mistakes
         /// <param name="source"></param>
         public override void PrevMistake(SelectMistakeSource source = SelectMistakeSource.Button)
         {
-            // Only the lower bound is clamped. Each assignment goes through the SelectIndex
-            // setter, which refreshes the score and change view.
-            SelectIndex--;
+            // Only the lower bound is clamped, before the SelectIndex setter refreshes the score
+            // and change view.
+            SelectIndex = Math.Max(SelectIndex - 1, 0);
             if (SelectIndex < 0)
             {
                 SelectIndex = 0;
@@ -669,7 +662,7 @@ namespace IxtaTor.Models.Mistakes
         /// <param name="mistake"></param>
         public void PrevMistake(WordCorrectionMistake mistake)
         {
-            SelectIndex--;
+            SelectIndex = Math.Max(SelectIndex - 1, 0);
             CheckSelectIndex();
             // This selects the given mistake, while the decremented index is this mistake's own.
             mistake.SelectMistake();
@@ -712,7 +705,7 @@ namespace IxtaTor.Models.Mistakes
         /// <param name="source"></param>
         public override void NextMistake(SelectMistakeSource source = SelectMistakeSource.Button)
         {
-            SelectIndex++;
+            SelectIndex = Math.Min(SelectIndex + 1, Suggestions.Count - 1);
             CheckSelectIndex();
             this.SelectMistake();
         }

@@ -488,10 +488,6 @@ namespace IxtaTor.Models.Mistakes
         /// <returns></returns>
         public void SetUnderlineColor(WdColor c)
         {
-            if (c == WdColor.wdColorAutomatic)
-            {
-                c = WdColor.wdColorWhite;
-            }
             StyleDic["Word.UnderlineColor"] = c;
         }
         /// <summary>
@@ -634,9 +630,8 @@ namespace IxtaTor.Models.Mistakes
         /// </summary>
         public override void PrevMistake(SelectMistakeSource source = SelectMistakeSource.Tree)
         {
-            SelectIndex--;
-            // The setter can briefly receive -1 before it is clamped back to 0, and each of those
-            // assignments triggers the score and diff refresh.
+            // The index is clamped to 0 before the setter's score and diff refresh reads it.
+            SelectIndex = Math.Max(SelectIndex - 1, 0);
             if (SelectIndex < 0) SelectIndex = 0;
             SelectMistake();
         }
@@ -686,7 +681,7 @@ namespace IxtaTor.Models.Mistakes
         /// </summary>
         public override void NextMistake(SelectMistakeSource source = SelectMistakeSource.Tree)
         {
-            SelectIndex++;
+            SelectIndex = Math.Min(SelectIndex + 1, Suggestions.Count - 1);
             CheckSelectIndex();
             SelectMistake();
         }
