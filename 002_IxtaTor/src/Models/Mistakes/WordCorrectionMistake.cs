@@ -438,9 +438,8 @@ namespace IxtaTor.Models.Mistakes
       {
          if (StyleDic.TryGetValue("Word.BackgroundColor", out object lastColor))
          {
-            // A stored value is accepted only when it is a boxed long above zero. A boxed int or
-            // WdColor, as SetBackgroundColor stores it, fails the type check, so the getter then
-            // returns wdColorAutomatic instead of the saved colour.
+            // A stored value is accepted only when it is a boxed long above zero, as the setters
+            // store it and as JSON reads it back; otherwise wdColorAutomatic is returned.
             if (lastColor != null && lastColor.GetType() == typeof(long) && (long)lastColor > 0)
             {
                Type type = lastColor.GetType();
@@ -464,7 +463,7 @@ namespace IxtaTor.Models.Mistakes
          {
             c = Word::WdColor.wdColorWhite;
          }
-         StyleDic["Word.BackgroundColor"] = c;
+         StyleDic["Word.BackgroundColor"] = (long)c;
       }
 
       public Word.WdColor GetUnderLineColor()
@@ -485,11 +484,7 @@ namespace IxtaTor.Models.Mistakes
       }
       public void SetUnderlineColor(Word.WdColor c)
       {
-         if (c == Word::WdColor.wdColorAutomatic)
-         {
-            c = Word::WdColor.wdColorWhite;
-         }
-         StyleDic["Word.UnderlineColor"] = c;
+         StyleDic["Word.UnderlineColor"] = (long)c;
       }
 
       public Word.WdUnderline GetUnderLine()
@@ -512,7 +507,7 @@ namespace IxtaTor.Models.Mistakes
       }
       public void SetUnderLine(Word.WdUnderline u)
       {
-         StyleDic["Word.UnderlineType"] = u;
+         StyleDic["Word.UnderlineType"] = (long)u;
       }
 
       public override object[] GetRanges(Type[] types)
@@ -1080,19 +1075,25 @@ namespace IxtaTor.Models.Mistakes
       }
       public void PrevSuggest()
       {
-         // Clamped at 0. The chosen index is copied to the selected child as well, so its own
+         // Clamped at 0. The chosen index is copied to the selected child, if any, so its own
          // SuggestionText matches. The cast assumes every child is a WordCorrectionMistake.
          this.SelectSuggestIndex = this.SelectSuggestIndex - 1 < 0 ? 0 : this.SelectSuggestIndex - 1;
-         WordCorrectionMistake colle = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
-         colle.SelectSuggestIndex = this.SelectSuggestIndex;
+         if (this.mistakeList.Count > this.selectIndex)
+         {
+            WordCorrectionMistake colle = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
+            colle.SelectSuggestIndex = this.SelectSuggestIndex;
+         }
       }
       public void NextSuggest()
       {
          // This stops at the last suggestion instead of wrapping round. With no suggestions, the
          // index stays where it was.
          this.SelectSuggestIndex = this.SelectSuggestIndex + 1 >= this.Suggestions.Count ? this.SelectSuggestIndex : this.SelectSuggestIndex + 1;
-         WordCorrectionMistake colle = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
-         colle.SelectSuggestIndex = this.SelectSuggestIndex;
+         if (this.mistakeList.Count > this.selectIndex)
+         {
+            WordCorrectionMistake colle = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
+            colle.SelectSuggestIndex = this.SelectSuggestIndex;
+         }
       }
 
    }
