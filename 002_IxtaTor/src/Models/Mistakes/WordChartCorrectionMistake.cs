@@ -160,8 +160,8 @@ namespace IxtaTor.Models.Mistakes
         }
 
         /// <summary>
-        /// Toggles IsCorrect. Setting it to corrected removes the finding from the list; undoing
-        /// puts it back as Origin.
+        /// Toggles IsCorrect. Setting it to corrected records it as Origin (the text is kept);
+        /// undoing drops it from its own MistakeList, as WordCorrectionMistake's ignore does.
         /// </summary>
         public override void FixMistakes()
         {

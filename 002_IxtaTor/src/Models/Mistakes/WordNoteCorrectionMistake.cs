@@ -51,7 +51,7 @@ namespace IxtaTor.Models.Mistakes
 
         /// <summary>
         /// There is no Range guard, unlike chart and formula, so this runs even before SetRanges.
-        /// Moving to corrected removes the finding from MistakeList.
+        /// Moving to corrected records it as Origin; undoing drops it from its own MistakeList.
         /// </summary>
         public override void FixMistakes()
         {
@@ -60,8 +60,8 @@ namespace IxtaTor.Models.Mistakes
             isCorrected = mistake.IsCorrect;
             var isFix = !isCorrected;
             mistake.IsCorrect = !isCorrected;
-            // Passing the old state makes a newly corrected finding hidden and a restored one
-            // shown again.
+            // Passing the old state hides the finding either way, as for a chart: it leaves the
+            // filter it was shown under.
             mistake.DispatchMarkMistake(Confidence, new string[0], isCorrected);
 
             if (!isFix)
