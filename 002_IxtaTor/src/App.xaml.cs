@@ -377,12 +377,14 @@ namespace IxtaTor
                     Log.Error(ex, "获取在线错误类型失败： ");
                 }
             }
-            // Fallback reads the cached file and always uses listNew, even when the server reply
-            // had only a list.
+            // Fallback reads the cached file: listNew for a logged-in user when it holds one,
+            // otherwise its list wrapped in one "所有错误" group as above.
             var ss = File.ReadAllText(MistakeTypesFile);
             var newss = JsonConvert.DeserializeObject<MistakeTypeRespondModel>(ss);
 
-            return newss.data.listNew.ToList();
+            if (Service.LoginedUser != null && newss?.data?.listNew?.Count() > 0)
+                return newss.data.listNew.ToList();
+            return new List<MistakeTypeModel>() { new MistakeTypeModel() { main_cate = "所有错误", list = newss?.data?.list?.ToList() ?? new List<MistakeTypeModel>() } };
         }
 
     }
