@@ -23,7 +23,7 @@ namespace IxtaTor.Converters
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var brush = new Thickness(0, 0, 0, 0);
-            var control = (Control)values[0];
+            var control = values[0] as Control;
             var para = parameter.ToString();
             double arg = 0;
             int flag = 0;
@@ -55,9 +55,9 @@ namespace IxtaTor.Converters
                     {
                         return false;
                     }
-                    // Example: height 30 with "x/2" computes "30/2" = 15. The decimal separator of
-                    // the culture can break non-integer values.
-                    str = str.Replace("x", arg.ToString());
+                    // Example: height 30 with "x/2" computes "30/2" = 15. The value is written with
+                    // the invariant decimal point, which the DataTable expression reads.
+                    str = str.Replace("x", arg.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     DataTable dt = new DataTable();
                     double.TryParse(dt.Compute(str, "").ToString(),out arg);
                 }
