@@ -20,10 +20,11 @@ namespace IxtaTor.Converters
             ImageSource image = null;
             if (img != null)
             {
-                // The stream is left open and positioned after the write; the bitmap is not
+                // The stream is left open and rewound after the write; the bitmap is not
                 // disposed.
                 MemoryStream stream = new MemoryStream();
                 img.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                stream.Position = 0;
                 var convert = new ImageSourceConverter();
                 image = (ImageSource)convert.ConvertFrom(stream);
             }

@@ -20,10 +20,11 @@ namespace IxtaTor.Converters
             {
                 MemoryStream stream = new MemoryStream();
                 img.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                stream.Position = 0;
                 var convert = new System.Windows.Media.ImageSourceConverter();
                 image = (System.Windows.Media.ImageSource)convert.ConvertFrom(stream);
             }
-            else
+            else if (values[0] != null)
             {
                 // BitmapImage.UriSource  must be in a form like `/MyAssembly;component/Images/logo.png`
                 var path = String.Format(@"{0}/{1}", parameter.ToString(), (values[0].ToString() + ".png"));
