@@ -43,7 +43,7 @@ namespace IxtaTor.Converters
                     {
                         // Negative or out-of-range ints leave the result empty, e.g. 3 against
                         // "a|b|c".
-                        if (parameters.Length > map)
+                        if (map >= 0 && parameters.Length > map)
                         {
                             rep = parameters[map];
                         }
