@@ -23,7 +23,7 @@ namespace IxtaTor.Converters
             // 范围参数
             int[] rangeData = new int[2];
             // 当前判断操作设置为：true时符合区间要求，显示；false时符合区间要求时，隐藏
-            string paramStr = parameter.ToString().ToLower();
+            string paramStr = parameter?.ToString().ToLower() ?? string.Empty;
             bool isInvisible = false;
 
             // 检测是否包含反选符号  

@@ -68,7 +68,7 @@ namespace IxtaTor.Converters
             {
                 // 范围参数
                 int[] rangeData = new int[2];
-                string paramStr = parameter.ToString().ToLower();
+                string paramStr = parameter?.ToString().ToLower() ?? string.Empty;
                 bool isInvisible = false;
 
                 // 检测是否包含反选符号  
@@ -76,12 +76,12 @@ namespace IxtaTor.Converters
                 {   // 如果有设置取消显示
                     isInvisible = true;
                     paramStr = paramStr.Replace("|negation", "");
-                    // Only when a third value is bound is it cast to CommProDto. For RedTemple
+                    // Only when a third value is bound is it read as a CommProDto. For RedTemple
                     // documents, negated controls are always hidden, before any range check.
                     if (values.Length == 3)
                     {
-                        CommProDto dto = (CommProDto)values[2];
-                        if (Quadalor_Common.Util.Converter.EnumToInt(dto.id) == (int)DocType.RedTemple)
+                        CommProDto dto = values[2] as CommProDto;
+                        if (dto != null && Quadalor_Common.Util.Converter.EnumToInt(dto.id) == (int)DocType.RedTemple)
                         {   // 如果当前是红头文件，不能显示任何反选符号限制的控件
                             return Visibility.Collapsed;
                         }
