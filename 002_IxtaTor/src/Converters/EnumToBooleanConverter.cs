@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using Quadalor_Common.Definitions;
 
 namespace IxtaTor.Converters
 {
@@ -33,8 +32,8 @@ namespace IxtaTor.Converters
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Unchecked boxes push back CentralGovernment, whatever enum the binding targets.
-            object[] rep = { GovernmentLevel.CentralGovernment };
+            // Unchecked boxes leave the source as it is; only a checked one writes its value.
+            object[] rep = { Binding.DoNothing };
             bool tempValue = (bool)value;
 
             if (tempValue == true)
