@@ -141,6 +141,10 @@ namespace IxtaTor.Converters
                     ObservableCollection<LeaderModel> leaderModels = values.OfType<ObservableCollection<LeaderModel>>().FirstOrDefault();
                     ObservableCollection<CustomWordModel> customWordModels = values.OfType<ObservableCollection<CustomWordModel>>().FirstOrDefault();
                     CustomWordTypeModel customWordTypeModel = values.OfType<CustomWordTypeModel>().FirstOrDefault();
+                    if (customWordTypeModel == null)
+                    {
+                        return values;
+                    }
                     // The word type decides the grid source: leader rows for Leader types, custom
                     // words otherwise. The two collections read above are not used.
                     if (customWordTypeModel.TypeId == CustomizeWordTypes.Leader)
