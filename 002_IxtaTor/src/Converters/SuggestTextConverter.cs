@@ -17,9 +17,9 @@ namespace IxtaTor.Converters
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // Without a CorrectionMistake, the input array comes back unchanged.
+            // Without a CorrectionMistake, nothing is shown.
             if (values == null || values.OfType<CorrectionMistake>().FirstOrDefault() == null)
-                return values;
+                return string.Empty;
 
             CorrectionMistake mistake = values.OfType<CorrectionMistake>().FirstOrDefault();
 
