@@ -112,6 +112,9 @@ namespace IxtaTor.Models.Controls
                         FrameworkElement frameworkElement = tier as FrameworkElement;
                         if (frameworkElement.Name == name)
                             break;
+                        tier = GetVisualChildren<T>(child, name);
+                        if (tier != null)
+                            break;
                     }
                 }
 
@@ -138,6 +141,8 @@ namespace IxtaTor.Models.Controls
                 if (child == null)
                 {
                     child = GetVisualChild<T>(Vchild, name);
+                    if (child != null)
+                        break;
                 }
                 else
                 {
@@ -149,6 +154,9 @@ namespace IxtaTor.Models.Controls
                     {
                         FrameworkElement frameworkElement = child as FrameworkElement;
                         if (frameworkElement.Name == name)
+                            break;
+                        child = GetVisualChild<T>(Vchild, name);
+                        if (child != null)
                             break;
                     }
                 }
