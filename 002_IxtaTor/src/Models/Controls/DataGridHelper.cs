@@ -105,8 +105,9 @@ namespace IxtaTor.Models.Controls
         }
 
         /// <summary>
-        /// Setting the property on a row highlights its cells and clears every other realized row;
-        /// rows that are not realized (null container) are skipped.
+        /// Setting the property true on a row highlights its cells and clears every other realized
+        /// row, and setting it false clears that row's cells; rows that are not realized (null
+        /// container) are skipped.
         /// </summary>
         private static void OnHighLightColumnChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
@@ -131,9 +132,9 @@ namespace IxtaTor.Models.Controls
                                 {
                                     if (_r == row)
                                     {
-                                        cell.SetValue(IsCellHighLightedProperty, true);
+                                        cell.SetValue(IsCellHighLightedProperty, (bool)e.NewValue);
                                     }
-                                    else
+                                    else if ((bool)e.NewValue)
                                     {
                                         cell.SetValue(IsCellHighLightedProperty, false);
                                     }
