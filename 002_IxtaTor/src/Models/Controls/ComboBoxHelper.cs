@@ -46,7 +46,7 @@ namespace IxtaTor.Models.Controls
             ComboBox comboBox = obj as ComboBox;
 
             //placeHolder值不为空时
-            if (!string.IsNullOrEmpty(e.NewValue.ToString()))
+            if (!string.IsNullOrEmpty(e.NewValue?.ToString()))
             {
                 //没有名称时生成一个不重复的名称，作为字典的键
                 if (string.IsNullOrEmpty(comboBox.Name))
