@@ -42,7 +42,7 @@ namespace IxtaTor.Views.Components.Correction
             var stackPanel = d as FillStackPanel;
             if (stackPanel != null)
             {
-                stackPanel.MaxShowCharacters = (int)e.NewValue;
+                stackPanel.SetCurrentValue(MaxShowCharactersProperty, e.NewValue);
                 stackPanel.Init();
             }
         }
@@ -65,7 +65,7 @@ namespace IxtaTor.Views.Components.Correction
             var stackPanel = d as FillStackPanel;
             if (stackPanel != null)
             {
-                stackPanel.Word = (string)e.NewValue;
+                stackPanel.SetCurrentValue(WordProperty, e.NewValue);
                 stackPanel.Init();
             }
         }
@@ -90,7 +90,7 @@ namespace IxtaTor.Views.Components.Correction
             var stackPanel = d as FillStackPanel;
             if (stackPanel != null)
             {
-                stackPanel.WordForeground = (string)e.NewValue;
+                stackPanel.SetCurrentValue(WordForegroundProperty, e.NewValue);
                 stackPanel.Init();
             }
         }
@@ -114,7 +114,7 @@ namespace IxtaTor.Views.Components.Correction
             var stackPanel = d as FillStackPanel;
             if (stackPanel != null)
             {
-                stackPanel.SuggestForeground = (string)e.NewValue;
+                stackPanel.SetCurrentValue(SuggestForegroundProperty, e.NewValue);
                 stackPanel.Init();
             }
         }
@@ -139,7 +139,7 @@ namespace IxtaTor.Views.Components.Correction
             var stackPanel = d as FillStackPanel;
             if (stackPanel != null)
             {
-                stackPanel.Suggest = (List<CorrectionMistakeSuggestion>)e.NewValue;
+                stackPanel.SetCurrentValue(SuggestProperty, e.NewValue);
                 stackPanel.Init();
             }
         }
@@ -163,7 +163,7 @@ namespace IxtaTor.Views.Components.Correction
             var stackPanel = d as FillStackPanel;
             if (stackPanel != null)
             {
-                stackPanel.IsChecked = (bool)e.NewValue;
+                stackPanel.SetCurrentValue(IsCheckedProperty, e.NewValue);
                 stackPanel.Init();
             }
         }
@@ -243,9 +243,8 @@ namespace IxtaTor.Views.Components.Correction
                                 FontSize = 14,
                             });
                     }
-                    // The ellipsis is decided only from the pieces inside headStr. Text beyond the
-                    // first 2 * MaxShowCharacters chars is never counted.
-                    if (col.Count > MaxShowCharacters)
+                    // The ellipsis follows when pieces are left out or the text was cut to headStr.
+                    if (col.Count > MaxShowCharacters || headStr.Length < text.Length)
                     {
                         ItemControl.Items.Add(
                             new TextBlock()

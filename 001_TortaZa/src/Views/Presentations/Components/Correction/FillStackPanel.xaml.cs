@@ -31,7 +31,7 @@ namespace TortaZa.Views.Presentations.Components.Correction
             {
                 // Writing the new value back leaves it unchanged, and Init rebuilds the strip for
                 // the new limit.
-                control.MaxShowCharacters = (int)e.NewValue;
+                control.SetCurrentValue(MaxShowCharactersProperty, e.NewValue);
                 control.Init();
             }
         }
@@ -55,7 +55,7 @@ namespace TortaZa.Views.Presentations.Components.Correction
             if (control != null)
             {
                 // Writing the new value back does not change it, and the rebuild follows.
-                control.Word = (string)e.NewValue;
+                control.SetCurrentValue(WordProperty, e.NewValue);
                 control.Init();
             }
         }
@@ -81,7 +81,7 @@ namespace TortaZa.Views.Presentations.Components.Correction
             if (control != null)
             {
                 // Rebuild so the word is drawn with the new brush key.
-                control.WordForeground = (string)e.NewValue;
+                control.SetCurrentValue(WordForegroundProperty, e.NewValue);
                 control.Init();
             }
         }
@@ -106,7 +106,7 @@ namespace TortaZa.Views.Presentations.Components.Correction
             FillStackPanel control = d as FillStackPanel;
             if (control != null)
             {
-                control.SuggestForeground = (string)e.NewValue;
+                control.SetCurrentValue(SuggestForegroundProperty, e.NewValue);
                 control.Init();
             }
         }
@@ -130,7 +130,7 @@ namespace TortaZa.Views.Presentations.Components.Correction
             FillStackPanel control = d as FillStackPanel;
             if (control != null)
             {
-                control.Suggest = (List<string>)e.NewValue;
+                control.SetCurrentValue(SuggestProperty, e.NewValue);
                 control.Init();
             }
         }
@@ -157,7 +157,7 @@ namespace TortaZa.Views.Presentations.Components.Correction
             {
                 // Rebuild, because switching IsChecked moves between the truncated and full
                 // display.
-                control.IsChecked = (bool)e.NewValue;
+                control.SetCurrentValue(IsCheckedProperty, e.NewValue);
                 control.Init();
             }
         }
@@ -225,9 +225,8 @@ namespace TortaZa.Views.Presentations.Components.Correction
                     {
                         ItemControl.Items.Add(new TextBlock { Text = mc[i].Value, Foreground = FindResource(foregroundBrush) as SolidColorBrush, FontSize = 14 });
                     }
-                // The ellipsis appears only when more matches exist within txt than the limit
-                // allows.
-                if (mc.Count > MaxShowCharacters)
+                // The ellipsis appears when matches are left out or the text was cut to txt.
+                if (mc.Count > MaxShowCharacters || txt.Length < text.Length)
                 {
                     ItemControl.Items.Add(new TextBlock { Text = "...", Foreground = FindResource(foregroundBrush) as SolidColorBrush, FontSize = 14 });
                 }
