@@ -16,10 +16,10 @@ namespace IxtaTor.Views.Presentations.Windows
             MessageBoxView messageBoxView = new MessageBoxView(window);
             window.ViewModel.SetWindowInfomation(title, width, height);
             // Only the first two non-empty CRLF-separated lines are shown; a message with no text
-            // leaves vmessage empty and indexing it throws.
+            // shows an empty line.
             var vmessage = message.Split(new string[] {"\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-            messageBoxView.ViewModel.ConText = vmessage[0];
+            messageBoxView.ViewModel.ConText = vmessage.Length > 0 ? vmessage[0] : string.Empty;
             messageBoxView.ViewModel.ConTextLine2 = vmessage.Length > 1 ? vmessage[1] : string.Empty;
             // The content area is the window size less 90 high and 70 wide, for example 270 by 120
             // at the default 360 by 210.
