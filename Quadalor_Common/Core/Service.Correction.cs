@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Quadalor_Common.Core.ApiCode.Common;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using Quadalor_Common.Models.Corrections;
@@ -93,7 +94,7 @@ namespace Quadalor_Common.Core
         /// </summary>
         public static async Task<bool> SetImportantNoteSwitch(QuadalorStandardSwitcher switcher)
         {
-            return (await PostAsync<ApiResult>("correct.importantNote", null, "status", switcher.ToString()).ConfigureAwait(false))?.code == 200;
+            return (await PostAsync<ApiResult>("correct.importantNote", null, "status", switcher.ToString()).ConfigureAwait(false))?.code == ReturnCode.AllSuccessed;
         }
 
         /// <summary>
@@ -122,7 +123,7 @@ namespace Quadalor_Common.Core
         public static async Task<object> GetPolishProgressAsync(string taskId)
         {
             var result = await PostAsync<ApiResult<JToken>>("polish.progress", null, "task_id", taskId ?? "").ConfigureAwait(false);
-            if (result is null || result.code != 200)
+            if (result is null || result.code != ReturnCode.AllSuccessed)
             {
                 return null;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using Quadalor_Common.Core.ApiCode.Common;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using Quadalor_Common.Util;
@@ -48,7 +49,7 @@ namespace Quadalor_Common.Core
         private static async Task<UserAuthResult> SignInAsync(string key, params string[] pairs)
         {
             var result = await PostAsync<UserAuthResult>(key, new Account(), pairs).ConfigureAwait(false);
-            if (result?.code == 200 && !string.IsNullOrEmpty(result.account?.Id))
+            if (result?.code == ReturnCode.AllSuccessed && !string.IsNullOrEmpty(result.account?.Id))
             {
                 LoginedUser = result.account;
             }

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace Quadalor_Common.Models.CustomWords
 {
@@ -10,7 +11,7 @@ namespace Quadalor_Common.Models.CustomWords
         /// </summary>
         [JsonProperty("msg")]
         public string msg { get; set; } = "操作失败，请重试";
-        public bool success => code == 200;
+        public bool success => code == ReturnCode.AllSuccessed;
         public int code { get; set; }
         public StatusData data { get; set; }
         public string quadalorTransactionId { get; set; }
