@@ -411,8 +411,7 @@ namespace Quadalor_Common.Models.CustomWords
                     string respondResult = await response.Content.ReadAsStringAsync();
                     // Fields absent from the JSON keep their initial values, such as
                     // BatchAddWordsResult.msg.
-                    T result = JsonConvert.DeserializeObject<T>(respondResult);
-                    return result;
+                    return JsonConvert.DeserializeObject<T>(respondResult);
                 }
             }
             catch (Exception ex)
