@@ -104,20 +104,20 @@ namespace Quadalor_Common.Models.CustomWords
         {
             List<CustomWordModel> select_words = CustomWords.Where(x => x.IsSelected).ToList();
 
-            bool condition1 = (select_words.Count == CustomWords.Count && isSelectedAll == false);
-            bool condition2 = isSelectedAll == true;
+            bool uncheckAllWords = (select_words.Count == CustomWords.Count && isSelectedAll == false);
+            bool checkAllWords = isSelectedAll == true;
 
-            if (condition1 || condition2)
+            if (uncheckAllWords || checkAllWords)
             {
                 CustomWords.ToList().ForEach(x => x.IsSelected = isSelectedAll);
             }
 
             List<LeaderModel> select_leaders = Leaders.Where(x => x.IsSelected).ToList();
 
-            bool condition12 = (select_leaders.Count == Leaders.Count && isSelectedAll == false);
-            bool condition22 = isSelectedAll == true;
+            bool uncheckAllLeaders = (select_leaders.Count == Leaders.Count && isSelectedAll == false);
+            bool checkAllLeaders = isSelectedAll == true;
 
-            if (condition12 || condition22)
+            if (uncheckAllLeaders || checkAllLeaders)
             {
                 Leaders.ToList().ForEach(x => x.IsSelected = isSelectedAll);
             }
