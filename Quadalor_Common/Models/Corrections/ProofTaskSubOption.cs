@@ -185,7 +185,7 @@ namespace Quadalor_Common.Models.Corrections
         /// made while the document tracks changes do not stay as revisions. Late bound: the shared
         /// library knows no host types; a host range without revisions is left as it is.
         /// </summary>
-        protected void AcceptRevision(object range, HostAssemblyBase asse)
+        protected void AcceptRevision(object range, HostAssemblyBase assembly)
         {
             if (range == null)
             {
