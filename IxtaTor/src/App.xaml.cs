@@ -139,7 +139,7 @@ namespace IxtaTor
         public static string GetOemName(bool isPart = false)
         {
             var name = Setting.Systemd.ProductEnglish.Values + "-" + Setting.Systemd.MediumLine.Values;
-            if (isPart && Setting.Systemd.MediumLine.GetValues<MediumLines>() == 0)
+            if (isPart && Setting.Systemd.MediumLine.GetValues<MediumLines>() == MediumLines.Default)
             {
                 name = Setting.Systemd.ProductEnglish.Values;
             }

@@ -70,8 +70,7 @@ namespace IxtaTor.Converters
 
                     // Level-one bodies have no parent, so the whole central or city list is
                     // returned without filtering.
-                    var mechanisms = isMechanismCenterChecked ? customWordType.PredefinedLeaderInfo.mechanism.center.level_one : customWordType.PredefinedLeaderInfo.mechanism.city.level_one;
-                    return mechanisms;
+                    return isMechanismCenterChecked ? customWordType.PredefinedLeaderInfo.mechanism.center.level_one : customWordType.PredefinedLeaderInfo.mechanism.city.level_one;
                 }
 
                 if (parameter.ToString().Equals("cityVisibility"))

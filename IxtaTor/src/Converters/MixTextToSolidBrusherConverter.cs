@@ -39,8 +39,7 @@ namespace IxtaTor.Converters
                     return (Brush)solidBrus.ConvertFromString(converterparameters[2]);
                 }
             }
-            var totalColor = (Brush)solidBrus.ConvertFromString("#D9000000");
-            return totalColor;
+            return (Brush)solidBrus.ConvertFromString("#D9000000");
         }
 
         /// <summary>
@@ -66,8 +65,7 @@ namespace IxtaTor.Converters
                     return (Brush)solidBrus.ConvertFromString(converterparameters[2]);
                 }
             }
-            var totalColor = (Brush)solidBrus.ConvertFromString("#D9000000");
-            return totalColor;
+            return (Brush)solidBrus.ConvertFromString("#D9000000");
         }
 
         /// <summary>

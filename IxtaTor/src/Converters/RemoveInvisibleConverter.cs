@@ -21,9 +21,7 @@ namespace IxtaTor.Converters
             // "\s*" also matches empty strings, but replacing them with nothing has no effect, so
             // every whitespace character is removed. For example " a b\n" becomes "ab".
             Regex regex = new Regex(@"\s*");
-            string resStr = regex.Replace(source, "");
-
-            return resStr;
+            return regex.Replace(source, "");
         }
 
         public object Convert(object[] values, Type targetType,
@@ -32,9 +30,7 @@ namespace IxtaTor.Converters
             // Only the first bound value is stripped, and a null first value throws.
             string source = values[0].ToString();
             Regex regex = new Regex(@"\s*");
-            string resStr = regex.Replace(source, "");
-
-            return resStr;
+            return regex.Replace(source, "");
         }
 
         /// <summary>

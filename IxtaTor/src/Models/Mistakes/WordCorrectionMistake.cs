@@ -592,7 +592,7 @@ namespace IxtaTor.Models.Mistakes
          int g = ComputeWhiteBase(color.G, baseColor.G, color.A);
          int b = ComputeWhiteBase(color.B, baseColor.B, color.A);
 
-         return (Word.WdColor)((((int)r) | (((int)g) << 8) | (((int)b) << 16)) & 0xFFFFFFL);
+         return (Word.WdColor)((r | (g << 8) | (b << 16)) & 0xFFFFFFL);
       }
 
       /// <summary>

@@ -205,8 +205,7 @@ namespace IxtaTor.Models.Mistakes
                     object start = range.Start;
                     object end = range.Start + 1;
                     var range1 = activeDoc.Range(ref start, ref end);
-                    var range2 = range;
-                    range2.Delete();
+                    range.Delete();
                     // Image file name: "<Context>_Origin.jpg" or "<Context>_Corrected.jpg" under
                     // App.AppPath\Word\Formula\<FileHash>.
                     var path = System.IO.Path.Combine(App.AppPath, "Word\\Formula", FileHash, this.Context + "_" + mark + ".jpg");

@@ -607,7 +607,7 @@ namespace IxtaTor.Models.Mistakes
             // The channels are packed the same way as the other overload, but each one is first
             // blended against baseColor using the colour's alpha. This lets a semi-transparent
             // theme colour be shown in Word, which has no alpha.
-            return (WdColor)(((int)r + ((int)g << 8) + ((int)b << 16)) & 4294967295);
+            return (WdColor)((r + (g << 8) + (b << 16)) & 4294967295);
         }
         /// <summary>
         /// 计算叠加白色背景部分色值
