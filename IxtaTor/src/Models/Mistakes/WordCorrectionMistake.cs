@@ -280,23 +280,23 @@ namespace IxtaTor.Models.Mistakes
       public override void MarkMistake(bool isFix, AddinHost host = AddinHost.Word)
       {
          base.MarkMistake(isFix, AddinHost.Word);
-         CorrectionMistake range = null;
+         CorrectionMistake mistake = null;
          if (MistakeList.Count > 0)
          {
             foreach (var item in MistakeList)
             {
                item.MarkMistake(isFix, host);
             }
-            range = this;
+            mistake = this;
          }
          else
          {
-            range = this;
+            mistake = this;
          }
 
-         if (range?.Range != null)
+         if (mistake?.Range != null)
          {
-            range.IsShow = true;
+            mistake.IsShow = true;
             if (!(Quadalor_Common.Util.SettingHelper.setting is Quadalor_Common.Models.Configuration.Entities.SettingRoot setting))
             {
                return;
@@ -378,27 +378,27 @@ namespace IxtaTor.Models.Mistakes
       public override void UnmarkMistake(AddinHost host = AddinHost.Word)
       {
          base.UnmarkMistake(AddinHost.Word);
-         WordCorrectionMistake range = null;
+         WordCorrectionMistake mistake = null;
          if (MistakeList.Count > 0)
          {
             foreach (var item in MistakeList)
             {
                item.UnmarkMistake(host);
             }
-            range = this;
+            mistake = this;
          }
          else
          {
-            range = this;
+            mistake = this;
          }
 
-         if (range.Range != null)
+         if (mistake.Range != null)
          {
-            range.IsShow = false;
+            mistake.IsShow = false;
             Microsoft.Office.Interop.Word.Range wordRange = (Microsoft.Office.Interop.Word.Range)GetFirstRange();
-            Microsoft.Office.Interop.Word.WdColor color = range.GetBackgroundColor();
-            Microsoft.Office.Interop.Word.WdColor lineColor = range.GetUnderLineColor();
-            Microsoft.Office.Interop.Word.WdUnderline underline = range.GetUnderLine();
+            Microsoft.Office.Interop.Word.WdColor color = mistake.GetBackgroundColor();
+            Microsoft.Office.Interop.Word.WdColor lineColor = mistake.GetUnderLineColor();
+            Microsoft.Office.Interop.Word.WdUnderline underline = mistake.GetUnderLine();
             SetRangeStyle(wordRange, color, lineColor, underline);
          }
       }
@@ -1080,8 +1080,8 @@ namespace IxtaTor.Models.Mistakes
          this.SelectSuggestIndex = this.SelectSuggestIndex - 1 < 0 ? 0 : this.SelectSuggestIndex - 1;
          if (this.mistakeList.Count > this.selectIndex)
          {
-            WordCorrectionMistake colle = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
-            colle.SelectSuggestIndex = this.SelectSuggestIndex;
+            WordCorrectionMistake selectedMistake = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
+            selectedMistake.SelectSuggestIndex = this.SelectSuggestIndex;
          }
       }
       public void NextSuggest()
@@ -1091,8 +1091,8 @@ namespace IxtaTor.Models.Mistakes
          this.SelectSuggestIndex = this.SelectSuggestIndex + 1 >= this.Suggestions.Count ? this.SelectSuggestIndex : this.SelectSuggestIndex + 1;
          if (this.mistakeList.Count > this.selectIndex)
          {
-            WordCorrectionMistake colle = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
-            colle.SelectSuggestIndex = this.SelectSuggestIndex;
+            WordCorrectionMistake selectedMistake = (WordCorrectionMistake)this.mistakeList[this.selectIndex];
+            selectedMistake.SelectSuggestIndex = this.SelectSuggestIndex;
          }
       }
 

@@ -204,19 +204,19 @@ namespace IxtaTor.Models.Mistakes
                     // the new picture goes in at the same place.
                     object start = range.Start;
                     object end = range.Start + 1;
-                    var range1 = activeDoc.Range(ref start, ref end);
+                    var pictureRange = activeDoc.Range(ref start, ref end);
                     range.Delete();
                     // Image file name: "<Context>_Origin.jpg" or "<Context>_Corrected.jpg" under
                     // App.AppPath\Word\Formula\<FileHash>.
                     var path = System.IO.Path.Combine(App.AppPath, "Word\\Formula", FileHash, this.Context + "_" + mark + ".jpg");
-                    object rangeObj = range1;
+                    object rangeObj = pictureRange;
                     // The picture is linked but not saved with the document, so the file at this
                     // path must exist when it is inserted.
                     object floatObj = true, saveWithDocumentObj = false;
                     wordApp.ActiveDocument.InlineShapes.AddPicture(path, ref saveWithDocumentObj, ref floatObj, ref rangeObj);
                     // The stored range is repointed to the inserted picture so later swaps and
                     // selection find it; the Range offset string keeps its old value.
-                    this.range = range1;
+                    this.range = pictureRange;
 
                 }
 

@@ -420,8 +420,8 @@ namespace IxtaTor.Models.Mistakes
         {
             // The value must parse as a decimal integer holding an ARGB value. Anything else
             // throws here.
-            int num = int.Parse(colorObj.ToString());
-            var color = System.Drawing.Color.FromArgb(num);
+            int argb = int.Parse(colorObj.ToString());
+            var color = System.Drawing.Color.FromArgb(argb);
             return (WdColor)System.Drawing.ColorTranslator.ToOle(color);
         }
         #region Word专属属性
@@ -813,11 +813,11 @@ namespace IxtaTor.Models.Mistakes
             }
             else if (control is ContentControl)
             {
-                ContentControl ct2 = control as ContentControl;
+                ContentControl contentControl = control as ContentControl;
                 textBlock = new TextBlock();
                 textBlock.TextWrapping = TextWrapping.Wrap;
-                ct2.Content = textBlock;
-                SuggestionLabel = ct2;
+                contentControl.Content = textBlock;
+                SuggestionLabel = contentControl;
             }
             if (Suggestions != null && Suggestions.Any()
     )
