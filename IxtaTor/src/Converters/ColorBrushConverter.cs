@@ -37,23 +37,23 @@ namespace IxtaTor.Converters
                     if (para.ToLower().Contains(StaticResourceMark.ToLower()))
                     {
                         para = para.Replace(StaticResourceMark, "");
-                        var temp = para.Split(',');
+                        var items = para.Split(',');
                         // FindResource throws if the key is missing, and an index beyond the list
                         // throws too.
-                        rep = (Brush)System.Windows.Application.Current.FindResource(temp[type]);
+                        rep = (Brush)System.Windows.Application.Current.FindResource(items[type]);
                     }
                     else
                     {
-                        var temp = para.Split(',');
-                        var coll = new List<Brush>();
+                        var items = para.Split(',');
+                        var brushes = new List<Brush>();
                         // Each item must be a string BrushConverter accepts, e.g. "#FF0000" or
                         // "Red"; spaces after commas stay in the item.
                         BrushConverter codeToHtmlColor = new BrushConverter(); //color code convert
-                        foreach (var item in temp)
+                        foreach (var item in items)
                         {
-                            coll.Add((Brush)codeToHtmlColor.ConvertFromString(item));
+                            brushes.Add((Brush)codeToHtmlColor.ConvertFromString(item));
                         }
-                        rep = coll[type];
+                        rep = brushes[type];
                     }
                 }
             }

@@ -22,11 +22,11 @@ namespace IxtaTor.Converters
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var brush = new Thickness(0, 0, 0, 0);
+            var thickness = new Thickness(0, 0, 0, 0);
             var control = values[0] as Control;
             var para = parameter.ToString();
             double arg = 0;
-            int flag = 0;
+            int corners = 0;
 
             if (control != null && control != System.Windows.DependencyProperty.UnsetValue)
             {
@@ -49,38 +49,38 @@ namespace IxtaTor.Converters
                 if (paras.Keys.Contains("equation"))
                 {
                     var equation = paras.First(x => x.Key == "equation");
-                    var str = equation.Value; 
+                    var formula = equation.Value; 
                     // An invalid formula returns false rather than a Thickness.
-                    if (!IsValidArithmeticExpression(str) || !str.ToLower().Contains("x".ToLower()))
+                    if (!IsValidArithmeticExpression(formula) || !formula.ToLower().Contains("x".ToLower()))
                     {
                         return false;
                     }
                     // Example: height 30 with "x/2" computes "30/2" = 15. The value is written with
                     // the invariant decimal point, which the DataTable expression reads.
-                    str = str.Replace("x", arg.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    formula = formula.Replace("x", arg.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     DataTable dt = new DataTable();
-                    double.TryParse(dt.Compute(str, "").ToString(),out arg);
+                    double.TryParse(dt.Compute(formula, "").ToString(),out arg);
                 }
                 if (paras.Keys.Contains("corner"))
                 {
-                    flag = int.Parse(paras.First(x => x.Key == "corner").Value);
+                    corners = int.Parse(paras.First(x => x.Key == "corner").Value);
                     // Bits 1, 2, 4 and 8 set Left, Top, Right and Bottom; 15 sets all four.
-                    if ((flag & 1) > 0)
+                    if ((corners & 1) > 0)
                     {
-                        brush.Left =  arg ;
+                        thickness.Left =  arg ;
                     }
-                    if ((flag & 2) > 0)
-                        brush.Top = arg ;
-                    if ((flag & 4) > 0)
-                        brush.Right = arg;
-                    if ((flag & 8) > 0)
-                        brush.Bottom = arg;
+                    if ((corners & 2) > 0)
+                        thickness.Top = arg ;
+                    if ((corners & 4) > 0)
+                        thickness.Right = arg;
+                    if ((corners & 8) > 0)
+                        thickness.Bottom = arg;
 
                 }
 
             }
 
-            return brush;
+            return thickness;
 
         }
 

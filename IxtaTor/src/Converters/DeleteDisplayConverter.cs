@@ -21,17 +21,17 @@ namespace IxtaTor.Converters
             var rep = false;
             if (value != null)
             {
-                String temp = value.ToString();
+                String text = value.ToString();
                 int[] parameters = new int[2];
                 if (parameter != null && !string.IsNullOrEmpty(parameter.ToString()))
                 {
-                    string temp1 = parameter.ToString(); //解析塞进 [6,6]
-                    var temp2 = temp1.Split('|');
+                    string parameterText = parameter.ToString(); //解析塞进 [6,6]
+                    var bounds = parameterText.Split('|');
                     // Needs at least two numeric parts; int.Parse throws otherwise.
                     for(int i = 0; i <2; i++)
-                        parameters[i] = int.Parse(temp2[i]);
+                        parameters[i] = int.Parse(bounds[i]);
                 }
-                int length = (string.IsNullOrEmpty(temp)) ? 0 : temp.Length;
+                int length = (string.IsNullOrEmpty(text)) ? 0 : text.Length;
                 if (parameters[0] == parameters[1])
                 {
                     rep = length > parameters[0];
@@ -56,11 +56,11 @@ namespace IxtaTor.Converters
         {
             string value = values[0] != null && !string.IsNullOrEmpty(values[0].ToString()) ? values[0].ToString() : "";
             var pro = (CommProDto)values[1]; //取里面的id ==1 的成员
-            var flag = (bool)values[2];       //一个开关量 控制可见性
+            var forceVisible = (bool)values[2];       //一个开关量 控制可见性
 
             // Visible unless the element id is 1; the flag forces it visible even then.
             // Non-short-circuit '|' evaluates both sides.
-            return (pro.id.EnumToInt() != 1 | flag) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            return (pro.id.EnumToInt() != 1 | forceVisible) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

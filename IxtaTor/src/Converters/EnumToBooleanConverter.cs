@@ -34,9 +34,9 @@ namespace IxtaTor.Converters
         {
             // Unchecked boxes leave the source as it is; only a checked one writes its value.
             object[] rep = { Binding.DoNothing };
-            bool tempValue = (bool)value;
+            bool isChecked = (bool)value;
 
-            if (tempValue == true)
+            if (isChecked == true)
             {
                 Type enumType = targetTypes[0];                   //取出第一个
                 Object enumValue = Enum.Parse(enumType, parameter.ToString());

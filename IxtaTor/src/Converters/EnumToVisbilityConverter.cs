@@ -29,8 +29,8 @@ namespace IxtaTor.Converters
         {
             // False pushes back CentralGovernment regardless of the bound enum type.
             object[] rep = { GovernmentLevel.CentralGovernment };
-            bool tempValue = (bool)value;
-            if (tempValue == true)
+            bool isChecked = (bool)value;
+            if (isChecked == true)
             {
                 Type enumType = targetTypes[0];                   //取出第一个
                 Object enumValue = Enum.Parse(enumType, parameter.ToString());

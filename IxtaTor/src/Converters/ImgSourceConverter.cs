@@ -30,11 +30,11 @@ namespace IxtaTor.Converters
                 var path = String.Format(@"{0}/{1}", parameter.ToString(), (values[0].ToString() + ".png"));
                 var uriSource = new Uri(path, UriKind.RelativeOrAbsolute);
                 // The URI is resolved when EndInit runs.
-                BitmapImage temp = new BitmapImage();
-                temp.BeginInit();
-                temp.UriSource = uriSource;
-                temp.EndInit();
-                image = temp;
+                BitmapImage bitmap = new BitmapImage();
+                bitmap.BeginInit();
+                bitmap.UriSource = uriSource;
+                bitmap.EndInit();
+                image = bitmap;
             }
             return image;
         }

@@ -25,48 +25,48 @@ namespace IxtaTor.Converters
 
             //根据parameter进行相似项处理
             string[] parameters = new string[] {};            //置空
-            var temp = parameter != null ? parameter.ToString() : null;
+            var parameterText = parameter != null ? parameter.ToString() : null;
             bool istreansferNegation = false;
             // A single label without '|' is ignored entirely; at least one bar is needed, e.g. "F|
             // ".
-            if (temp != null && !string.IsNullOrEmpty(temp.ToString()) && temp.Contains("|"))
+            if (parameterText != null && !string.IsNullOrEmpty(parameterText.ToString()) && parameterText.Contains("|"))
             {
-                parameters = temp.Split('|');              //设置值
+                parameters = parameterText.Split('|');              //设置值
             }
 
             if (value != null && value != System.Windows.DependencyProperty.UnsetValue.ToString() && parameters.Length != 0)
             {
                 if (values[0] is int)
                 {
-                    int map;
-                    if (int.TryParse(values[0].ToString(), out map))           //values[0]等于数字的时候 读取parameter保存的列表的 竖线按照顺序进行匹配
+                    int index;
+                    if (int.TryParse(values[0].ToString(), out index))           //values[0]等于数字的时候 读取parameter保存的列表的 竖线按照顺序进行匹配
                     {
                         // Negative or out-of-range ints leave the result empty, e.g. 3 against
                         // "a|b|c".
-                        if (map >= 0 && parameters.Length > map)
+                        if (index >= 0 && parameters.Length > index)
                         {
-                            rep = parameters[map];
+                            rep = parameters[index];
                         }
                     }
                 }
                 else if (values[0] is bool)
                 {
-                    bool map;
-                    if (bool.TryParse(values[0].ToString(), out map))
+                    bool boolValue;
+                    if (bool.TryParse(values[0].ToString(), out boolValue))
                     {
                         // Needs two entries; "Yes|No" with true gives "Yes".
                         if (parameters.Length >= 2)
                         {
-                            rep = map ? parameters[0] : parameters[1];
+                            rep = boolValue ? parameters[0] : parameters[1];
                         }
                     }
                 }
                 else if (values[0] is System.Enum)
                 {
                     Type type = values[0].GetType(); //找type
-                    System.Enum temp2 = (Enum)values[0];
-                    var coll = temp2.EnumToStringList();                            //先取出枚举的string列表的字符串
-                    var index = coll.IndexOf(temp2.ToString());                     //寻找该值的位置
+                    System.Enum enumValue = (Enum)values[0];
+                    var names = enumValue.EnumToStringList();                            //先取出枚举的string列表的字符串
+                    var index = names.IndexOf(enumValue.ToString());                     //寻找该值的位置
                     // Out-of-range enum positions fall back to the enum name instead of an empty
                     // string.
                     if (index >= 0 && parameters.Length > index)
@@ -74,7 +74,7 @@ namespace IxtaTor.Converters
                         rep = parameters[index];                                    //取index值放入值中
                     }
                     else
-                        rep = temp2.ToString();                                     //否则直接输出
+                        rep = enumValue.ToString();                                     //否则直接输出
                 }
             }
             return rep;

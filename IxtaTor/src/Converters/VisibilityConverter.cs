@@ -25,7 +25,7 @@ namespace IxtaTor.Converters
             var rep = false;
             string value = values[0] != null && !string.IsNullOrEmpty(values[0].ToString()) ? values[0].ToString() : "";
             int[] parameters = new int[] { 0, 0 };
-            string temp = parameter != null ? parameter.ToString() : string.Empty;
+            string parameterText = parameter != null ? parameter.ToString() : string.Empty;
             var negation = false;
 
 
@@ -35,21 +35,21 @@ namespace IxtaTor.Converters
 
                 // Strip the suffix first so later parsing sees only the bounds, e.g.
                 // "1|3|negation" becomes "1|3".
-                if(temp.Contains("|negation"))
+                if(parameterText.Contains("|negation"))
                 {
                     negation = true;
-                    temp = temp.Replace("|negation", "");
+                    parameterText = parameterText.Replace("|negation", "");
                 }
 
                 if (values[0] is int)           //第一个值匹配了element
                 {
                     //当有使用竖线分割的时候 是int类型 否则 0+非0 正值 true ,0 & 负值 false非0
-                    if (temp.Contains("|"))
+                    if (parameterText.Contains("|"))
                     {
                         //进入范围准化阶段
                         if (parameter != null && !string.IsNullOrEmpty(parameter.ToString()))
                         {
-                            var paras = temp.Split('|');
+                            var paras = parameterText.Split('|');
                             for (int i = 0; i < 2; i++)
                                 parameters[i] = int.Parse(paras[i]);
                         }
@@ -70,10 +70,10 @@ namespace IxtaTor.Converters
                     }
                     else
                     {
-                        int map;
-                        if (int.TryParse(values[0].ToString(), out map))
+                        int number;
+                        if (int.TryParse(values[0].ToString(), out number))
                         {
-                            rep = (map > 0);
+                            rep = (number > 0);
                         }
                     }
                 }
@@ -93,10 +93,10 @@ namespace IxtaTor.Converters
                             }
                             else
                             {
-                                int param1;
-                                if (int.TryParse(parameter.ToString(), out param1))
+                                int paramNumber;
+                                if (int.TryParse(parameter.ToString(), out paramNumber))
                                 {
-                                    rep = rep && param1 > 0;
+                                    rep = rep && paramNumber > 0;
                                 }
                             }
                         }
@@ -108,8 +108,8 @@ namespace IxtaTor.Converters
                     Console.WriteLine(11);
                     Type type = values[0].GetType();
                     // Requires a parameter naming a member of the enum; an empty parameter throws.
-                    var temp2 = Enum.Parse(type, temp.ToString());       //parameter强转为type类型
-                    if (values[0].Equals(temp2))
+                    var parsedParameter = Enum.Parse(type, parameterText.ToString());       //parameter强转为type类型
+                    if (values[0].Equals(parsedParameter))
                     {
                         rep = true;
                     }

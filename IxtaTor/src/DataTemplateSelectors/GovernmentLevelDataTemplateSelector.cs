@@ -22,12 +22,12 @@ namespace IxtaTor.DataTemplateSelectors
             if (item == null)
                 return null;
 
-            var temp = item as LeaderModel;
-            if (temp != null)
+            var leader = item as LeaderModel;
+            if (leader != null)
             {
                 // Only CentralGovernment and LocalGovernment are mapped; any other GovernmentLevel
                 // value yields null.
-                switch (temp.administrative_type)
+                switch (leader.administrative_type)
                 {
                     case GovernmentLevel.CentralGovernment :
                     

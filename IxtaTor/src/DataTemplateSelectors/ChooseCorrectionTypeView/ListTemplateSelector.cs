@@ -18,12 +18,12 @@ namespace IxtaTor.DataTemplateSelectors.ChooseCorrectionTypeView
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
             Console.WriteLine(item);
-            var temp = item as CorrectionTypeModel;
-            if (temp != null)
+            var correctionType = item as CorrectionTypeModel;
+            if (correctionType != null)
             {
                 // SelfId 0 and negative ids both go to TheOther. A null template property is
                 // returned as is.
-                return temp.SelfId > 0 ? Normal: TheOther;
+                return correctionType.SelfId > 0 ? Normal: TheOther;
             }
             // Non-CorrectionTypeModel items get the base selector's result.
             return base.SelectTemplate(item, container);
@@ -43,10 +43,10 @@ namespace IxtaTor.DataTemplateSelectors.ChooseCorrectionTypeView
 
         public override Style SelectStyle(object item, DependencyObject container)
         {
-            var temp = item as CorrectionTypeModel;
-            if(temp != null)
+            var correctionType = item as CorrectionTypeModel;
+            if(correctionType != null)
             {
-                switch (temp.NodeType)
+                switch (correctionType.NodeType)
                 {
                     case Quadalor_Common.Definitions.OptionNodeType.Radio:
                         return Radio;
