@@ -72,30 +72,30 @@ namespace IxtaTor.Models.Controls
         /// <returns>第一个符合条件的子元素</returns> 
         public static T GetVisualChildren<T>(Visual parent, string name = "") where T : Visual
         {
-            T tier = null;
-            int i = VisualTreeHelper.GetChildrenCount(parent);
+            T found = null;
+            int childCount = VisualTreeHelper.GetChildrenCount(parent);
             /// popup有些特殊，需要Child获取
-            if (parent.GetType() == typeof(Popup) && i == 0)
+            if (parent.GetType() == typeof(Popup) && childCount == 0)
             {
                 Popup popup = (Popup)parent;
                 if (popup.Child != null)
                 {
-                    tier = GetVisualChildren<T>(popup.Child, name);
+                    found = GetVisualChildren<T>(popup.Child, name);
                 }
-                return tier;
+                return found;
             }
-            for (int _i = 0; _i < i; _i++)
+            for (int i = 0; i < childCount; i++)
             {
-                Visual child = (Visual)VisualTreeHelper.GetChild(parent, _i);
+                Visual child = (Visual)VisualTreeHelper.GetChild(parent, i);
 
-                tier = child as T;
-                if (tier == null)
+                found = child as T;
+                if (found == null)
                 {
                     //若没找到，递归继续往下找
-                    tier = GetVisualChildren<T>(child, name);
+                    found = GetVisualChildren<T>(child, name);
 
                     /// 按路径深度优先找到的
-                    if (tier != null)
+                    if (found != null)
                     {
                         break;
                     }
@@ -109,17 +109,17 @@ namespace IxtaTor.Models.Controls
                     }
                     else
                     {
-                        FrameworkElement frameworkElement = tier as FrameworkElement;
+                        FrameworkElement frameworkElement = found as FrameworkElement;
                         if (frameworkElement.Name == name)
                             break;
-                        tier = GetVisualChildren<T>(child, name);
-                        if (tier != null)
+                        found = GetVisualChildren<T>(child, name);
+                        if (found != null)
                             break;
                     }
                 }
 
             }
-            return tier;
+            return found;
 
         }
 

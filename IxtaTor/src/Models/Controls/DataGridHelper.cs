@@ -122,15 +122,15 @@ namespace IxtaTor.Models.Controls
                     var columns = dataGrid.Columns;
                     for (int i = 0; i < dataGrid.Items.Count; i++)
                     {
-                        DataGridRow _r = GetRow(dataGrid, i);
-                        if (_r != null)
+                        DataGridRow currentRow = GetRow(dataGrid, i);
+                        if (currentRow != null)
                         {
-                            foreach (var _c in columns)
+                            foreach (var column in columns)
                             {
-                                DataGridCell cell = GetCell(_r, _c);
+                                DataGridCell cell = GetCell(currentRow, column);
                                 if (cell != null)
                                 {
-                                    if (_r == row)
+                                    if (currentRow == row)
                                     {
                                         cell.SetValue(IsCellHighLightedProperty, (bool)e.NewValue);
                                     }
@@ -218,18 +218,18 @@ namespace IxtaTor.Models.Controls
         /// Scans the cells presenter for the container bound to this column; null when the row's
         /// template has not been applied yet.
         /// </summary>
-        private static DataGridCell GetCell(DataGridRow _r, DataGridColumn _c)
+        private static DataGridCell GetCell(DataGridRow row, DataGridColumn column)
         {
             DataGridCell cell = null;
-            DataGridCellsPresenter dataGridCell = GetVisualChild<DataGridCellsPresenter>(_r);
-            if (dataGridCell != null)
+            DataGridCellsPresenter cellsPresenter = GetVisualChild<DataGridCellsPresenter>(row);
+            if (cellsPresenter != null)
             {
-                for (int i = 0; i < dataGridCell.Items.Count; i++)
+                for (int i = 0; i < cellsPresenter.Items.Count; i++)
                 {
-                    DataGridCell _Temp = dataGridCell.ItemContainerGenerator.ContainerFromIndex(i) as DataGridCell;
-                    if (_Temp != null && _Temp.Column == _c)
+                    DataGridCell candidate = cellsPresenter.ItemContainerGenerator.ContainerFromIndex(i) as DataGridCell;
+                    if (candidate != null && candidate.Column == column)
                     {
-                        cell = _Temp;
+                        cell = candidate;
                         break;
                     }
                 }

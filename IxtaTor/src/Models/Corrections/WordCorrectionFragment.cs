@@ -76,21 +76,21 @@ namespace IxtaTor.Models.Corrections
 
             FormatRange = _format;
             PhoneticRange = _Phonetic;
-            int ap = ArticleRange.Start;
+            int articleStart = ArticleRange.Start;
             // Index of the last upload character that survives invisible-character removal;
             // matching starts here and moves left.
-            int up = HostHelper.RemoveInvisibleCharas(UploadRange.Text, false).Length - 1;
+            int uploadIndex = HostHelper.RemoveInvisibleCharas(UploadRange.Text, false).Length - 1;
             for (int i = (ArticleRange.Text.Length - 1); i >= 0; i--)
             {
                 bool visible = false;
-                if (up < UploadRange.Text.Length && up >=0 && UploadRange.Text[up] == ArticleRange.Text[i])
+                if (uploadIndex < UploadRange.Text.Length && uploadIndex >=0 && UploadRange.Text[uploadIndex] == ArticleRange.Text[i])
                 {
                     visible = true;
-                    up--;
+                    uploadIndex--;
                 }
                 // Position is the absolute document offset, article start plus index in the
                 // article text.
-                Characters.Add(new CorrectionCharacter(ArticleRange.Text[i], visible, i + ap));
+                Characters.Add(new CorrectionCharacter(ArticleRange.Text[i], visible, i + articleStart));
                 
                 
             }
@@ -124,21 +124,21 @@ namespace IxtaTor.Models.Corrections
         /// </summary>
         public override int[] SetCorrectionRange(int[] _article, int[] _upload)
         {
-            int[] length = new int[2];
+            int[] ends = new int[2];
             if (articleRange != null && _article.Length == 2)
             {
                 ArticleRange.Start = _article[0];
                 ArticleRange.End = _article[1];
-                length[0] = ArticleRange.End;
+                ends[0] = ArticleRange.End;
             }
             if (uploadRange != null && _upload.Length == 2)
             {
                 UploadRange.Start = _upload[0];
                 UploadRange.End = _upload[1];
 
-                length[1] = UploadRange.End;
+                ends[1] = UploadRange.End;
             }
-            return length;
+            return ends;
         }
 
         #region 重新定位机制

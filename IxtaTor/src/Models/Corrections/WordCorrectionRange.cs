@@ -30,12 +30,12 @@ namespace IxtaTor.Models.Corrections
         /// Without an explicit end, End is start plus the raw text length; with one, the given
         /// value is ignored and End comes from StringHelper.GetWordTextLength instead.
         /// </summary>
-        public WordCorrectionRange(string _t, int _s, int  _e = -1) : base(_t, _s, _e)
+        public WordCorrectionRange(string text, int start, int  end = -1) : base(text, start, end)
         {
-            Text = _t;
-            Start = _s;
+            Text = text;
+            Start = start;
             chars = Text.ToCharArray().ToList();
-            End = _e == -1 ? _s + _t.Length : _s+StringHelper.GetWordTextLength(_t);
+            End = end == -1 ? start + text.Length : start+StringHelper.GetWordTextLength(text);
         }
         /// <summary>
         /// Position queries are not supported on this range type; use Start and End directly.
