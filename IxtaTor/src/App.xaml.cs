@@ -221,17 +221,17 @@ namespace IxtaTor
                 // first entry for a name wins.
                 foreach (var apiMap in Setting.Systemd.Network.ApiMaps)
                 {
-                    var key = apiMap.Value;
+                    var address = apiMap.Value;
                     var name = apiMap.Key;
 
-                    if (!string.IsNullOrEmpty(key) && !Maps.TryGetValue(apiMap.Key, out var _))
+                    if (!string.IsNullOrEmpty(address) && !Maps.TryGetValue(apiMap.Key, out var _))
                     {
                         // 添加类似“login”字符串之类的东西
-                        Maps.Add(name, key);
+                        Maps.Add(name, address);
                         continue;
                     }
 
-                    Log.Information("FOUND: {0}, {1}", name, key);
+                    Log.Information("FOUND: {0}, {1}", name, address);
 
                 }
 
@@ -335,21 +335,21 @@ namespace IxtaTor
                                 {
                                     if (item.subclass != null && item.subclass.Count > 0)
                                     {
-                                        List<MistakeTypeModel> newTempList = new List<MistakeTypeModel>();
+                                        List<MistakeTypeModel> leafTypes = new List<MistakeTypeModel>();
                                         // Removing the head each pass empties subclass, which is
                                         // then replaced by the flattened list.
                                         while (item.subclass.Count > 0)
                                         {
-                                            var tempModel = item.subclass[0];
-                                            foreach (MistakeTypeModel temp in tempModel.list)
+                                            var subclassModel = item.subclass[0];
+                                            foreach (MistakeTypeModel leafType in subclassModel.list)
                                             {
-                                                temp.Title = tempModel.main_cate;
-                                                temp.IsChecked = false;
-                                                newTempList.Add(temp);
+                                                leafType.Title = subclassModel.main_cate;
+                                                leafType.IsChecked = false;
+                                                leafTypes.Add(leafType);
                                             }
-                                            item.subclass.Remove(tempModel);
+                                            item.subclass.Remove(subclassModel);
                                         }
-                                        item.subclass = newTempList;
+                                        item.subclass = leafTypes;
                                     }
                                 }
                                 return listNew;
@@ -379,12 +379,12 @@ namespace IxtaTor
             }
             // Fallback reads the cached file: listNew for a logged-in user when it holds one,
             // otherwise its list wrapped in one "所有错误" group as above.
-            var ss = File.ReadAllText(MistakeTypesFile);
-            var newss = JsonConvert.DeserializeObject<MistakeTypeRespondModel>(ss);
+            var cachedJson = File.ReadAllText(MistakeTypesFile);
+            var cachedRespond = JsonConvert.DeserializeObject<MistakeTypeRespondModel>(cachedJson);
 
-            if (Service.LoginedUser != null && newss?.data?.listNew?.Count() > 0)
-                return newss.data.listNew.ToList();
-            return new List<MistakeTypeModel>() { new MistakeTypeModel() { main_cate = "所有错误", list = newss?.data?.list?.ToList() ?? new List<MistakeTypeModel>() } };
+            if (Service.LoginedUser != null && cachedRespond?.data?.listNew?.Count() > 0)
+                return cachedRespond.data.listNew.ToList();
+            return new List<MistakeTypeModel>() { new MistakeTypeModel() { main_cate = "所有错误", list = cachedRespond?.data?.list?.ToList() ?? new List<MistakeTypeModel>() } };
         }
 
     }

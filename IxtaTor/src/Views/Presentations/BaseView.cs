@@ -24,12 +24,12 @@ namespace IxtaTor.Views.Presentations
                 var className = this.GetType().FullName;
 
                 var viewModelClassName = className.Replace("View", "ViewModel");
-                Type pageType = Type.GetType(viewModelClassName) ?? throw new NullReferenceException(string.Format("{0} type not exists!", viewModelClassName));
+                Type viewModelType = Type.GetType(viewModelClassName) ?? throw new NullReferenceException(string.Format("{0} type not exists!", viewModelClassName));
 
-                ViewModels.Presentations.BaseViewModel pageObj = (ViewModels.Presentations.BaseViewModel)pageType.Assembly.CreateInstance(pageType.FullName)
+                ViewModels.Presentations.BaseViewModel viewModel = (ViewModels.Presentations.BaseViewModel)viewModelType.Assembly.CreateInstance(viewModelType.FullName)
                     ?? throw new NullReferenceException(string.Format("{0} create instance error!", viewModelClassName));
 
-                this.ViewModel = pageObj;
+                this.ViewModel = viewModel;
                 this.ViewModel.Host = window;
                 this.ViewModel.Control = this;
 

@@ -228,23 +228,23 @@ namespace IxtaTor.Views.Components.Correction
                     // A piece is either one or two chars in the range 0x00 to 0xFF, or one single
                     // char outside that range.
                     Regex reg = new Regex(@"([\x00-\xff]{1,2}|[^\x00-\xff])");
-                    MatchCollection col = reg.Matches(headStr);
+                    MatchCollection pieces = reg.Matches(headStr);
                     // Example: MaxShowCharacters = 2 and text "中文测试". headStr is all 4 chars,
                     // giving 4 pieces. Two pieces are drawn, then "...".
-                    int count = col.Count > MaxShowCharacters ? MaxShowCharacters : col.Count;
+                    int count = pieces.Count > MaxShowCharacters ? MaxShowCharacters : pieces.Count;
                     for (int i = 0; i < count; i++)
                     {
 
                         ItemControl.Items.Add(
                             new TextBlock()
                             {
-                                Text = col[i].Value,
+                                Text = pieces[i].Value,
                                 Foreground = FindResource(foregroundBrush) as SolidColorBrush,
                                 FontSize = 14,
                             });
                     }
                     // The ellipsis follows when pieces are left out or the text was cut to headStr.
-                    if (col.Count > MaxShowCharacters || headStr.Length < text.Length)
+                    if (pieces.Count > MaxShowCharacters || headStr.Length < text.Length)
                     {
                         ItemControl.Items.Add(
                             new TextBlock()

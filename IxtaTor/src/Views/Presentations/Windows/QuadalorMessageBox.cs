@@ -17,15 +17,15 @@ namespace IxtaTor.Views.Presentations.Windows
             window.ViewModel.SetWindowInfomation(title, width, height);
             // Only the first two non-empty CRLF-separated lines are shown; a message with no text
             // shows an empty line.
-            var vmessage = message.Split(new string[] {"\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            var lines = message.Split(new string[] {"\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-            messageBoxView.ViewModel.ConText = vmessage.Length > 0 ? vmessage[0] : string.Empty;
-            messageBoxView.ViewModel.ConTextLine2 = vmessage.Length > 1 ? vmessage[1] : string.Empty;
+            messageBoxView.ViewModel.ConText = lines.Length > 0 ? lines[0] : string.Empty;
+            messageBoxView.ViewModel.ConTextLine2 = lines.Length > 1 ? lines[1] : string.Empty;
             // The content area is the window size less 90 high and 70 wide, for example 270 by 120
             // at the default 360 by 210.
             messageBoxView.ViewModel.ConHeight = height - 90;
             messageBoxView.ViewModel.ConWidth = width - 70;
-            messageBoxView.ViewModel.Line2Visible = vmessage.Length > 1 ? Visibility.Visible : Visibility.Collapsed;
+            messageBoxView.ViewModel.Line2Visible = lines.Length > 1 ? Visibility.Visible : Visibility.Collapsed;
             messageBoxView.ViewModel.FailIconVisible = iconvisible && !isSuccess ? Visibility.Visible : Visibility.Collapsed;
             messageBoxView.ViewModel.SuccessIconVisible = iconvisible && isSuccess ? Visibility.Visible : Visibility.Collapsed;
             window.ViewModel.AddContent(messageBoxView, "", false);

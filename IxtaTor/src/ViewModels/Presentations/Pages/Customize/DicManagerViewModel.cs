@@ -281,14 +281,14 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                                         // The failure count is appended only when error_arr has
                                         // items, e.g. 8 successes and 2 errors give "成功导入8条数据
                                         // 失败2条".
-                                        var geshuzhi = result.data?.error_arr?.Length > 0 ? $" 失败{result.data?.error_arr?.Length}条" : "";
+                                        var failureText = result.data?.error_arr?.Length > 0 ? $" 失败{result.data?.error_arr?.Length}条" : "";
                                         // Only the first error's message is shown, however many
                                         // rows failed.
                                         var errorMsg = result.data?.error_arr?.Length > 0 ? result.data?.error_arr?.First().msg : "";
                                         // A successful response with an empty or missing succ_arr
                                         // is still reported as a failed import, using the first
                                         // error message if there is one.
-                                        string strMsg = result.success ? result.data?.succ_arr?.Length > 0 ? $"成功导入{result.data?.succ_arr?.Length}条数据" + geshuzhi : $"导入失败:{errorMsg}" : $"导入失败:{errorMsg}";
+                                        string strMsg = result.success ? result.data?.succ_arr?.Length > 0 ? $"成功导入{result.data?.succ_arr?.Length}条数据" + failureText : $"导入失败:{errorMsg}" : $"导入失败:{errorMsg}";
                                         // The success icon needs both the success flag and at
                                         // least one imported row, matching the text chosen above.
                                         QuadalorMessageBox.ShowMessageBox(strMsg, isSuccess: result.success && result.data?.succ_arr?.Length > 0);
@@ -390,9 +390,9 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                         }
                         else
                         {
-                            CustomWordView leaderView = new CustomWordView(editWindow);
-                            viewModel = leaderView.ViewModel;
-                            editWindow.ViewModel.AddContent(leaderView);
+                            CustomWordView customWordView = new CustomWordView(editWindow);
+                            viewModel = customWordView.ViewModel;
+                            editWindow.ViewModel.AddContent(customWordView);
                         }
 
                         // The view model is given the word object itself, so edits made in the
@@ -493,9 +493,9 @@ namespace IxtaTor.ViewModels.Presentations.Pages.Customize
                         }
                         else
                         {
-                            CustomWordView leaderView = new CustomWordView(editWindow);
-                            viewModel = leaderView.ViewModel;
-                            editWindow.ViewModel.AddContent(leaderView);
+                            CustomWordView customWordView = new CustomWordView(editWindow);
+                            viewModel = customWordView.ViewModel;
+                            editWindow.ViewModel.AddContent(customWordView);
                         }
 
                         viewModel.Initialize(word, SelectedCustomWordType, null);
