@@ -25,7 +25,7 @@ namespace IxtaTor.Converters
             var thickness = new Thickness(0, 0, 0, 0);
             var control = values[0] as Control;
             var para = parameter.ToString();
-            double arg = 0;
+            double length = 0;
             int corners = 0;
 
             if (control != null && control != System.Windows.DependencyProperty.UnsetValue)
@@ -38,11 +38,11 @@ namespace IxtaTor.Converters
                     {
                         // Height uses ActualHeight but width uses the declared Width, which is NaN
                         // when unset.
-                        arg = control.ActualHeight;
+                        length = control.ActualHeight;
                     }
                     else if(from.Value == "width")
                     {
-                        arg = control.Width;
+                        length = control.Width;
                     }
                 }
 
@@ -57,9 +57,9 @@ namespace IxtaTor.Converters
                     }
                     // Example: height 30 with "x/2" computes "30/2" = 15. The value is written with
                     // the invariant decimal point, which the DataTable expression reads.
-                    formula = formula.Replace("x", arg.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    formula = formula.Replace("x", length.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     DataTable dt = new DataTable();
-                    double.TryParse(dt.Compute(formula, "").ToString(),out arg);
+                    double.TryParse(dt.Compute(formula, "").ToString(),out length);
                 }
                 if (paras.Keys.Contains("corner"))
                 {
@@ -67,14 +67,14 @@ namespace IxtaTor.Converters
                     // Bits 1, 2, 4 and 8 set Left, Top, Right and Bottom; 15 sets all four.
                     if ((corners & 1) > 0)
                     {
-                        thickness.Left =  arg ;
+                        thickness.Left =  length ;
                     }
                     if ((corners & 2) > 0)
-                        thickness.Top = arg ;
+                        thickness.Top = length ;
                     if ((corners & 4) > 0)
-                        thickness.Right = arg;
+                        thickness.Right = length;
                     if ((corners & 8) > 0)
-                        thickness.Bottom = arg;
+                        thickness.Bottom = length;
 
                 }
 
