@@ -420,8 +420,8 @@ namespace IxtaTor.Models.Mistakes
         {
             // The value must parse as a decimal integer holding an ARGB value. Anything else
             // throws here.
-            int num = int.Parse(colorObj.ToString());
-            var color = System.Drawing.Color.FromArgb(num);
+            int argb = int.Parse(colorObj.ToString());
+            var color = System.Drawing.Color.FromArgb(argb);
             return (WdColor)System.Drawing.ColorTranslator.ToOle(color);
         }
         #region Word专属属性
@@ -607,7 +607,7 @@ namespace IxtaTor.Models.Mistakes
             // The channels are packed the same way as the other overload, but each one is first
             // blended against baseColor using the colour's alpha. This lets a semi-transparent
             // theme colour be shown in Word, which has no alpha.
-            return (WdColor)(((int)r + ((int)g << 8) + ((int)b << 16)) & 4294967295);
+            return (WdColor)((r + (g << 8) + (b << 16)) & 4294967295);
         }
         /// <summary>
         /// 计算叠加白色背景部分色值
@@ -813,11 +813,11 @@ namespace IxtaTor.Models.Mistakes
             }
             else if (control is ContentControl)
             {
-                ContentControl ct2 = control as ContentControl;
+                ContentControl contentControl = control as ContentControl;
                 textBlock = new TextBlock();
                 textBlock.TextWrapping = TextWrapping.Wrap;
-                ct2.Content = textBlock;
-                SuggestionLabel = ct2;
+                contentControl.Content = textBlock;
+                SuggestionLabel = contentControl;
             }
             if (Suggestions != null && Suggestions.Any()
     )
