@@ -275,11 +275,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       get => this.isSelecAllMistakeType;
       set
       {
-        bool? nullable1 = value;
-        bool? nullable2 = this.isSelecAllMistakeType;
+        bool? newValue = value;
+        bool? oldValue = this.isSelecAllMistakeType;
         // The nullable values count as equal only when both have the same HasValue and the same
         // value, so a change between null (partly selected) and false still notifies.
-        if (nullable1.GetValueOrDefault() == nullable2.GetValueOrDefault() & nullable1.HasValue == nullable2.HasValue)
+        if (newValue.GetValueOrDefault() == oldValue.GetValueOrDefault() & newValue.HasValue == oldValue.HasValue)
           return;
         this.isSelecAllMistakeType = value;
         this.NotifyPropertyChanged("IsSelecAllMistakeType");
@@ -484,14 +484,14 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         this.DoMistakeLevelSwitchCommand(this.MistakeLevels[0], true);
         this.setValidMistakeType();
         Quadalor_Common.Models.Account loginedUser = Service.LoginedUser;
-        int num;
+        int isNormalUser;
         if (loginedUser == null)
-          num = 0;
+          isNormalUser = 0;
         else
-          num = loginedUser.Version == UserTypeEnum.Normal ? 1 : 0;
+          isNormalUser = loginedUser.Version == UserTypeEnum.Normal ? 1 : 0;
         // The upgrade banner is shown only to a logged-in Normal user when premium mistake types
         // exist.
-        if (num != 0 && this.TotalPremiumMistakesCount > 0)
+        if (isNormalUser != 0 && this.TotalPremiumMistakesCount > 0)
           this.IsShowUpdater = true;
         else
           this.IsShowUpdater = false;
@@ -531,15 +531,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
           }
           sourceMistake.IsShow = true;
           string sameMistakeKey = this.GetSameMistakeKey(sourceMistake);
-          int num;
+          int groupIndex;
           // A known key adds the occurrence to its existing group. Only the occurrence subscribes
           // to ModifiedHandler here, because the group entry already subscribed when it was
           // created.
-          if (this.keyValuePairs.TryGetValue(sameMistakeKey, out num))
+          if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex))
           {
-            ObservableCollection<CorrectionMistake> mistakeList = this.MistakeList;
-            int index1 = num;
-            mistakeList[index1].AddMistake(sourceMistake);
+            this.MistakeList[groupIndex].AddMistake(sourceMistake);
             sourceMistake.ModifiedEventPublisher.CorrectionMistakeModified += new CorrectionMistakeModifiedEventPublisher.CorrectionMistakeModifiedDelegate(this.ModifiedHandler);
           }
           else
@@ -549,10 +547,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             WordCorrectionMistake mistake = sourceMistake.Clone<WordCorrectionMistake>();
             this.MistakeList.Add((CorrectionMistake) mistake);
             // Right after Add, the index is Count - 1, and it is the value stored for the key.
-            int num1 = this.MistakeList.IndexOf((CorrectionMistake) mistake);
+            int headIndex = this.MistakeList.IndexOf((CorrectionMistake) mistake);
             mistake.ModifiedEventPublisher.CorrectionMistakeModified += new CorrectionMistakeModifiedEventPublisher.CorrectionMistakeModifiedDelegate(this.ModifiedHandler);
-            this.MistakeList[num1].AddMistake(sourceMistake);
-            this.keyValuePairs.Add(sameMistakeKey, num1);
+            this.MistakeList[headIndex].AddMistake(sourceMistake);
+            this.keyValuePairs.Add(sameMistakeKey, headIndex);
           }
         }
       }
@@ -572,12 +570,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       {
         CorrectionMistake sourceMistake = this.SourceMistakes[index];
         string sameMistakeKey = this.GetSameMistakeKey(sourceMistake);
-        int num1;
-        if (!this.keyValuePairs.TryGetValue(sameMistakeKey, out num1))
+        int existingIndex;
+        if (!this.keyValuePairs.TryGetValue(sameMistakeKey, out existingIndex))
         {
           CorrectionMistake correctionMistake = this.MistakeList.ToList<CorrectionMistake>().Find((Predicate<CorrectionMistake>) (x => x.PositionStart == sourceMistake.PositionStart));
-          int num2 = this.MistakeList.IndexOf(correctionMistake);
-          this.keyValuePairs.Add(sameMistakeKey, num2);
+          int groupIndex = this.MistakeList.IndexOf(correctionMistake);
+          this.keyValuePairs.Add(sameMistakeKey, groupIndex);
         }
       }
     }
@@ -624,13 +622,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     {
       if (model == null)
         return;
-      bool flag = model.CategoryID == MistakeCategoryTypes.ProveadIt;
-      List<CorrectionMistake> mistakeList = this.GetMistakeList(flag, true);
-      if (!flag)
+      bool isProofread = model.CategoryID == MistakeCategoryTypes.ProveadIt;
+      List<CorrectionMistake> mistakeList = this.GetMistakeList(isProofread, true);
+      if (!isProofread)
         this.isModifingAllMistake = true;
       foreach (CorrectionMistake correctionMistake in mistakeList)
         correctionMistake.FixMistakes();
-      if (flag)
+      if (isProofread)
         return;
       this.isModifingAllMistake = false;
     }
@@ -670,16 +668,16 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       else if (model == null)
       {
         bool? selecAllMistakeType = this.IsSelecAllMistakeType;
-        using (List<MistakeTypeModel>.Enumerator enumerator1 = this.MistakeTypes.GetEnumerator())
+        using (List<MistakeTypeModel>.Enumerator typeEnumerator = this.MistakeTypes.GetEnumerator())
         {
-          while (enumerator1.MoveNext())
+          while (typeEnumerator.MoveNext())
           {
-            MistakeTypeModel current = enumerator1.Current;
+            MistakeTypeModel current = typeEnumerator.Current;
             current.IsChecked = selecAllMistakeType;
-            using (List<MistakeTypeModel>.Enumerator enumerator2 = current.list.GetEnumerator())
+            using (List<MistakeTypeModel>.Enumerator subTypeEnumerator = current.list.GetEnumerator())
             {
-              while (enumerator2.MoveNext())
-                enumerator2.Current.IsChecked = selecAllMistakeType;
+              while (subTypeEnumerator.MoveNext())
+                subTypeEnumerator.Current.IsChecked = selecAllMistakeType;
             }
           }
         }
@@ -760,23 +758,23 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     private void DoUpdatePremiumCommand()
     {
       MainWindowV00 mainWindowV00 = new MainWindowV00();
-      int num;
+      int isUpgradedUser;
       if (Service.LoginedUser != null)
       {
         UserTypeEnum version = Service.LoginedUser.Version;
-        num = version != UserTypeEnum.Normal ? 1 : 0;
+        isUpgradedUser = version != UserTypeEnum.Normal ? 1 : 0;
       }
       else
-        num = 0;
-      if (num == 0)
+        isUpgradedUser = 0;
+      if (isUpgradedUser == 0)
       {
         UpgradeLevelView upgradeLevelView = new UpgradeLevelView((BaseWindow) mainWindowV00);
         ((FrameworkElement) mainWindowV00).Width = 1100.0;
         ((FrameworkElement) mainWindowV00).Height = 650.0;
         ((BaseWindow) mainWindowV00).ViewModel.AddContent((FrameworkElement) upgradeLevelView, useOutSource: false);
         ((BaseWindow) mainWindowV00).ViewModel.Initialize();
-        bool? nullable = ((Window) mainWindowV00).ShowDialog();
-        if (!nullable.GetValueOrDefault())
+        bool? dialogResult = ((Window) mainWindowV00).ShowDialog();
+        if (!dialogResult.GetValueOrDefault())
           return;
         ((Window) mainWindowV00).Close();
       }
@@ -787,8 +785,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         ((FrameworkElement) mainWindowV00).Height = 360.0;
         ((BaseWindow) mainWindowV00).ViewModel.AddContent((FrameworkElement) upgradedView, useOutSource: false);
         ((BaseWindow) mainWindowV00).ViewModel.Initialize();
-        bool? nullable = ((Window) mainWindowV00).ShowDialog();
-        if (!nullable.HasValue)
+        bool? dialogResult = ((Window) mainWindowV00).ShowDialog();
+        if (!dialogResult.HasValue)
           return;
         ((Window) mainWindowV00).Close();
       }
@@ -865,28 +863,28 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     private void setMistakeTypeStatus()
     {
       this.selectedMistakeTypes.Clear();
-      int num1 = 0;
+      int selectedCount = 0;
       foreach (MistakeTypeModel mistakeType in this.MistakeTypes)
       {
-        int num2 = 0;
+        int checkedChildCount = 0;
         foreach (MistakeTypeModel mistakeTypeModel in mistakeType.list)
         {
           bool? isChecked = mistakeTypeModel.IsChecked;
           if (isChecked.GetValueOrDefault())
           {
-            ++num1;
-            ++num2;
+            ++selectedCount;
+            ++checkedChildCount;
             this.selectedMistakeTypes.Add(mistakeTypeModel.ability_ids.FirstOrDefault<int>().ToString());
           }
         }
-        if (num2 == mistakeType.list.Count)
+        if (checkedChildCount == mistakeType.list.Count)
           mistakeType.IsChecked = new bool?(true);
-        else if (num2 == 0)
+        else if (checkedChildCount == 0)
           mistakeType.IsChecked = new bool?(false);
         else
           mistakeType.IsChecked = new bool?();
       }
-      this.SelectedTypeCount = num1;
+      this.SelectedTypeCount = selectedCount;
       if (this.SelectedTypeCount == this.AllTypeCount)
         this.IsSelecAllMistakeType = new bool?(true);
       else if (this.SelectedTypeCount == 0)
@@ -968,18 +966,18 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         {
           foreach (MistakeTypeModel sub in mistakeType.list)
           {
-            List<CorrectionMistake> add2 = this.SourceMistakes.Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => sub.ability_ids != null && ((IEnumerable<int>) sub.ability_ids).First<int>() == x.Type.belongId)).ToList<CorrectionMistake>();
-            if (add2 != null && add2.Count > 0)
+            List<CorrectionMistake> typeMistakes = this.SourceMistakes.Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => sub.ability_ids != null && ((IEnumerable<int>) sub.ability_ids).First<int>() == x.Type.belongId)).ToList<CorrectionMistake>();
+            if (typeMistakes != null && typeMistakes.Count > 0)
             {
-              MistakeTypeModel mistakeTypeModel1 = sub.Clone();
+              MistakeTypeModel subTypeClone = sub.Clone();
               ++this.AllTypeCount;
-              mistakeTypeModel1.MistakesCount = add2.Count;
-              mistakeTypeModel1.IsChecked = new bool?(true);
+              subTypeClone.MistakesCount = typeMistakes.Count;
+              subTypeClone.IsChecked = new bool?(true);
               // A type counts as premium from its first mistake's flag. TotalPremiumMistakesCount
               // counts premium types, not individual mistakes.
-              if (add2[0].IsPremium)
+              if (typeMistakes[0].IsPremium)
               {
-                this.PremiumMistakTypes.Add(mistakeTypeModel1);
+                this.PremiumMistakTypes.Add(subTypeClone);
                 this.TotalPremiumMistakesCount = this.PremiumMistakTypes.Count;
               }
               else
@@ -988,27 +986,27 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 // The parent group is cloned into MistakeTypes on the first matching child, and
                 // each child is added only once. Only non-premium children go into
                 // selectedMistakeTypes.
-                MistakeTypeModel mistakeTypeModel2 = this.MistakeTypes.Find((Predicate<MistakeTypeModel>) (a => a.main_id == mistakeType.main_id));
-                if (mistakeTypeModel2 == null)
+                MistakeTypeModel parentType = this.MistakeTypes.Find((Predicate<MistakeTypeModel>) (a => a.main_id == mistakeType.main_id));
+                if (parentType == null)
                 {
-                  MistakeTypeModel mistakeTypeModel3 = mistakeType.Clone();
-                  mistakeTypeModel3.IsChecked = new bool?(true);
-                  this.MistakeTypes.Add(mistakeTypeModel3);
-                  mistakeTypeModel2 = mistakeTypeModel3;
+                  MistakeTypeModel parentClone = mistakeType.Clone();
+                  parentClone.IsChecked = new bool?(true);
+                  this.MistakeTypes.Add(parentClone);
+                  parentType = parentClone;
                 }
                 index = this.MistakeTypes.FindIndex((Predicate<MistakeTypeModel>) (a => a.main_id == mistakeType.main_id));
                 List<MistakeTypeModel> list = this.MistakeTypes[index].list == null ? new List<MistakeTypeModel>() : this.MistakeTypes[index].list.ToList<MistakeTypeModel>();
-                MistakeTypeModel mistakeTypeModel4 = list.Find((Predicate<MistakeTypeModel>) (a => a.main_id == sub.main_id));
-                if (mistakeTypeModel4 == null)
+                MistakeTypeModel listedSubType = list.Find((Predicate<MistakeTypeModel>) (a => a.main_id == sub.main_id));
+                if (listedSubType == null)
                 {
-                  list.Add(mistakeTypeModel1);
-                  mistakeTypeModel4 = mistakeTypeModel1;
-                  this.selectedMistakeTypes.Add(((IEnumerable<int>) mistakeTypeModel1.ability_ids).FirstOrDefault<int>().ToString());
+                  list.Add(subTypeClone);
+                  listedSubType = subTypeClone;
+                  this.selectedMistakeTypes.Add(((IEnumerable<int>) subTypeClone.ability_ids).FirstOrDefault<int>().ToString());
                   this.MistakeTypes[index].list = list;
                 }
                 List<CorrectionMistake> correctionMistakeList = new List<CorrectionMistake>();
-                add2.ForEach((Action<CorrectionMistake>) (x => correctionMistakeList.Add(x)));
-                mistakeTypeModel4.Mistakes = correctionMistakeList;
+                typeMistakes.ForEach((Action<CorrectionMistake>) (x => correctionMistakeList.Add(x)));
+                listedSubType.Mistakes = correctionMistakeList;
               }
             }
           }
@@ -1025,21 +1023,20 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     public override void RenderMistakes(List<CorrectionMistake> mistakes)
     {
       DocumentAssembly activeDocumentAssembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
-      bool flag = false;
+      bool isProofread = false;
       MistakeCategoryTypes? categoryId = this.SelectedMistakeLevel?.CategoryID;
-      MistakeCategoryTypes proveadIt = MistakeCategoryTypes.ProveadIt;
-      if (categoryId.GetValueOrDefault() == proveadIt & categoryId.HasValue)
-        flag = true;
+      if (categoryId.GetValueOrDefault() == MistakeCategoryTypes.ProveadIt & categoryId.HasValue)
+        isProofread = true;
       foreach (CorrectionMistake mistake in mistakes)
       {
         if (!mistake.IsPremium)
         {
-          mistake.DispatchMarkMistake(this.SelectedMistakeLevel?.CategoryID ?? MistakeCategoryTypes.AllMistakes, this.selectedMistakeTypes.ToArray(), new bool?(flag), activeDocumentAssembly.Host);
+          mistake.DispatchMarkMistake(this.SelectedMistakeLevel?.CategoryID ?? MistakeCategoryTypes.AllMistakes, this.selectedMistakeTypes.ToArray(), new bool?(isProofread), activeDocumentAssembly.Host);
           this.AcceptRevision(mistake.GetFirstRange(), (HostAssemblyBase) activeDocumentAssembly);
           string sameMistakeKey = this.GetSameMistakeKey(mistake);
-          int num;
-          if (this.keyValuePairs.TryGetValue(sameMistakeKey, out num) && num >= 0 && num < this.MistakeList.Count)
-            this.MistakeList[num].SetIsShow();
+          int groupIndex;
+          if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex) && groupIndex >= 0 && groupIndex < this.MistakeList.Count)
+            this.MistakeList[groupIndex].SetIsShow();
         }
       }
       this.setTaskPanelStatusAndMessage();
@@ -1085,15 +1082,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             if (index + 1 < this.SourceMistakes.Count)
             {
               CorrectionMistake sourceMistake = this.SourceMistakes[index + 1];
-              Range firstRange1 = (Range) sourceMistake.GetFirstRange();
-              if (firstRange1.Start <= end)
+              Range nextRange = (Range) sourceMistake.GetFirstRange();
+              if (nextRange.Start <= end)
               {
                 sourceMistake.UnmarkMistake();
-                firstRange1.SetRange(end, firstRange1.End);
+                nextRange.SetRange(end, nextRange.End);
                 sourceMistake.SetRanges(new Type[1]
                 {
                   typeof (Range)
-                }, new object[1]{ (object) firstRange1 });
+                }, new object[1]{ (object) nextRange });
               }
             }
             break;
@@ -1124,11 +1121,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         }
         this.AcceptRevision(mistake.GetFirstRange(), (HostAssemblyBase) activeDocumentAssembly);
         this.setTaskPanelStatusAndMessage();
-        DocumentAssembly documentAssembly1 = activeDocumentAssembly;
-        int end1 = firstRange.End;
-        int end2 = firstRange.End;
-        Range range1 = documentAssembly1.CurrentDocument.Range(end1, end2);
-        range1.Select();
+        activeDocumentAssembly.CurrentDocument.Range(firstRange.End, firstRange.End).Select();
       }
       catch (Exception ex)
       {
@@ -1174,8 +1167,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     protected override void setMistakeCategoriesItemsCount()
     {
       this.MistakeLevels.ToList<CorrectionCategoryModel>().ForEach((Action<CorrectionCategoryModel>) (x => x.ItemCount = 0));
-      int num1 = 0;
-      int num2 = 0;
+      int openCount = 0;
+      int correctedCount = 0;
       foreach (CorrectionMistake sourceMistake in (Collection<CorrectionMistake>) this.SourceMistakes)
       {
         if (!sourceMistake.IsCorrect && this.selectedMistakeTypes.ToList<string>().Contains(sourceMistake.Type.belongId.ToString()))
@@ -1184,13 +1177,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
           if (correctionCategoryModel == null)
             continue;
           ++correctionCategoryModel.ItemCount;
-          ++num1;
+          ++openCount;
         }
         if (sourceMistake.IsCorrect)
-          ++num2;
+          ++correctedCount;
       }
-      this.MistakeLevels[0].ItemCount = num1;
-      this.MistakeLevels[this.MistakeLevels.Count - 1].ItemCount = num2;
+      this.MistakeLevels[0].ItemCount = openCount;
+      this.MistakeLevels[this.MistakeLevels.Count - 1].ItemCount = correctedCount;
     }
 
     /// <summary>
@@ -1235,11 +1228,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         List<int> second = new List<int>();
         foreach (CorrectionMistake correctionMistake in shownMistakes)
         {
-          int num = totalMistake.IndexOf(correctionMistake);
-          if (num > this.SelectIndex)
-            first.Add(num);
-          if (source != SelectMistakeSource.ClickLocation && num < this.SelectIndex)
-            second.Add(num);
+          int index = totalMistake.IndexOf(correctionMistake);
+          if (index > this.SelectIndex)
+            first.Add(index);
+          if (source != SelectMistakeSource.ClickLocation && index < this.SelectIndex)
+            second.Add(index);
         }
         // Picks the nearest shown item after the current one. If there is none, it falls back to
         // the nearest one before. Clicks never move backward.
@@ -1280,7 +1273,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       CorrectionMistake mistake,
       SelectMistakeSource source = SelectMistakeSource.NavigationMistakes)
     {
-      bool flag = false;
+      bool selectionChanged = false;
       if (source == SelectMistakeSource.ClickLocation && mistake != null)
       {
         List<CorrectionMistake> totalMistake;
@@ -1291,15 +1284,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         CorrectionMistake correctionMistake = shownMistakes.Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => x.InRange(firstRange.Start, firstRange.End) != null)).FirstOrDefault<CorrectionMistake>();
         if (correctionMistake != null)
         {
-          int num = totalMistake.IndexOf(correctionMistake);
-          if (this.SelectIndex != num && !correctionMistake.IsChecked)
+          int index = totalMistake.IndexOf(correctionMistake);
+          if (this.SelectIndex != index && !correctionMistake.IsChecked)
           {
             this.SelectIndex = totalMistake.IndexOf(correctionMistake);
-            flag = true;
+            selectionChanged = true;
           }
         }
       }
-      return flag;
+      return selectionChanged;
     }
   }
 }
