@@ -209,8 +209,7 @@ namespace TortaZa
                         string respondResult = await response.Content.ReadAsStringAsync();
                         // A 200 body that is not valid JSON for T throws here and also ends as
                         // default(T).
-                        T result = JsonConvert.DeserializeObject<T>(respondResult);
-                        return result;
+                        return JsonConvert.DeserializeObject<T>(respondResult);
                     }
                 }
             }

@@ -507,7 +507,7 @@ namespace TortaZa.Model.HostApplications
                 if (result is ApiResult)
                 {
                     ApiResult apiResult = result as ApiResult;
-                    if (apiResult is not null && (int)apiResult.code != 200)
+                    if (apiResult is not null && apiResult.code != 200)
                     {
                         viewModle.CorrectMessage = apiResult.GetMessage();
                         viewModle.CorrectStatus = TaskPanelStatusEum.Failed;
@@ -528,7 +528,7 @@ namespace TortaZa.Model.HostApplications
                     taskId = null;
                     progress = null;
                 }
-                if (correctResult is not null && (int)correctResult.code == 200)
+                if (correctResult is not null && correctResult.code == 200)
                 {
                     correctResult.checklist.Sort((x, y) => x.PositionStart.CompareTo(y.PositionStart));
                     foreach (var item in correctResult.checklist)
@@ -1614,7 +1614,7 @@ namespace TortaZa.Model.HostApplications
                             ApiResult result = Core.Service.CorrectAsync(section.TextSegment, Ability, string.Empty, taskId, index, App.GetAppSpecialPath(AppdataResourceTypes.PolishCache, fileHash, "correction.json"), CurrentDocument.FullName, minimal).Result as ApiResult;
                             CorrectBriefResult correctResult = result as CorrectBriefResult;
                             var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word)?.CorrectionDictionary;
-                            if (correctResult is not null && (int)correctResult.code == 200)
+                            if (correctResult is not null && correctResult.code == 200)
                             {
                                 List<CorrectionMistake> corrects = new List<CorrectionMistake>();
                                 if (correctResult.checklist.Any())
@@ -1705,7 +1705,7 @@ namespace TortaZa.Model.HostApplications
                             ApiResult result = Core.Service.PhoneticCorrectAsync(phoneticText).Result as ApiResult;
                             CorrectBriefResult correctResult = result as CorrectBriefResult;
                             var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word)?.CorrectionDictionary;
-                            if (correctResult is not null && (int)correctResult.code == 200)
+                            if (correctResult is not null && correctResult.code == 200)
                             {
                                 List<CorrectionMistake> corrects = new List<CorrectionMistake>();
                                 if (correctResult.checklist.Any())
@@ -2870,7 +2870,6 @@ namespace TortaZa.Model.HostApplications
                     }
                 }
             }
-            string result = string.Empty;
             switch (App.Expectation)
             {
                 case HighAccuracyOrFullItem.HighAccuracy:
@@ -2882,8 +2881,7 @@ namespace TortaZa.Model.HostApplications
                 default:
                     break;
             }
-            result = string.Join(",", abilities);
-            return result;
+            return string.Join(",", abilities);
         }
 
         /// <summary>
@@ -2894,7 +2892,6 @@ namespace TortaZa.Model.HostApplications
         {
             List<string> abilities = new List<string>();
             mistakeTypes.GetAbilities(abilities);
-            string result = string.Empty;
             switch (App.Expectation)
             {
                 case HighAccuracyOrFullItem.HighAccuracy:
@@ -2906,8 +2903,7 @@ namespace TortaZa.Model.HostApplications
                 default:
                     break;
             }
-            result = string.Join(",", abilities);
-            return result;
+            return string.Join(",", abilities);
         }
         #endregion
     }

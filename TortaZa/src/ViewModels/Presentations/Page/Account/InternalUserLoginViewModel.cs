@@ -303,8 +303,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 
 		public bool CanDoSendSmsCode()
 		{
-			var rt = CountDown == 0 && GetIsValid("Account");
-			return rt;
+			return CountDown == 0 && GetIsValid("Account");
 		}
 
 		private void DoOpenStandardLoginView()

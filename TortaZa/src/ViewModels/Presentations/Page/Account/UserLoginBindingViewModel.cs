@@ -136,8 +136,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             // Sending is allowed only while the countdown is zero. The pattern has no anchors, so
             // any text containing 1, then 3 to 9, then nine more digits matches; for example
             // "x13912345678y" passes.
-            var ret = CountDown == 0 && phoneNumberSMS != null && Regex.IsMatch(phoneNumberSMS, "1[3-9]\\d{9}");
-            return ret;
+            return CountDown == 0 && phoneNumberSMS != null && Regex.IsMatch(phoneNumberSMS, "1[3-9]\\d{9}");
         }
         /// <summary>
         /// The countdown is 60 at start, and each tick shows the current value before lowering it.

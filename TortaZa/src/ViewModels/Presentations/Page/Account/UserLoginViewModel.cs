@@ -566,8 +566,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         private bool CanDoSendEmailCode(){
-            var canDoSend = EmailCountDown == 0 && !String.IsNullOrEmpty(phoneNumber) && System.Text.RegularExpressions.Regex.IsMatch(phoneNumber, @"^[a-zA-Z]+\d*@examplecorp(?:group)?.example$");
-            return canDoSend;
+            return EmailCountDown == 0 && !String.IsNullOrEmpty(phoneNumber) && System.Text.RegularExpressions.Regex.IsMatch(phoneNumber, @"^[a-zA-Z]+\d*@examplecorp(?:group)?.example$");
         }
         /// <summary>
         /// 触发发送验证码
@@ -583,8 +582,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         public bool CanDoSendSmsCode(){
-            var canDoSend = CountDown == 0 && phoneNumberSMS != null && System.Text.RegularExpressions.Regex.IsMatch(phoneNumberSMS, @"1[3-9]\d{9}");
-            return canDoSend;
+            return CountDown == 0 && phoneNumberSMS != null && System.Text.RegularExpressions.Regex.IsMatch(phoneNumberSMS, @"1[3-9]\d{9}");
         }
 
         public void DoOpenPrivacy(){

@@ -88,13 +88,13 @@ namespace TortaZa.ViewModels.Presentations.Page.Customize
                     so = new System.IO.FileStream(tempFilePath, System.IO.FileMode.Create);
                     long totalDownloadedByte = 0;
                     byte[] by = new byte[1024];
-                    int osize = st.Read(by, 0, (int)by.Length);
+                    int osize = st.Read(by, 0, by.Length);
                     while (osize > 0)
                     {
                         totalDownloadedByte = osize + totalDownloadedByte;
                         System.Windows.Forms.Application.DoEvents();
                         so.Write(by, 0, osize);
-                        osize = st.Read(by, 0, (int)by.Length);
+                        osize = st.Read(by, 0, by.Length);
                         percent = (float)totalDownloadedByte / (float)totalBytes * 100;
                     }
                     so.Close();
