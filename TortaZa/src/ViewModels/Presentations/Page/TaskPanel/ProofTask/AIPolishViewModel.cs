@@ -200,7 +200,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
 
         public override bool SelectMistake(CorrectionMistake mistake, SelectMistakeSource source = SelectMistakeSource.Default)
         {
-            bool rtn = false;
+            bool selectionChanged = false;
 
             if (source == SelectMistakeSource.DocMarkerSelected)
             {
@@ -212,21 +212,21 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                     var range = mistake.GetFirstRange() as Range;
                     // Picks the first shown item whose span fully contains the clicked marker
                     // range. Nothing is selected when the click only partly overlaps a span.
-                    var sm = mistakes.Where(x => range.End <= x.PositionEnd && range.Start >= x.PositionStart).FirstOrDefault();
-                    if (sm != null)
+                    var clickedMistake = mistakes.Where(x => range.End <= x.PositionEnd && range.Start >= x.PositionStart).FirstOrDefault();
+                    if (clickedMistake != null)
                     {
-                        var index = MistakeList.IndexOf(sm);
+                        var index = MistakeList.IndexOf(clickedMistake);
                         // Checked items and the current index are left alone, so a click on the
                         // active item does not re-select it and loop.
-                        if (SelectIndex != index && !sm.IsChecked)
+                        if (SelectIndex != index && !clickedMistake.IsChecked)
                         {
-                            SelectIndex = MistakeList.IndexOf(sm);
-                            rtn = true;
+                            SelectIndex = MistakeList.IndexOf(clickedMistake);
+                            selectionChanged = true;
                         }
                     }
                 }
             }
-            return rtn;
+            return selectionChanged;
         }
 
         private void DoCorrectAllText(CorrectionCategoryModel model)

@@ -619,10 +619,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             // Name must be the assembly-qualified name of a view type with a public parameterless
             // constructor that derives from FrameworkElement.
             Type type = Type.GetType(this.Name);
-            object obj = type.Assembly.CreateInstance(type.FullName);
+            object instance = type.Assembly.CreateInstance(type.FullName);
 
-            FrameworkElement fe = (FrameworkElement)obj;
-            this.Control = fe;
+            FrameworkElement control = (FrameworkElement)instance;
+            this.Control = control;
         }
 
         public PublishmentViewModel()
@@ -1179,10 +1179,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                         }
                     }
                     //对全部节点进行升序
-                    var abc = CorrectionType.Children.ToList();
+                    var topCategories = CorrectionType.Children.ToList();
                     // Top-level categories are ordered by SelfId ascending, e.g. ids 3, 1, 2
                     // become 1, 2, 3, which fixes the order the category tree shows in.
-                    abc.Sort((x, y) =>
+                    topCategories.Sort((x, y) =>
                     {
                         if (x.SelfId > y.SelfId)
                             return 1;
@@ -1194,7 +1194,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                                 return -1;
                         }
                     });
-                    CorrectionType.Children = new ObservableCollection<CorrectionTypeModel>(abc);
+                    CorrectionType.Children = new ObservableCollection<CorrectionTypeModel>(topCategories);
                     CorrectionType.SetTreeSelected();
                     selectedMistakeTypes.Clear();
                     CorrectionType.GetAbilities(selectedMistakeTypes, false);
@@ -1515,14 +1515,14 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             }
             else
             {
-                List<int> boundaryValue = new List<int>();
-                List<int> boundaryValue1 = new List<int>();
+                List<int> laterIndexes = new List<int>();
+                List<int> earlierIndexes = new List<int>();
                 foreach (var item in shownMistakes)
                 {
                     int indexFound = totalMistake.IndexOf(item);
                     if (indexFound > SelectIndex)
                     {
-                        boundaryValue.Add(indexFound);
+                        laterIndexes.Add(indexFound);
                     }
                     // Wrapping to an earlier mistake is allowed only when the step is not
                     // triggered from the list view.
@@ -1530,19 +1530,19 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                     {
                         if (indexFound < SelectIndex)
                         {
-                            boundaryValue1.Add(indexFound);
+                            earlierIndexes.Add(indexFound);
                         }
                     }
                 }
-                if (boundaryValue.Count > 0)
+                if (laterIndexes.Count > 0)
                 {
-                    SelectIndex = boundaryValue.Min();
+                    SelectIndex = laterIndexes.Min();
                 }
-                else if (boundaryValue1.Count > 0)
+                else if (earlierIndexes.Count > 0)
                 {//如果前面没找到符合条件的，就跳到列表顶端
                     // With nothing after the current index, this jumps to the nearest shown
                     // mistake before it, not to the top.
-                    SelectIndex = boundaryValue1.Max();
+                    SelectIndex = earlierIndexes.Max();
                 }
             }
         }

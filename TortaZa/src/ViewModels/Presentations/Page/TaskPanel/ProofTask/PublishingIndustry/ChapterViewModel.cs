@@ -24,8 +24,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             // by reflection from that name.
             var objectType = Type.GetType(this.Name);
             var objectAssembly = objectType.Assembly;
-            var theProdect = objectAssembly.CreateInstance(objectType.FullName);
-            var view = (FrameworkElement)theProdect;
+            var instance = objectAssembly.CreateInstance(objectType.FullName);
+            var view = (FrameworkElement)instance;
             this.Control = view;
         }
 

@@ -154,9 +154,9 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             // Name must already hold the view's full type name, because the view is created by
             // reflection from it. This is why the constructor sets Name before calling SetControl.
             Type type = Type.GetType(Name);
-            Object ac = type.Assembly.CreateInstance(type.FullName);
-            FrameworkElement fe = (FrameworkElement)ac;
-            this.Control = fe;
+            Object instance = type.Assembly.CreateInstance(type.FullName);
+            FrameworkElement control = (FrameworkElement)instance;
+            this.Control = control;
         }
         public ChartViewModel() : base()
         {
@@ -279,7 +279,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             }
             // CurType comes from the first checked radio button.
             this.CurType = this.RadioButtons.Where(i => i.IsCheck).Select(i => i.Content).FirstOrDefault();
-            string fuzi = this.CurType.Split('序')[0];
+            string chartKind = this.CurType.Split('序')[0];
             // Ability 0 remains when CurType matches no case. Then only rows whose type id equals
             // 0 pass the type test.
             MistakeTypeAbilities correctAbilities = 0;
@@ -307,7 +307,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             base.RenderMistakes(mistakes);
             var documentAssembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
             this.CurType = this.RadioButtons.Where(i => i.IsCheck).Select(i => i.Content).FirstOrDefault();
-            string fuzi = this.CurType.Split('序')[0];
+            string chartKind = this.CurType.Split('序')[0];
             MistakeTypeAbilities correctAbilities = 0;
             switch (this.CurType)
             {
@@ -399,15 +399,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
 
             CheckSelectIndex(out List<CorrectionMistake> totalMistake, out List<CorrectionMistake> shownMistakes, out CorrectionMistake checkedMistake);
 
-            List<int> gIndex = new List<int>();
-            List<int> lIndex = new List<int>();
+            List<int> laterIndexes = new List<int>();
+            List<int> earlierIndexes = new List<int>();
 
             foreach (var cm in shownMistakes)
             {
                 var index = totalMistake.IndexOf(cm);
                 if (index > SelectIndex)
                 {
-                    gIndex.Add(index);
+                    laterIndexes.Add(index);
                 }
 
                 // When the move comes from SettingIndexByObject, no earlier rows are collected, so
@@ -416,14 +416,14 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                 {
                     if (index < SelectIndex)
                     {
-                        lIndex.Add(index);
+                        earlierIndexes.Add(index);
                     }
                 }
             }
 
-            if (lIndex.Count > 0)
+            if (earlierIndexes.Count > 0)
             {
-                SelectIndex = lIndex.Max();
+                SelectIndex = earlierIndexes.Max();
             }
         }
 
@@ -438,28 +438,28 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
 
             CheckSelectIndex(out List<CorrectionMistake> totalMistake, out List<CorrectionMistake> shownMistakes, out CorrectionMistake checkedMistake);
 
-            List<int> gIndex = new List<int>();
-            List<int> lIndex = new List<int>();
+            List<int> laterIndexes = new List<int>();
+            List<int> earlierIndexes = new List<int>();
 
             foreach (var cm in shownMistakes)
             {
                 var index = totalMistake.IndexOf(cm);
                 if (index > SelectIndex)
                 {
-                    gIndex.Add(index);
+                    laterIndexes.Add(index);
                 }
                 if (source != SelectMistakeSource.SettingIndexByObject)
                 {
                     if (index < SelectIndex)
                     {
-                        lIndex.Add(index);
+                        earlierIndexes.Add(index);
                     }
                 }
             }
 
-            if (gIndex.Count > 0)
+            if (laterIndexes.Count > 0)
             {
-                SelectIndex = gIndex.Min();
+                SelectIndex = laterIndexes.Min();
             }
         }
         protected override void setTaskPanelStatusAndMessage()

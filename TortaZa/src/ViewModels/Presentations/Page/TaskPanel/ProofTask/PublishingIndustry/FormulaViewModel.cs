@@ -138,8 +138,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             // Name must be an assembly-qualified or locally resolvable type name; Type.GetType
             // returns null otherwise and the next line throws.
             Type type = Type.GetType(Name);
-            object obj = type.Assembly.CreateInstance(type.FullName);
-            FrameworkElement control = (FrameworkElement)obj;
+            object instance = type.Assembly.CreateInstance(type.FullName);
+            FrameworkElement control = (FrameworkElement)instance;
             this.Control = control;
         }
 

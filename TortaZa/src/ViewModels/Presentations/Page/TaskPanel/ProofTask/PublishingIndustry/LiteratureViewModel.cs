@@ -80,8 +80,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
         protected void SetControl()
         {
             Type type = Type.GetType(Name);
-            object obj = type.Assembly.CreateInstance(type.FullName);
-            FrameworkElement control = (FrameworkElement)obj;
+            object instance = type.Assembly.CreateInstance(type.FullName);
+            FrameworkElement control = (FrameworkElement)instance;
             this.Control = control;
         }
 
@@ -107,7 +107,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             //大于当前的索引
             List<int> indexs = new List<int>();
             //小于当前的索引
-            List<int> indexsSmia = new List<int>();
+            List<int> earlierIndexes = new List<int>();
 
             // Positions are taken in the full list, so stepping skips findings that are hidden
             // from view.
@@ -124,16 +124,16 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                 {
                     if (index < SelectIndex)
                     {
-                        indexsSmia.Add(index);
+                        earlierIndexes.Add(index);
                     }
                 }
             }
 
-            if (indexsSmia.Count > 0)
+            if (earlierIndexes.Count > 0)
             {
                 // Moves to the nearest shown finding before the current one; with none, the index
                 // is unchanged.
-                SelectIndex = indexsSmia.Max();
+                SelectIndex = earlierIndexes.Max();
             }
         }
 
@@ -148,7 +148,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
             //大于当前的索引
             List<int> indexs = new List<int>();
             //小于当前的索引
-            List<int> indexsSmia = new List<int>();
+            List<int> earlierIndexes = new List<int>();
 
             foreach (var item in shownMistakes)
             {
@@ -161,7 +161,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
                 {
                     if (index < SelectIndex)
                     {
-                        indexsSmia.Add(index);
+                        earlierIndexes.Add(index);
                     }
                 }
             }

@@ -108,8 +108,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask.PublishingIn
         protected void SetControl()
         {
             Type type = System.Type.GetType(Name);
-            object obj = type.Assembly.CreateInstance(type.FullName);
-            var control = (System.Windows.FrameworkElement)obj;
+            object instance = type.Assembly.CreateInstance(type.FullName);
+            var control = (System.Windows.FrameworkElement)instance;
             this.Control = control;
         }
 
