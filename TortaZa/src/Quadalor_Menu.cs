@@ -478,8 +478,8 @@ namespace TortaZa
             var document = documentAssembly.CurrentDocument;
             // When the active document has no stored correction, or its dictionary is not a
             // CorrectionDictionaryAbstract, the window opens with empty text.
-            var nut = App.CorrectionMistakeTemporary.FindName(document.FullName, HostProducts.Word);
-            var dic = nut?.CorrectionDictionary as CorrectionDictionaryAbstract;
+            var information = App.CorrectionMistakeTemporary.FindName(document.FullName, HostProducts.Word);
+            var dic = information?.CorrectionDictionary as CorrectionDictionaryAbstract;
             string text = string.Empty;
             if (dic != null)
             {
@@ -487,13 +487,13 @@ namespace TortaZa
             }
 
             MainWindowV00 window = new MainWindowV00();
-            StackPanel sp = new StackPanel() { Margin = new Thickness(10) };
-            ScrollViewer sv = new ScrollViewer();
-            sv.Content = sp;
-            sp.Children.Add(new TextBox() { Text = text, IsReadOnly = true, TextWrapping = TextWrapping.Wrap });
+            StackPanel panel = new StackPanel() { Margin = new Thickness(10) };
+            ScrollViewer scrollViewer = new ScrollViewer();
+            scrollViewer.Content = panel;
+            panel.Children.Add(new TextBox() { Text = text, IsReadOnly = true, TextWrapping = TextWrapping.Wrap });
             // The scroll viewer wraps the panel so long uploaded text can be scrolled in the
             // window.
-            window.ViewModel.AddContent(sv, "", false);
+            window.ViewModel.AddContent(scrollViewer, "", false);
             window.ShowDialog();
         }
 

@@ -93,19 +93,19 @@ namespace TortaZa.ViewModels.Forms.Menus
             string[] v1 = v.ToString().Split('.');
             string[] v2 = latestVersion.Split('.');
             bool wherev2Bigger = false;
-            // Compares the parts left to right, with the server version in value1. The first
+            // Compares the parts left to right, with the server version in latestPart. The first
             // difference decides, e.g. 1.2.10 against 1.2.9 is newer. Equal versions stay not
             // newer. Only the server version's parts are walked.
             for (int i = 0; i < v2.Length; i++)
             {
-                int value1 = int.Parse(v2[i]);
-                int value2 = int.Parse(v1[i]);
-                if (value1 > value2)
+                int latestPart = int.Parse(v2[i]);
+                int currentPart = int.Parse(v1[i]);
+                if (latestPart > currentPart)
                 {
                     wherev2Bigger = true;
                     break;
                 }
-                else if (value1 < value2)
+                else if (latestPart < currentPart)
                 {
                     wherev2Bigger = false;
                     break;

@@ -44,13 +44,13 @@ namespace TortaZa.ViewModels.Forms.Menus
                     correctHistoryEntity.fileMd5 = EncryptUtil.GetFileMD5(dest);
                     File.Delete(dest);
                     string result = await Service.GetHistory(correctHistoryEntity);
-                    CorrectHistoryResponseEntity cresultv1 = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(result);
-                    if (cresultv1 != null && cresultv1.data != null)
+                    CorrectHistoryResponseEntity historyResult = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(result);
+                    if (historyResult != null && historyResult.data != null)
                     {
                         // Existing mistakes are cleared only once history data is available, so a
                         // failed lookup leaves the current results in place.
                         asse.ClearMistakes();
-                        List<CorrectionMistake> minstakeList = JsonConvert.DeserializeObject<List<global::Quadalor_Common.Models.Corrections.CorrectionMistake>>(cresultv1.data.sourceJson);
+                        List<CorrectionMistake> minstakeList = JsonConvert.DeserializeObject<List<global::Quadalor_Common.Models.Corrections.CorrectionMistake>>(historyResult.data.sourceJson);
                         Globals.ThisAddIn.LoadHistory(minstakeList);
                         QuadalorMessageBox.Success("当前结果为历史校对结果\r\n修改原文内容会导致部分结果无法还原，若体验最新能力请点击\"开始校对\"", true, "提示", 360, 210);
                         // Keeps the in-memory cache in step with the loaded history by either adding a
@@ -75,8 +75,8 @@ namespace TortaZa.ViewModels.Forms.Menus
                         correctHistoryEntity = new CorrectHistoryEntity();
                         correctHistoryEntity.fileName = Path.GetFileName(fullName);
                         string fileResult = await Service.GetHistory(correctHistoryEntity);
-                        CorrectHistoryResponseEntity cresultfile = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(fileResult);
-                        if (cresultfile != null && cresultfile.data != null)
+                        CorrectHistoryResponseEntity fileHistoryResult = JsonConvert.DeserializeObject<CorrectHistoryResponseEntity>(fileResult);
+                        if (fileHistoryResult != null && fileHistoryResult.data != null)
                         {
                             Log.Information("文件已修改，请重新校对");
                             QuadalorMessageBox.Fail("文件内容已变化，无法加载历史校对结果\r\n请重新点击\"开始校对\"", true, "提示", 360, 210);

@@ -439,11 +439,11 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
 
             while (LatticeCount > 0)
             {
-                var bL = baseLines.FindAll(x => x.Sum(y => y.Value) == LatticeCount);
+                var matchingLines = baseLines.FindAll(x => x.Sum(y => y.Value) == LatticeCount);
 
-                if (bL != null)
+                if (matchingLines != null)
                 {
-                    bL.Sort((x, y) =>
+                    matchingLines.Sort((x, y) =>
                     {
                         if (x.Count > y.Count)
                             return 2;
@@ -463,7 +463,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
                         return -2;
                     });
 
-                    result = bL.First();
+                    result = matchingLines.First();
                     break;
                 }
                 LatticeCount--;
@@ -482,7 +482,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
 
             for (int i = 0; i < baseLines.Count; i++)
             {
-                var bL = baseLines[i];
+                var baseLine = baseLines[i];
 
                 int baseCell = 0;
                 for (int j = 0; j < resultSort.Count; j++)
@@ -491,7 +491,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
 
                     while (attributeSpan > 0)
                     {
-                        var KeyValuePair = bL.First(x => x.Value == resultSort[j].Value);
+                        var KeyValuePair = baseLine.First(x => x.Value == resultSort[j].Value);
                         var cell = CorrectionType[SelectedIndex].Children[KeyValuePair.Key];
 
                         cell.Cell.Y = i;

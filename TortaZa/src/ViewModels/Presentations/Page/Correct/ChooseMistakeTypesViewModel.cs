@@ -193,18 +193,18 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
             eventArg.Source = e.Source;
 
-            var s = e.Source as System.Windows.Controls.ListBox;
+            var listBox = e.Source as System.Windows.Controls.ListBox;
 
-            if (s != null)
+            if (listBox != null)
             {
-                var pp = s.Parent as System.Windows.FrameworkElement;
+                var listBoxParent = listBox.Parent as System.Windows.FrameworkElement;
 
-                var ppp = pp.Parent as System.Windows.Controls.ScrollViewer;
+                var scrollViewer = listBoxParent.Parent as System.Windows.Controls.ScrollViewer;
 
-                ppp.RaiseEvent(eventArg);
+                scrollViewer.RaiseEvent(eventArg);
             }
 
-            var aa = Control.MistakeTabControl.FindChildren<System.Windows.Controls.ScrollViewer>();
+            var scrollViewers = Control.MistakeTabControl.FindChildren<System.Windows.Controls.ScrollViewer>();
         }
 
         private void AddSelectedMistakeTypeAndCloseWindow()

@@ -69,8 +69,8 @@ namespace TortaZa.ViewModels.Presentations.Page.Customize
                     Filter = "表格文件|*.xlsx",
                     FileName = wordTypeModel.Name
                 };
-                bool? flag = saveFileDialog.ShowDialog();
-                if (flag == null || flag == false) return;
+                bool? dialogResult = saveFileDialog.ShowDialog();
+                if (dialogResult == null || dialogResult == false) return;
                 string filepath = saveFileDialog.FileName;
                 System.Text.Encoding encoding = System.Text.Encoding.GetEncoding("utf-8");
                 string baseapi = string.IsNullOrEmpty(App.Setting.Systemd.CompanyHomePage.Values) ? App.Setting.Systemd.Network.ApiEndPoint.Values : App.Setting.Systemd.CompanyHomePage.Values;
