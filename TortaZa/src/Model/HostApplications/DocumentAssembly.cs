@@ -742,23 +742,23 @@ namespace TortaZa.Model.HostApplications
                     int rangeEndPointer = articlePointer;
                     articleRange = CurrentDocument.Range(rangeEndPointer, rangeEndPointer + 1);
                     endCharters = GetRangeText(articleRange);
-                    bool logicTag = true;
-                    while (endCharters != "\r" && endCharters != "\r\a" && endCharters != "\a" && endCharters != "\f" && endCharters != "\v" || logicTag)
+                    bool isFirst = true;
+                    while (endCharters != "\r" && endCharters != "\r\a" && endCharters != "\a" && endCharters != "\f" && endCharters != "\v" || isFirst)
                     {
                         IsTaskCancled(cancellationToken);
-                        if (logicTag)
+                        if (isFirst)
                         {
                             Log.Information("Special text default logic.", rangeText);
-                            GetInvisibleCharacters(ref rangeEndPointer, uploadPart, articleEnd, builder, characters, logicTag);
+                            GetInvisibleCharacters(ref rangeEndPointer, uploadPart, articleEnd, builder, characters, isFirst);
                         }
                         else
                         {
                             Log.Information("Text not contains \\r.", rangeText);
-                            GetInvisibleCharacters(ref rangeEndPointer, "\r", articleEnd, builder, characters, logicTag);
+                            GetInvisibleCharacters(ref rangeEndPointer, "\r", articleEnd, builder, characters, isFirst);
                         }
                         articleRange = CurrentDocument.Range(rangeEndPointer, rangeEndPointer + 1);
                         endCharters = GetRangeText(articleRange);
-                        logicTag = false;
+                        isFirst = false;
                     }
                     builder.Append(endCharters);
                     string copied = builder.ToString();
@@ -1061,11 +1061,11 @@ namespace TortaZa.Model.HostApplications
             //创建光标，用于在文章中的定位，询问API时，采用分段生成(顾名思义，upload需要通知API的片段)
             int articlePointer = wholeText ? 0 : CurrentDocument.ActiveWindow.Selection.Start;
             //创建游标，用于在分割后的文章片段中定位
-            int articumnePointer = 0;
+            int articleSplitIndex = 0;
             int uploadPointer = articlePointer;
             int anlysisArticlePointer = articlePointer;
             int anlysisUploadPointer = articlePointer;
-            string articumne = string.Empty;
+            string articlePart = string.Empty;
             string uploadPart = string.Empty;
             string pageHeaderFooter = string.Empty;
             string phoneticSentence = string.Empty;
@@ -1155,7 +1155,7 @@ namespace TortaZa.Model.HostApplications
 
             //创建Word部分快捷方法
             Range tempRange = null;
-            Range articumneRange = CurrentDocument.Range(0, 1);
+            Range articlePartRange = CurrentDocument.Range(0, 1);
             // These shared ranges are reused by BinaryTreeSplitPage's page probes so that they do
             // not create a new COM range on each call.
             binaryStartRange = CurrentDocument.Range(0, 1);
@@ -1194,18 +1194,18 @@ namespace TortaZa.Model.HostApplications
                 int endIndex = setArticleEnd(articlePointer + uploadPart.Length + 1, articleEnd);
 
                 //如果当前片段全都是\r\a,直接添加一次索引
-                while (string.IsNullOrEmpty(articleSplitPart[articumnePointer].RemoveInvisibleCharas()))
+                while (string.IsNullOrEmpty(articleSplitPart[articleSplitIndex].RemoveInvisibleCharas()))
                 {
-                    endIndex += articleSplitPart[articumnePointer].Length + 1;
-                    articumnePointer++;
+                    endIndex += articleSplitPart[articleSplitIndex].Length + 1;
+                    articleSplitIndex++;
                 }
                 // 防止表格引起的位置错乱
                 endIndex = setArticleEnd(endIndex, articleEnd);
 
-                articumne = articleSplitPart[articumnePointer];
+                articlePart = articleSplitPart[articleSplitIndex];
 
-                articumneRange.SetRange(articlePointer, endIndex);
-                var rangeText = GetRangeText(articumneRange);
+                articlePartRange.SetRange(articlePointer, endIndex);
+                var rangeText = GetRangeText(articlePartRange);
                 StringBuilder builder = new StringBuilder();
                 string endCharters = string.IsNullOrEmpty(rangeText) ? "" : rangeText.Last().ToString();
                 // The fast path is used only when the range text, with invisible characters
@@ -1217,40 +1217,40 @@ namespace TortaZa.Model.HostApplications
                     int rangeEndPointer = articlePointer;
                     Range endRange = CurrentDocument.Range(rangeEndPointer, rangeEndPointer + 1);
                     endCharters = GetRangeText(endRange);
-                    bool logicTag = true;
+                    bool isFirst = true;
                     // The first pass always runs in order to match the upload text. Further passes
                     // run until a paragraph, cell, line or page mark is reached, which marks the
                     // end of the fragment.
-                    while (endCharters != "\r" && endCharters != "\r\a" && endCharters != "\a" && endCharters != "\f" && endCharters != "\v" || logicTag)
+                    while (endCharters != "\r" && endCharters != "\r\a" && endCharters != "\a" && endCharters != "\f" && endCharters != "\v" || isFirst)
                     {
                         IsTaskCancled(cancellationToken);
-                        if (logicTag)
+                        if (isFirst)
                         {
-                            GetInvisibleCharactersNew(ref rangeEndPointer, uploadPart, articleEnd, builder, characters, logicTag);
+                            GetInvisibleCharactersNew(ref rangeEndPointer, uploadPart, articleEnd, builder, characters, isFirst);
                         }
                         else
                         {
-                            GetInvisibleCharactersNew(ref rangeEndPointer, "\r", articleEnd, builder, characters, logicTag);
+                            GetInvisibleCharactersNew(ref rangeEndPointer, "\r", articleEnd, builder, characters, isFirst);
                         }
                         endRange.SetRange(rangeEndPointer, rangeEndPointer + 1);
                         endCharters = GetRangeText(endRange);
-                        logicTag = false;
+                        isFirst = false;
                     }
                     builder.Append(endCharters);
                     string copied = builder.ToString();
-                    articumne = copied.Replace("\a", "");
+                    articlePart = copied.Replace("\a", "");
                     // 防止表格引起的位置错乱
                     endIndex = setArticleEnd(endRange.End, articleEnd);
                     // A fragment whose document text holds a table of contents field, while the
                     // upload line does not, is skipped. The cursor still moves past it so later
                     // fragments stay aligned.
-                    if (articumne.ToUpper().Contains("PAGEREF _TOC") && !uploadPart.ToUpper().Contains("PAGEREF _TOC"))
+                    if (articlePart.ToUpper().Contains("PAGEREF _TOC") && !uploadPart.ToUpper().Contains("PAGEREF _TOC"))
                     {
                         articlePointer = endIndex;
                         Serilog.Log.Information("String Contains 'PAGEREF _TOC' Struct.");
                         continue;
                     }
-                    else if (articumne.ToUpper().Contains("TOC") && !uploadPart.ToUpper().Contains("TOC"))
+                    else if (articlePart.ToUpper().Contains("TOC") && !uploadPart.ToUpper().Contains("TOC"))
                     {
                         articlePointer = endIndex;
                         Serilog.Log.Information("String Contains 'TOC' Struct.");
@@ -1259,11 +1259,11 @@ namespace TortaZa.Model.HostApplications
                 }
                 else
                 {
-                    articumne = rangeText.Replace("\a", "");
+                    articlePart = rangeText.Replace("\a", "");
                     int tempIndex = articlePointer;
                     // Every character on the fast path is visible and takes the next document
                     // position, starting from the article cursor.
-                    articumne.ToCharArray().ToList().ForEach(x =>
+                    articlePart.ToCharArray().ToList().ForEach(x =>
                     {
                         characters.Add(new CorrectionCharacter(x, true, tempIndex));
                         tempIndex++;
@@ -1276,7 +1276,7 @@ namespace TortaZa.Model.HostApplications
                 {
                     // The range is narrowed to the first and last visible characters, so the page
                     // lookups below ignore trailing marks.
-                    articumneRange.SetRange(extractedCharacters[0].Position, extractedCharacters[extractedCharacters.Count - 1].Position + 1);
+                    articlePartRange.SetRange(extractedCharacters[0].Position, extractedCharacters[extractedCharacters.Count - 1].Position + 1);
                     string documentNotes = string.Empty;
                     string headerText = string.Empty;
 
@@ -1284,14 +1284,14 @@ namespace TortaZa.Model.HostApplications
                     // starting previous range.
                     if (partIndex == 0)
                     {
-                        tempRange = articumneRange;
+                        tempRange = articlePartRange;
                         pageHeaderFooter = pageHeaderFooter + GeneratePlaceHolder("{{Page}}");
                     }
 
                     //清空游标
                     builder.Clear();
                     Range[] range = new Range[1];
-                    range = BinaryTreeSplitPage(articumneRange);
+                    range = BinaryTreeSplitPage(articlePartRange);
                     List<int> indexes = new List<int>();
 
                     // The fragment crosses a page break, or starts on a later page than the last
@@ -1334,13 +1334,13 @@ namespace TortaZa.Model.HostApplications
                         {
                             if (endnoteLocationInDoc == WdEndnoteLocation.wdEndOfDocument)
                             {
-                                articumneRange.SetRange(articumneRange.Start, CurrentDocument.Content.End);
+                                articlePartRange.SetRange(articlePartRange.Start, CurrentDocument.Content.End);
                                 pageHeaderFooter += DeployPagePlaceholder(
                                     footnotes,
                                     endnotes,
                                     endnoteLocationInDoc == WdEndnoteLocation.wdEndOfDocument ? WordNoteLocations.NoteAtEnd : WordNoteLocations.NoteAtNext,
-                                    articumneRange,
-                                    articumneRange,
+                                    articlePartRange,
+                                    articlePartRange,
                                     ref pageCount,
                                     uploadPart,
                                     false);
@@ -1355,16 +1355,16 @@ namespace TortaZa.Model.HostApplications
                         else
                         {
                             string documentpagesNotes = string.Empty;
-                            int reverseIntIndex = articumne.LastIndexOf(uploadPart);
+                            int reverseIntIndex = articlePart.LastIndexOf(uploadPart);
                             // The range start moves forward until the upload line occurs at offset
                             // 0 of the range text. This way only the text of this line is
                             // analysed.
-                            while (GetRangeText(articumneRange).LastIndexOf(uploadPart) > 0)
+                            while (GetRangeText(articlePartRange).LastIndexOf(uploadPart) > 0)
                             {
-                                articumneRange.SetRange(reverseIntIndex + articlePointer, endIndex);
+                                articlePartRange.SetRange(reverseIntIndex + articlePointer, endIndex);
                                 reverseIntIndex++;
                             }
-                            pageHeaderFooter += DeployNormalText(articumneRange, uploadPart);
+                            pageHeaderFooter += DeployNormalText(articlePartRange, uploadPart);
                         }
                     }
                 }
@@ -1375,12 +1375,12 @@ namespace TortaZa.Model.HostApplications
                 // phonetic sentence gets the base text followed by its reading.
                 if (correctionType is not null && correctionType.Selected != false && uploadPart.Contains("\x0015"))
                 {
-                    articumneRange.SetRange(articlePointer, endIndex);
-                    if (articumneRange.Fields.Count > 0)
+                    articlePartRange.SetRange(articlePointer, endIndex);
+                    if (articlePartRange.Fields.Count > 0)
                     {
                         phoneticSentence = string.Empty;
                         int totalFieldsIndex = 0;
-                        foreach (Field item in articumneRange.Fields)
+                        foreach (Field item in articlePartRange.Fields)
                         {
                             string codeText;
                             string text;
@@ -1390,7 +1390,7 @@ namespace TortaZa.Model.HostApplications
                             {
                                 if (string.IsNullOrEmpty(phoneticSentence))
                                 {
-                                    phoneticSentence = articumne;
+                                    phoneticSentence = articlePart;
                                 }
                                 // The article copy holds the field code as a newline, the code
                                 // text and then \x0015. That whole span is the part swapped out
@@ -1417,7 +1417,7 @@ namespace TortaZa.Model.HostApplications
                     }
                 }
 
-                tempRange = articumneRange;
+                tempRange = articlePartRange;
                 fragment = App.CorrectionHostFactory.CreateCorrectionFragment();
                 //添加靶向范围
                 int startIndex = articlePointer;
@@ -1425,7 +1425,7 @@ namespace TortaZa.Model.HostApplications
                 // fragment, including any invisible ones that were collected.
                 articlePointer = characters.Last().Position + 1;
 
-                CorrectionRangeAbstract correctionRange = App.CorrectionHostFactory.CreateCorrectionRange(articumne, ref startIndex);
+                CorrectionRangeAbstract correctionRange = App.CorrectionHostFactory.CreateCorrectionRange(articlePart, ref startIndex);
                 uploadPart = uploadPart + "\n"; ;
                 // Each upload range gets the trailing newline that the split removed, so upload
                 // positions add up to the joined upload text.
@@ -1440,8 +1440,8 @@ namespace TortaZa.Model.HostApplications
                 CorrectionRangeAbstract phoneticRange = string.IsNullOrEmpty(phoneticSentence.Trim()) ? null : App.CorrectionHostFactory.CreateCorrectionRange(phoneticSentence, ref anlysisUploadPointer, anlysisUploadPointer + phoneticSentence.Length);
                 fragment.AddCorrectionRange(correctionRange, uploadPartRange, documentNotesRange, phoneticRange);
                 dictionary.Add(fragment);
-                articumne = string.Empty;
-                articumnePointer++;
+                articlePart = string.Empty;
+                articleSplitIndex++;
                 uploadWords.Add(uploadPart);
                 phoneticSentences.Add(phoneticSentence);
                 accrueLength += uploadPart.Length;
@@ -1835,8 +1835,8 @@ namespace TortaZa.Model.HostApplications
         {
             try
             {
-                var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word);
-                var entity = dictionary.PictureFormulaEntity;
+                var information = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word);
+                var entity = information.PictureFormulaEntity;
                 List<CorrectionMistake> formulaMistakes = new List<CorrectionMistake>();
                 var abilities = Ability.Split(',');
                 if (abilities.Contains(((int)MistakeTypeAbilities.CorrectFormulaError).ToString()))
@@ -2132,7 +2132,7 @@ namespace TortaZa.Model.HostApplications
             string result = string.Empty;
             char[] specialChars = new char[] { '\x07', '\r', '\v', '\f' };
             var rangeText = GetRangeText(articleRange).Trim(specialChars);
-            bool enpart = rangeText == uploadPart;
+            bool isWholeUploadPart = rangeText == uploadPart;
             var rangeLevel = articleRange.ParagraphFormat.OutlineLevel;
             var paragraphs = articleRange.ListParagraphs;
             if (paragraphs.Count > 0)
@@ -2273,7 +2273,7 @@ namespace TortaZa.Model.HostApplications
                         foreach (WordNoteAssembly item in endnotes)
                         {
                             string pageText = GetIndexPageNumber(item.NoteRange).ToString();
-                            string air = GetIndexPageNumber(item.ArticleRange).ToString();
+                            string articlePageText = GetIndexPageNumber(item.ArticleRange).ToString();
                             tempEndnotes = tempEndnotes + GeneratePlaceHolder("{{Endnote|{0}&&{1}}}", item.Article, item.Note) + "\n";
                         }
                     }
@@ -2588,12 +2588,12 @@ namespace TortaZa.Model.HostApplications
             char[] badChar = new char[] { '\r', '\a', '\n', '\v', '\f' };
             string plainText = GetRangeText(range);
             //确定公式的前后都得是空格
-            Range tempRange1 = range.Start <= 1 ? CurrentDocument.Range(0, 1) : CurrentDocument.Range(range.Start - 1, range.Start);
-            Range tempRange2 = range.End + 1 >= currentDocument.Content.End ? CurrentDocument.Range(range.End, currentDocument.Content.End) : CurrentDocument.Range(range.End, range.End + 1);
-            if (tempRange1 is not null && tempRange2 is not null)
+            Range beforeRange = range.Start <= 1 ? CurrentDocument.Range(0, 1) : CurrentDocument.Range(range.Start - 1, range.Start);
+            Range afterRange = range.End + 1 >= currentDocument.Content.End ? CurrentDocument.Range(range.End, currentDocument.Content.End) : CurrentDocument.Range(range.End, range.End + 1);
+            if (beforeRange is not null && afterRange is not null)
             {
-                string beforeText = GetRangeText(tempRange1);
-                string afterText = GetRangeText(tempRange2);
+                string beforeText = GetRangeText(beforeRange);
+                string afterText = GetRangeText(afterRange);
                 if (((string.IsNullOrEmpty(beforeText) || string.IsNullOrEmpty(beforeText.Trim(badChar))) && (string.IsNullOrEmpty(afterText) || string.IsNullOrEmpty(afterText.Trim(badChar)))))
                 {
                     isFormula = true;
@@ -2670,7 +2670,7 @@ namespace TortaZa.Model.HostApplications
 
             // The count is capped so that a part running past the end reads no further than end.
             // For example, a 10-character part at 95 with end 100 reads only 5 characters.
-            int index1 = articlePart.Length + articleIndex < end ? articlePart.Length : end - articleIndex;
+            int matchLength = articlePart.Length + articleIndex < end ? articlePart.Length : end - articleIndex;
             Range range = null;
             string endText;
             if (string.IsNullOrEmpty(articlePart))
@@ -2712,7 +2712,7 @@ namespace TortaZa.Model.HostApplications
             }
             else
             {
-                for (int partIndex = 0; partIndex < index1; partIndex++)
+                for (int partIndex = 0; partIndex < matchLength; partIndex++)
                 {
                     string compare = articlePart[partIndex].ToString();
                     endText = string.Empty;
@@ -2758,7 +2758,7 @@ namespace TortaZa.Model.HostApplications
                 articlePart = articlePart.RemoveInvisibleCharas();
             }
 
-            int index1 = articlePart.Length + articleIndex < end ? articlePart.Length : end - articleIndex;
+            int matchLength = articlePart.Length + articleIndex < end ? articlePart.Length : end - articleIndex;
             // The range is created before the loop so that SetRange can move it. This also means
             // the null check in the loop never triggers here.
             Range range = CurrentDocument.Range(index, index + 1);
@@ -2793,7 +2793,7 @@ namespace TortaZa.Model.HostApplications
             }
             else
             {
-                for (int partIndex = 0; partIndex < index1; partIndex++)
+                for (int partIndex = 0; partIndex < matchLength; partIndex++)
                 {
                     string compare = articlePart[partIndex].ToString();
                     endText = string.Empty;
