@@ -714,7 +714,7 @@ namespace TortaZa.Model.HostApplications
 
                 Log.Information("Handling {0} upload part", partIndex + 1);
 
-                uploadPart = textSplitPart[partIndex] as string;
+                uploadPart = textSplitPart[partIndex];
 
                 if (string.IsNullOrEmpty(uploadPart))
                 {
@@ -1183,7 +1183,7 @@ namespace TortaZa.Model.HostApplications
                 List<CorrectionCharacter> characters = new List<CorrectionCharacter>();
                 fragment = null;
 
-                uploadPart = textSplitPart[partIndex] as string;
+                uploadPart = textSplitPart[partIndex];
 
                 if (string.IsNullOrEmpty(uploadPart))
                 {
@@ -1611,7 +1611,7 @@ namespace TortaZa.Model.HostApplications
                             //重置测试延时
                             Core.Service.retryTime = 0;
                             string index = DebugHelper.GetIndex(page, total);
-                            ApiResult result = Core.Service.CorrectAsync(section.TextSegment, Ability, string.Empty, taskId, index, App.GetAppSpecialPath(AppdataResourceTypes.PolishCache, fileHash, "correction.json"), CurrentDocument.FullName, minimal).Result as ApiResult;
+                            ApiResult result = Core.Service.CorrectAsync(section.TextSegment, Ability, string.Empty, taskId, index, App.GetAppSpecialPath(AppdataResourceTypes.PolishCache, fileHash, "correction.json"), CurrentDocument.FullName, minimal).Result;
                             CorrectBriefResult correctResult = result as CorrectBriefResult;
                             var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word)?.CorrectionDictionary;
                             if (correctResult is not null && correctResult.code == 200)
@@ -1702,7 +1702,7 @@ namespace TortaZa.Model.HostApplications
                     {
                         await Task.Run(() =>
                         {
-                            ApiResult result = Core.Service.PhoneticCorrectAsync(phoneticText).Result as ApiResult;
+                            ApiResult result = Core.Service.PhoneticCorrectAsync(phoneticText).Result;
                             CorrectBriefResult correctResult = result as CorrectBriefResult;
                             var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word)?.CorrectionDictionary;
                             if (correctResult is not null && correctResult.code == 200)
