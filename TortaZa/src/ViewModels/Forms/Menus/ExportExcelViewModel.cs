@@ -61,12 +61,12 @@ namespace TortaZa.ViewModels.Forms.Menus
                     // something other than a FileStream, and the catch block then shows the
                     // failure window.
                     var fileResult = (FileStream)Service.ExportMistakeListExcel(export.ToArray(), filePath).Result;
-                    MainWindowV00 v = new MainWindowV00();
-                    v.Width = 468;
-                    v.Height = 260;
+                    MainWindowV00 window = new MainWindowV00();
+                    window.Width = 468;
+                    window.Height = 260;
                     ExportCorrectView exportCorrectView = new ExportCorrectView();
-                    v.ViewModel.AddContent(exportCorrectView, "");
-                    v.ShowDialog();
+                    window.ViewModel.AddContent(exportCorrectView, "");
+                    window.ShowDialog();
                 }
                 else
                 {
@@ -106,11 +106,11 @@ namespace TortaZa.ViewModels.Forms.Menus
                     var filepath = @export + "\\" + fileName;
                     //保存excel
                     mapper.Save(filepath, sheetModels, 0, true, true);
-                    MainWindowV00 v = new MainWindowV00();
-                    v.Width = 468;
-                    v.Height = 260;
-                    v.ViewModel.AddContent(new ExportCorrectView(), "");
-                    v.ShowDialog();
+                    MainWindowV00 window = new MainWindowV00();
+                    window.Width = 468;
+                    window.Height = 260;
+                    window.ViewModel.AddContent(new ExportCorrectView(), "");
+                    window.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -40,15 +40,15 @@ namespace TortaZa.ViewModels.Forms.Menus
                 {
                     return;
                 }
-                MainWindowV10 v = new MainWindowV10();
-                ExportReportView exportWordView = new ExportReportView(v, filePath);
-                v.ViewModel.SetWindowInfomation("提示", 608, 350);
-                v.ViewModel.AddContent(exportWordView, "");
+                MainWindowV10 window = new MainWindowV10();
+                ExportReportView exportWordView = new ExportReportView(window, filePath);
+                window.ViewModel.SetWindowInfomation("提示", 608, 350);
+                window.ViewModel.AddContent(exportWordView, "");
                 // ShowDialog returns a value whenever the window closes, so Close and GC.Collect
                 // run after every dialog.
-                if (v.ShowDialog().HasValue)
+                if (window.ShowDialog().HasValue)
                 {
-                    v.Close();
+                    window.Close();
                     GC.Collect();
                 }
 

@@ -556,9 +556,9 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         private void DoSendEmailCode() { 
-            var r = Service.GetEmailCode(phoneNumber).Result;
-            if(r is null || r.code != 200){
-                QuadalorMessageBox.Fail(r?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
+            var result = Service.GetEmailCode(phoneNumber).Result;
+            if(result is null || result.code != 200){
+                QuadalorMessageBox.Fail(result?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
                 return;
             }
             EmailCountDown = 60;
@@ -616,10 +616,10 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         private void DoOpenInternalLoginWindow(){
-            var c = new InternalUserLoginView(Host);
-            var w = Host as MainWindowV00;
-            w.ViewModel.AddContent(c);
-            w.ViewModel.Initialize();
+            var internalLoginView = new InternalUserLoginView(Host);
+            var window = Host as MainWindowV00;
+            window.ViewModel.AddContent(internalLoginView);
+            window.ViewModel.Initialize();
             Host.Width = 814;
             Host.Height = 450;
         }

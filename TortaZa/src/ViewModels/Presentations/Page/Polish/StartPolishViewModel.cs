@@ -158,10 +158,10 @@ namespace TortaZa.ViewModels.Presentations.Page.Polish
                 Service.StartLocalCorrectServer();
             }
 
-            TortaZa.Views.Presentations.Page.Polish.PolishingView v = new PolishingView(Host);
-            v.ViewModel.DocName = this.DocName;
-            v.ViewModel.DocSize = this.DocSize;
-            Host.ViewModel.AddContent(v, "", false);
+            TortaZa.Views.Presentations.Page.Polish.PolishingView polishingView = new PolishingView(Host);
+            polishingView.ViewModel.DocName = this.DocName;
+            polishingView.ViewModel.DocSize = this.DocSize;
+            Host.ViewModel.AddContent(polishingView, "", false);
         }
 
         public string GetFileSize(long size)

@@ -70,8 +70,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 // still stored.
                 if (MistakeList?.Count > 0 && base.SelectIndex >= 0 && base.SelectIndex < MistakeList.Count && !isModifingAllMistake)
                 {
-                    CorrectionMistake c = MistakeList[SelectIndex];
-                    c.SelectMistake();
+                    CorrectionMistake mistake = MistakeList[SelectIndex];
+                    mistake.SelectMistake();
                 }
             }
         }
@@ -94,10 +94,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
 
         protected void SetControl()
         {
-            Type t = Type.GetType(Name);
-            var o = t.Assembly.CreateInstance(t.FullName);
-            System.Windows.FrameworkElement e = o as System.Windows.FrameworkElement;
-            Control = e;
+            Type type = Type.GetType(Name);
+            var instance = type.Assembly.CreateInstance(type.FullName);
+            System.Windows.FrameworkElement control = instance as System.Windows.FrameworkElement;
+            Control = control;
         }
 
         /// <summary>
@@ -138,14 +138,14 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 // mistake type in the list makes this throw.
                 MistakeList.ToList().ForEach(x =>
                 {
-                    WordAIPolishCorrectionMistake m = x as WordAIPolishCorrectionMistake;
-                    m.SetScoreText();
-                    m.SetSuggestionText();
+                    WordAIPolishCorrectionMistake polishMistake = x as WordAIPolishCorrectionMistake;
+                    polishMistake.SetScoreText();
+                    polishMistake.SetSuggestionText();
                     // The range must be bound to the host document before the modify and ignore
                     // texts are set, and before any rendering uses GetFirstRange.
-                    m.InitRange(asse.Host);
-                    m.SetModifyText();
-                    m.SetIgnoreText();
+                    polishMistake.InitRange(asse.Host);
+                    polishMistake.SetModifyText();
+                    polishMistake.SetIgnoreText();
                 });
                 // Selecting the first slice here sets SelectedMistakeLevel, which the filter and
                 // RenderMistakes read without a null check.
@@ -507,8 +507,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 mistake.IsShow = false;
                 AcceptRevision(mistake.GetFirstRange(), asse);
                 setTaskPanelStatusAndMessage();
-                var to = asse.CurrentDocument;
-                Range startRange = to.Range(range.End, range.End);
+                var document = asse.CurrentDocument;
+                Range startRange = document.Range(range.End, range.End);
                 // The caret goes to the end of the fixed text. Errors are only logged, so a failed
                 // adjustment leaves the panel state partly updated.
                 startRange.Select();

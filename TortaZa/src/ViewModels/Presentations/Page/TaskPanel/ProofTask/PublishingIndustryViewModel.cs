@@ -17,10 +17,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
 
         protected void SetControl()
         {
-            System.Type t = System.Type.GetType(Name);
-            var o = t.Assembly.CreateInstance(t.FullName);
-            System.Windows.FrameworkElement e = o as System.Windows.FrameworkElement;
-            Control = e;
+            System.Type type = System.Type.GetType(Name);
+            var instance = type.Assembly.CreateInstance(type.FullName);
+            System.Windows.FrameworkElement control = instance as System.Windows.FrameworkElement;
+            Control = control;
         }
 
         CommandBase<ProofTaskSubOption> navigationSwitchCommand = new CommandBase<ProofTaskSubOption>();

@@ -68,8 +68,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 // entries are being changed at once; out-of-range indexes only store the value.
                 if (MistakeList?.Count > 0 && base.SelectIndex >= 0 && base.SelectIndex < this.MistakeList.Count && !isModifingAllMistake)
                 {
-                    CorrectionMistake c = this.MistakeList[base.SelectIndex];
-                    c.SelectMistake(null, SelectMistakeSource.other);
+                    CorrectionMistake mistake = this.MistakeList[base.SelectIndex];
+                    mistake.SelectMistake(null, SelectMistakeSource.other);
                 }
             }
         }
@@ -335,16 +335,16 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 Microsoft.Office.Interop.Word.Range temprange = mistake.GetFirstRange() as Microsoft.Office.Interop.Word.Range;
                 // Finds the first listed entry whose range covers the start and end of the given
                 // mistake's first range, so a click inside a flagged passage selects that entry.
-                CorrectionMistake p = shownMistakes.Where(x => x.InRange(temprange.Start, temprange.End) != null).FirstOrDefault();
-                if (p != null)
+                CorrectionMistake clickedMistake = shownMistakes.Where(x => x.InRange(temprange.Start, temprange.End) != null).FirstOrDefault();
+                if (clickedMistake != null)
                 {
-                    int index = tolMistake.IndexOf(p);
+                    int index = tolMistake.IndexOf(clickedMistake);
                     // Reassigning the index is skipped when it already points at this entry or the
                     // entry is checked, which avoids re-selecting the passage the user just moved
                     // to.
-                    if (this.SelectIndex != index && p.IsChecked == false)
+                    if (this.SelectIndex != index && clickedMistake.IsChecked == false)
                     {
-                        SelectIndex = tolMistake.IndexOf(p);
+                        SelectIndex = tolMistake.IndexOf(clickedMistake);
                         select = true;
                     }
                 }
