@@ -248,16 +248,16 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
         {
             // Binary units: 1536 bytes gives "1.50K", 1048576 bytes gives "1.00M"; values under
             // 1024 print as whole bytes.
-            double num = 1024.00; //byte
-            if (size < num)
+            double unit = 1024.00; //byte
+            if (size < unit)
                 return size.ToString() + "B";
-            if (size < Math.Pow(num, 2))
-                return (size / num).ToString("f2") + "K"; //kb
-            if (size < Math.Pow(num, 3))
-                return (size / Math.Pow(num, 2)).ToString("f2") + "M"; //M
-            if (size < Math.Pow(num, 4))
-                return (size / Math.Pow(num, 3)).ToString("f2") + "G"; //G
-            return (size / Math.Pow(num, 4)).ToString("f2") + "T"; //T
+            if (size < Math.Pow(unit, 2))
+                return (size / unit).ToString("f2") + "K"; //kb
+            if (size < Math.Pow(unit, 3))
+                return (size / Math.Pow(unit, 2)).ToString("f2") + "M"; //M
+            if (size < Math.Pow(unit, 4))
+                return (size / Math.Pow(unit, 3)).ToString("f2") + "G"; //G
+            return (size / Math.Pow(unit, 4)).ToString("f2") + "T"; //T
         }
 
         /// <summary>

@@ -932,13 +932,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         /// </summary>
         private void AddUniqueKey()
         {
-            int s = 1;
+            int number = 1;
             foreach (var item in MistakeList)
             {
                 if (item is WordCorrectionMistake mistake)
                 {
-                    mistake.UniqueId = s.ToString();
-                    s++;
+                    mistake.UniqueId = number.ToString();
+                    number++;
                 }
             }
         }
@@ -1216,15 +1216,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                         if (tempList != null && tempList.Count > 0)
                         {
 
-                            var t = sub.Clone();
+                            var subTypeClone = sub.Clone();
                             AllTypeCount++;
-                            t.MistakesCount = tempList.Count;
-                            t.IsChecked = true;
+                            subTypeClone.MistakesCount = tempList.Count;
+                            subTypeClone.IsChecked = true;
                             // A sub-type counts as premium from its first mistake only, so all of
                             // its mistakes are assumed to share the same premium flag.
                             if (tempList[0].IsPremium)
                             {
-                                PremiumMistakTypes.Add(t);
+                                PremiumMistakTypes.Add(subTypeClone);
                                 // The premium total counts premium sub-types, not premium
                                 // mistakes.
                                 TotalPremiumMistakesCount = PremiumMistakTypes.Count;
@@ -1251,11 +1251,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                                 var sonMistakeType = childrenArr.Find(a => a.main_id == sub.main_id);
                                 if (sonMistakeType == null)
                                 {
-                                    childrenArr.Add(t);
-                                    sonMistakeType = t;
+                                    childrenArr.Add(subTypeClone);
+                                    sonMistakeType = subTypeClone;
                                     // Only non-premium sub-types enter selectedMistakeTypes, so
                                     // premium ones never count as selected.
-                                    selectedMistakeTypes.Add(t.ability_ids.FirstOrDefault().ToString());
+                                    selectedMistakeTypes.Add(subTypeClone.ability_ids.FirstOrDefault().ToString());
                                     //将子节点添加回父节点
                                     MistakeTypes[MistakeTypeIndex].list = childrenArr;
                                 }
@@ -1377,8 +1377,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 }
                 AcceptRevision(mistake.GetFirstRange(), doc);
                 setTaskPanelStatusAndMessage();
-                var sel = doc.CurrentDocument.Range(focusRange.End, focusRange.End);
-                sel.Select();
+                var caretRange = doc.CurrentDocument.Range(focusRange.End, focusRange.End);
+                caretRange.Select();
             }
             catch (Exception ex)
             {
@@ -1444,12 +1444,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 {
                     int parentId = peermistake.Key;
                     int showMistakesCount = peermistake.Count(x => !x.IsCorrect);
-                    CorrectionTypeModel sel_mis = CorrectionType.FindByAbility(parentId);
+                    CorrectionTypeModel typeModel = CorrectionType.FindByAbility(parentId);
                     // Counts go to the level entry of the type's parent category, and only while
-                    // the type is selected; a type missing from the tree makes sel_mis null and
+                    // the type is selected; a type missing from the tree makes typeModel null and
                     // this line throw.
-                    CorrectionTypeModel parType = App.CorrectionType.FindById(sel_mis.ParentId);
-                    if (parType != null && sel_mis.Selected ==  true)
+                    CorrectionTypeModel parType = App.CorrectionType.FindById(typeModel.ParentId);
+                    if (parType != null && typeModel.Selected ==  true)
                     {
                         var toAdd = MistakeLevels.FirstOrDefault(x => x.Index == parType.SelfId);
                         if (toAdd != null)
