@@ -450,7 +450,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 
         private void login()
         {
-            UserAuthResult result = Service.Login(PhoneNumber, Password).Result as Quadalor_Common.Models.UserAuthResult;
+            UserAuthResult result = Service.Login(PhoneNumber, Password).Result;
             if (result != null)
             {
                 if (result.code == 200)
