@@ -27,6 +27,7 @@ using TortaZa.Model.Corrections;
 using TortaZa.ViewModels.Presentations.Page.Correct;
 using TortaZa.ViewModels.Presentations.Page.Polish;
 using TortaZa.Views.Forms.TaskPanels;
+using Quadalor_Common.Core.ApiCode.Common;
 using Core = Quadalor_Common.Core;
 using CorrectionMistakes = Quadalor_Common.Models.Corrections.CorrectionMistakes;
 using Office = Microsoft.Office.Core;
@@ -507,7 +508,7 @@ namespace TortaZa.Model.HostApplications
                 if (result is ApiResult)
                 {
                     ApiResult apiResult = result as ApiResult;
-                    if (apiResult is not null && apiResult.code != 200)
+                    if (apiResult is not null && apiResult.code != ReturnCode.AllSuccessed)
                     {
                         viewModle.CorrectMessage = apiResult.GetMessage();
                         viewModle.CorrectStatus = TaskPanelStatusEum.Failed;
@@ -528,7 +529,7 @@ namespace TortaZa.Model.HostApplications
                     taskId = null;
                     progress = null;
                 }
-                if (correctResult is not null && correctResult.code == 200)
+                if (correctResult is not null && correctResult.code == ReturnCode.AllSuccessed)
                 {
                     correctResult.checklist.Sort((x, y) => x.PositionStart.CompareTo(y.PositionStart));
                     foreach (var item in correctResult.checklist)
@@ -1614,7 +1615,7 @@ namespace TortaZa.Model.HostApplications
                             ApiResult result = Core.Service.CorrectAsync(section.TextSegment, Ability, string.Empty, taskId, index, App.GetAppSpecialPath(AppdataResourceTypes.PolishCache, fileHash, "correction.json"), CurrentDocument.FullName, minimal).Result;
                             CorrectBriefResult correctResult = result as CorrectBriefResult;
                             var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word)?.CorrectionDictionary;
-                            if (correctResult is not null && correctResult.code == 200)
+                            if (correctResult is not null && correctResult.code == ReturnCode.AllSuccessed)
                             {
                                 List<CorrectionMistake> corrects = new List<CorrectionMistake>();
                                 if (correctResult.checklist.Any())
@@ -1705,7 +1706,7 @@ namespace TortaZa.Model.HostApplications
                             ApiResult result = Core.Service.PhoneticCorrectAsync(phoneticText).Result;
                             CorrectBriefResult correctResult = result as CorrectBriefResult;
                             var dictionary = App.CorrectionMistakeTemporary.FindName(CurrentDocument.FullName, HostProducts.Word)?.CorrectionDictionary;
-                            if (correctResult is not null && correctResult.code == 200)
+                            if (correctResult is not null && correctResult.code == ReturnCode.AllSuccessed)
                             {
                                 List<CorrectionMistake> corrects = new List<CorrectionMistake>();
                                 if (correctResult.checklist.Any())

@@ -4,6 +4,7 @@ using Quadalor_Common.Core;
 using Quadalor_Common.Definitions;
 using Quadalor_Common.Models;
 using TortaZa.ViewModels.Presentations.Page.Account;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.Views.Forms.Accounts
 {
@@ -47,7 +48,7 @@ namespace TortaZa.Views.Forms.Accounts
             {
                 lblMessage.Text = "登录失败，网络错误或服务器忙！";
             }
-            else if (result.code != 200 || string.IsNullOrEmpty(result.account?.Token))
+            else if (result.code != ReturnCode.AllSuccessed || string.IsNullOrEmpty(result.account?.Token))
             {
                 lblMessage.Text = result.GetMessage();
             }

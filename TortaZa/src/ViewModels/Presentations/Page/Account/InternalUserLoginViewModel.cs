@@ -10,6 +10,7 @@ using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Views.Presentations.Page.Account;
 using Quadalor_Common.Core;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.ViewModels.Presentations.Page.Account
 {
@@ -254,7 +255,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 			var userAuth = Service.LoginBySMSCode(Account + "@ralnolin.com", SMSCode).Result;
 			if (userAuth != null)
 			{
-				if (userAuth.code == 200)
+				if (userAuth.code == ReturnCode.AllSuccessed)
 				{
 					if (!string.IsNullOrEmpty(userAuth.account.Token))
 					{
@@ -290,7 +291,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 		public void DoSendSmsCode()
 		{
 			ApiResult ret = Service.GetEmailCode(Account + "@ralnolin.com").Result;
-			if (ret != null && ret.code == 200)
+			if (ret != null && ret.code == ReturnCode.AllSuccessed)
 			{
 				CountDown = 60;
 				CountDownTimer.Enabled = true;

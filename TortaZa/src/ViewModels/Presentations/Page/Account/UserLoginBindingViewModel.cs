@@ -11,6 +11,7 @@ using Quadalor_Common.Models;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.ViewModels.Presentations.Page.Account;
 using TortaZa.Views.Presentations.Page.Account;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.ViewModels.Presentations.Page.Account
 {
@@ -68,7 +69,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             var result = Service.LoginByWXCodeBindPhone(this.PhoneNumberSMS, this.SMSCode, token).Result;
             if (result != null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!string.IsNullOrEmpty(result.account.Token) && !string.IsNullOrEmpty(result.account.Id))
                     {

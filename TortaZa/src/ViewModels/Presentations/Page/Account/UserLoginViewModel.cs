@@ -21,6 +21,7 @@ using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.Login;
 using TortaZa.Views.Presentations.Page.Account;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.ViewModels.Presentations.Page.Account
 {
@@ -399,7 +400,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.LoginByWXCode(wxCode.WxCode).Result;
             if (result != null)
             {
-                if (result.code == 200){
+                if (result.code == ReturnCode.AllSuccessed){
                     if (!String.IsNullOrEmpty(result.account.Token) && !String.IsNullOrEmpty(result.account.Id))
                     {
                         UpdateLoginSettings("", "", result.account.Name, true, true, ClientLoginTypes.wechat);
@@ -427,7 +428,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.LoginBySMSCode(PhoneNumberSMS, SMSCode).Result;
             if (result != null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!String.IsNullOrEmpty(result.account.Token))
                     {
@@ -453,7 +454,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.Login(PhoneNumber, Password).Result;
             if (result != null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!String.IsNullOrEmpty(result.account.Token))
                     {
@@ -484,7 +485,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.LoginBySMSCode(PhoneNumber, EmailCode).Result;
             if (result is not null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!String.IsNullOrEmpty(result.account.Token))
                     {
@@ -557,7 +558,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 
         private void DoSendEmailCode() { 
             var result = Service.GetEmailCode(phoneNumber).Result;
-            if(result is null || result.code != 200){
+            if(result is null || result.code != ReturnCode.AllSuccessed){
                 QuadalorMessageBox.Fail(result?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
                 return;
             }

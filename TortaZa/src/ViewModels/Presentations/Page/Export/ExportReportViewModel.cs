@@ -22,6 +22,7 @@ using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.HostApplications;
 using TortaZa.ViewModels.Presentations.Page.TaskPanel;
 using TortaZa.Views.Presentations.Page.Export;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.ViewModels.Presentations.Page.Export
 {
@@ -139,7 +140,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Export
             // stops because its condition fails.
             ProgressValue = 50;
             Service.CheckResponse(reportRes, out ReportResult result);
-            if (result != null && result.code == 200)
+            if (result != null && result.code == ReturnCode.AllSuccessed)
             {
                 string downurl = result.data;
                 try

@@ -16,6 +16,7 @@ using TortaZa.Views.Presentations.Page.History;
 using System.Collections.Generic;
 using Quadalor_Common.Models.Corrections;
 using Newtonsoft.Json;
+using Quadalor_Common.Core.ApiCode.Common;
 using Quadalor_Definitions = Quadalor_Common.Definitions;
 
 namespace TortaZa.ViewModels.Presentations.Page.History {
@@ -216,7 +217,7 @@ namespace TortaZa.ViewModels.Presentations.Page.History {
                             }
                             // A null result (the copy, the hash or the call failed) or any code other than 200 counts as a failed save.
                             Service.CheckResponse(response, out ApiResult result);
-                            if (result != null && result.code == 200) {
+                            if (result != null && result.code == ReturnCode.AllSuccessed) {
                                 this.ProgressValue = 100;
                                 this.SuccessTitle = "保存成功";
                             } else {
