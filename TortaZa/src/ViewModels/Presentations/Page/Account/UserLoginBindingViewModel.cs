@@ -11,6 +11,7 @@ using Quadalor_Common.Models;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.ViewModels.Presentations.Page.Account;
 using TortaZa.Views.Presentations.Page.Account;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.ViewModels.Presentations.Page.Account
 {
@@ -68,7 +69,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             var result = Service.LoginByWXCodeBindPhone(this.PhoneNumberSMS, this.SMSCode, token).Result;
             if (result != null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!string.IsNullOrEmpty(result.account.Token) && !string.IsNullOrEmpty(result.account.Id))
                     {
@@ -136,8 +137,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             // Sending is allowed only while the countdown is zero. The pattern has no anchors, so
             // any text containing 1, then 3 to 9, then nine more digits matches; for example
             // "x13912345678y" passes.
-            var ret = CountDown == 0 && phoneNumberSMS != null && Regex.IsMatch(phoneNumberSMS, "1[3-9]\\d{9}");
-            return ret;
+            return CountDown == 0 && phoneNumberSMS != null && Regex.IsMatch(phoneNumberSMS, "1[3-9]\\d{9}");
         }
         /// <summary>
         /// The countdown is 60 at start, and each tick shows the current value before lowering it.

@@ -21,6 +21,7 @@ using Quadalor_Common.Util;
 using IxtaTor.Views.Presentations.Windows;
 using TortaZa.Model.Login;
 using TortaZa.Views.Presentations.Page.Account;
+using Quadalor_Common.Core.ApiCode.Common;
 
 namespace TortaZa.ViewModels.Presentations.Page.Account
 {
@@ -399,7 +400,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.LoginByWXCode(wxCode.WxCode).Result;
             if (result != null)
             {
-                if (result.code == 200){
+                if (result.code == ReturnCode.AllSuccessed){
                     if (!String.IsNullOrEmpty(result.account.Token) && !String.IsNullOrEmpty(result.account.Id))
                     {
                         UpdateLoginSettings("", "", result.account.Name, true, true, ClientLoginTypes.wechat);
@@ -427,7 +428,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.LoginBySMSCode(PhoneNumberSMS, SMSCode).Result;
             if (result != null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!String.IsNullOrEmpty(result.account.Token))
                     {
@@ -450,10 +451,10 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
 
         private void login()
         {
-            UserAuthResult result = Service.Login(PhoneNumber, Password).Result as Quadalor_Common.Models.UserAuthResult;
+            UserAuthResult result = Service.Login(PhoneNumber, Password).Result;
             if (result != null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!String.IsNullOrEmpty(result.account.Token))
                     {
@@ -484,7 +485,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
             UserAuthResult result = Service.LoginBySMSCode(PhoneNumber, EmailCode).Result;
             if (result is not null)
             {
-                if (result.code == 200)
+                if (result.code == ReturnCode.AllSuccessed)
                 {
                     if (!String.IsNullOrEmpty(result.account.Token))
                     {
@@ -556,9 +557,9 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         private void DoSendEmailCode() { 
-            var r = Service.GetEmailCode(phoneNumber).Result;
-            if(r is null || r.code != 200){
-                QuadalorMessageBox.Fail(r?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
+            var result = Service.GetEmailCode(phoneNumber).Result;
+            if(result is null || result.code != ReturnCode.AllSuccessed){
+                QuadalorMessageBox.Fail(result?.GetMessage() ?? "发送失败，网络错误或服务器忙！", true, "提示", 360, 210);
                 return;
             }
             EmailCountDown = 60;
@@ -566,8 +567,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         private bool CanDoSendEmailCode(){
-            var canDoSend = EmailCountDown == 0 && !String.IsNullOrEmpty(phoneNumber) && System.Text.RegularExpressions.Regex.IsMatch(phoneNumber, @"^[a-zA-Z]+\d*@examplecorp(?:group)?.example$");
-            return canDoSend;
+            return EmailCountDown == 0 && !String.IsNullOrEmpty(phoneNumber) && System.Text.RegularExpressions.Regex.IsMatch(phoneNumber, @"^[a-zA-Z]+\d*@examplecorp(?:group)?.example$");
         }
         /// <summary>
         /// 触发发送验证码
@@ -583,8 +583,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         public bool CanDoSendSmsCode(){
-            var canDoSend = CountDown == 0 && phoneNumberSMS != null && System.Text.RegularExpressions.Regex.IsMatch(phoneNumberSMS, @"1[3-9]\d{9}");
-            return canDoSend;
+            return CountDown == 0 && phoneNumberSMS != null && System.Text.RegularExpressions.Regex.IsMatch(phoneNumberSMS, @"1[3-9]\d{9}");
         }
 
         public void DoOpenPrivacy(){
@@ -618,10 +617,10 @@ namespace TortaZa.ViewModels.Presentations.Page.Account
         }
 
         private void DoOpenInternalLoginWindow(){
-            var c = new InternalUserLoginView(Host);
-            var w = Host as MainWindowV00;
-            w.ViewModel.AddContent(c);
-            w.ViewModel.Initialize();
+            var internalLoginView = new InternalUserLoginView(Host);
+            var window = Host as MainWindowV00;
+            window.ViewModel.AddContent(internalLoginView);
+            window.ViewModel.Initialize();
             Host.Width = 814;
             Host.Height = 450;
         }

@@ -619,10 +619,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             // Name must be the assembly-qualified name of a view type with a public parameterless
             // constructor that derives from FrameworkElement.
             Type type = Type.GetType(this.Name);
-            object obj = type.Assembly.CreateInstance(type.FullName);
+            object instance = type.Assembly.CreateInstance(type.FullName);
 
-            FrameworkElement fe = (FrameworkElement)obj;
-            this.Control = fe;
+            FrameworkElement control = (FrameworkElement)instance;
+            this.Control = control;
         }
 
         public PublishmentViewModel()
@@ -932,13 +932,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         /// </summary>
         private void AddUniqueKey()
         {
-            int s = 1;
+            int number = 1;
             foreach (var item in MistakeList)
             {
                 if (item is WordCorrectionMistake mistake)
                 {
-                    mistake.UniqueId = s.ToString();
-                    s++;
+                    mistake.UniqueId = number.ToString();
+                    number++;
                 }
             }
         }
@@ -1179,10 +1179,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                         }
                     }
                     //对全部节点进行升序
-                    var abc = CorrectionType.Children.ToList();
+                    var topCategories = CorrectionType.Children.ToList();
                     // Top-level categories are ordered by SelfId ascending, e.g. ids 3, 1, 2
                     // become 1, 2, 3, which fixes the order the category tree shows in.
-                    abc.Sort((x, y) =>
+                    topCategories.Sort((x, y) =>
                     {
                         if (x.SelfId > y.SelfId)
                             return 1;
@@ -1194,7 +1194,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                                 return -1;
                         }
                     });
-                    CorrectionType.Children = new ObservableCollection<CorrectionTypeModel>(abc);
+                    CorrectionType.Children = new ObservableCollection<CorrectionTypeModel>(topCategories);
                     CorrectionType.SetTreeSelected();
                     selectedMistakeTypes.Clear();
                     CorrectionType.GetAbilities(selectedMistakeTypes, false);
@@ -1216,15 +1216,15 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                         if (tempList != null && tempList.Count > 0)
                         {
 
-                            var t = sub.Clone();
+                            var subTypeClone = sub.Clone();
                             AllTypeCount++;
-                            t.MistakesCount = tempList.Count;
-                            t.IsChecked = true;
+                            subTypeClone.MistakesCount = tempList.Count;
+                            subTypeClone.IsChecked = true;
                             // A sub-type counts as premium from its first mistake only, so all of
                             // its mistakes are assumed to share the same premium flag.
                             if (tempList[0].IsPremium)
                             {
-                                PremiumMistakTypes.Add(t);
+                                PremiumMistakTypes.Add(subTypeClone);
                                 // The premium total counts premium sub-types, not premium
                                 // mistakes.
                                 TotalPremiumMistakesCount = PremiumMistakTypes.Count;
@@ -1251,11 +1251,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                                 var sonMistakeType = childrenArr.Find(a => a.main_id == sub.main_id);
                                 if (sonMistakeType == null)
                                 {
-                                    childrenArr.Add(t);
-                                    sonMistakeType = t;
+                                    childrenArr.Add(subTypeClone);
+                                    sonMistakeType = subTypeClone;
                                     // Only non-premium sub-types enter selectedMistakeTypes, so
                                     // premium ones never count as selected.
-                                    selectedMistakeTypes.Add(t.ability_ids.FirstOrDefault().ToString());
+                                    selectedMistakeTypes.Add(subTypeClone.ability_ids.FirstOrDefault().ToString());
                                     //将子节点添加回父节点
                                     MistakeTypes[MistakeTypeIndex].list = childrenArr;
                                 }
@@ -1377,8 +1377,8 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 }
                 AcceptRevision(mistake.GetFirstRange(), doc);
                 setTaskPanelStatusAndMessage();
-                var sel = doc.CurrentDocument.Range(focusRange.End, focusRange.End);
-                sel.Select();
+                var caretRange = doc.CurrentDocument.Range(focusRange.End, focusRange.End);
+                caretRange.Select();
             }
             catch (Exception ex)
             {
@@ -1444,12 +1444,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 {
                     int parentId = peermistake.Key;
                     int showMistakesCount = peermistake.Count(x => !x.IsCorrect);
-                    CorrectionTypeModel sel_mis = CorrectionType.FindByAbility(parentId);
+                    CorrectionTypeModel typeModel = CorrectionType.FindByAbility(parentId);
                     // Counts go to the level entry of the type's parent category, and only while
-                    // the type is selected; a type missing from the tree makes sel_mis null and
+                    // the type is selected; a type missing from the tree makes typeModel null and
                     // this line throw.
-                    CorrectionTypeModel parType = App.CorrectionType.FindById(sel_mis.ParentId);
-                    if (parType != null && sel_mis.Selected ==  true)
+                    CorrectionTypeModel parType = App.CorrectionType.FindById(typeModel.ParentId);
+                    if (parType != null && typeModel.Selected ==  true)
                     {
                         var toAdd = MistakeLevels.FirstOrDefault(x => x.Index == parType.SelfId);
                         if (toAdd != null)
@@ -1515,14 +1515,14 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             }
             else
             {
-                List<int> boundaryValue = new List<int>();
-                List<int> boundaryValue1 = new List<int>();
+                List<int> laterIndexes = new List<int>();
+                List<int> earlierIndexes = new List<int>();
                 foreach (var item in shownMistakes)
                 {
                     int indexFound = totalMistake.IndexOf(item);
                     if (indexFound > SelectIndex)
                     {
-                        boundaryValue.Add(indexFound);
+                        laterIndexes.Add(indexFound);
                     }
                     // Wrapping to an earlier mistake is allowed only when the step is not
                     // triggered from the list view.
@@ -1530,19 +1530,19 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                     {
                         if (indexFound < SelectIndex)
                         {
-                            boundaryValue1.Add(indexFound);
+                            earlierIndexes.Add(indexFound);
                         }
                     }
                 }
-                if (boundaryValue.Count > 0)
+                if (laterIndexes.Count > 0)
                 {
-                    SelectIndex = boundaryValue.Min();
+                    SelectIndex = laterIndexes.Min();
                 }
-                else if (boundaryValue1.Count > 0)
+                else if (earlierIndexes.Count > 0)
                 {//如果前面没找到符合条件的，就跳到列表顶端
                     // With nothing after the current index, this jumps to the nearest shown
                     // mistake before it, not to the top.
-                    SelectIndex = boundaryValue1.Max();
+                    SelectIndex = earlierIndexes.Max();
                 }
             }
         }
