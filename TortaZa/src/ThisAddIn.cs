@@ -104,20 +104,20 @@ namespace TortaZa
             return Task.FromResult(assembly);
         }
 
-        public Task ReleaseAssembly(DocumentAssembly asse)
+        public Task ReleaseAssembly(DocumentAssembly assembly)
         {
-            if (asse is not null)
+            if (assembly is not null)
             {
-                SaveCorrectMistakes(asse);
-                asse.TaskPanel?.Dispose();
-                documents.Remove(asse);
+                SaveCorrectMistakes(assembly);
+                assembly.TaskPanel?.Dispose();
+                documents.Remove(assembly);
             }
             return Task.CompletedTask;
         }
 
-        public void SaveCorrectMistakes(DocumentAssembly asse)
+        public void SaveCorrectMistakes(DocumentAssembly assembly)
         {
-            asse.SaveCorrectionMistake();
+            assembly.SaveCorrectionMistake();
         }
 
         public void SetActiveAssembly(IList<DocumentAssembly> collection, object doc)

@@ -45,12 +45,12 @@ namespace IxtaTor.Models.Hosters
             throw new NotImplementedException();
         }
 
-        public Task ReleaseAssembly(T asse)
+        public Task ReleaseAssembly(T assembly)
         {
             throw new NotImplementedException();
         }
 
-        public void SaveCorrectMistakes(T asse)
+        public void SaveCorrectMistakes(T assembly)
         {
             throw new NotImplementedException();
         }

@@ -20,9 +20,9 @@ namespace IxtaTor.Models.Interface
 
         Task<T> RegistAssembly(object hoster);
 
-        Task ReleaseAssembly(T asse);
+        Task ReleaseAssembly(T assembly);
 
-        void SaveCorrectMistakes(T asse);
+        void SaveCorrectMistakes(T assembly);
 
         void SetActiveAssembly(IList<T> collection, object doc);
 

@@ -13,12 +13,12 @@ namespace TortaZa.ViewModels.Forms.Menus
     {
         public void Invoke()
         {
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
-            if (asse != null)
+            DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            if (assembly != null)
             {
                 // The mistake types a saved sign-in has not loaded yet are what CorrectNew checks for.
                 App.LoadMistakeType(false);
-                asse.ShowTaskPanel(false);
+                assembly.ShowTaskPanel(false);
                 MainWindowV10 window = new MainWindowV10();
                 StartCorrectView control = new StartCorrectView(window);
                 window.ViewModel.AddContent(control, "", false);

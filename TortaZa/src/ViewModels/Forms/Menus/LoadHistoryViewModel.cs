@@ -31,9 +31,9 @@ namespace TortaZa.ViewModels.Forms.Menus
 
             try
             {
-                DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+                DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
                 CorrectHistoryEntity correctHistoryEntity = new CorrectHistoryEntity();
-                string fullName = asse.UniqueId;
+                string fullName = assembly.UniqueId;
                 // The hash is taken from a temporary copy next to the document so the original file is
                 // not read directly.
                 string dest = Path.Combine(Path.GetDirectoryName(fullName), "dest.tmp");
@@ -49,7 +49,7 @@ namespace TortaZa.ViewModels.Forms.Menus
                     {
                         // Existing mistakes are cleared only once history data is available, so a
                         // failed lookup leaves the current results in place.
-                        asse.ClearMistakes();
+                        assembly.ClearMistakes();
                         List<CorrectionMistake> minstakeList = JsonConvert.DeserializeObject<List<global::Quadalor_Common.Models.Corrections.CorrectionMistake>>(historyResult.data.sourceJson);
                         Globals.ThisAddIn.LoadHistory(minstakeList);
                         QuadalorMessageBox.Success("当前结果为历史校对结果\r\n修改原文内容会导致部分结果无法还原，若体验最新能力请点击\"开始校对\"", true, "提示", 360, 210);

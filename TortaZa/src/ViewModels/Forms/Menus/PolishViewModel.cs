@@ -15,10 +15,10 @@ namespace TortaZa.ViewModels.Forms.Menus
     {
         public void Invoke()
         {
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
-            if (asse != null)
+            DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            if (assembly != null)
             {
-                asse.ShowTaskPanel(false);
+                assembly.ShowTaskPanel(false);
                 MainWindowV10 window = new MainWindowV10();
                 StartPolishView control = new StartPolishView(window);
                 window.ViewModel.AddContent(control, "", false);

@@ -202,11 +202,11 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
 
         public void Initialize()
         {
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
             SettingRoot settings = App.Setting;
             // Categories are shared on the document assembly and rebuilt from scratch on every
             // success view, so earlier counts never carry over.
-            asse.Categories.Clear();
+            assembly.Categories.Clear();
             //初始化分类
             if (mistakeList != null && mistakeList.Count > 0)
             {
@@ -218,7 +218,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
                     var list = mistakeList.ToList().Where(x => x.IsCorrect).ToList();
                     // Replaces the collection instance, so anything still holding the old
                     // Categories reference stops seeing updates.
-                    asse.Categories = new ObservableCollection<CorrectionCategoryModel>()
+                    assembly.Categories = new ObservableCollection<CorrectionCategoryModel>()
                     {
                         new CorrectionCategoryModel(MistakeCategoryTypes.HighLevel,0,settings.Custom.Theme.HighMistakeLevelColor.Enabled,false),
                         new CorrectionCategoryModel(MistakeCategoryTypes.MidLevel,0,settings.Custom.Theme.NormalMistakeLevelColor.Enabled,false),
@@ -235,7 +235,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
                         var itemCount = item.Count();
                         // Confidence values with no matching category are silently left out of the
                         // totals, so the category sum can be lower than MistakesCount.
-                        var category = asse.Categories.FirstOrDefault(x => x.CategoryID == type);
+                        var category = assembly.Categories.FirstOrDefault(x => x.CategoryID == type);
                         if (category != null)
                         {
                             category.ItemCount += itemCount;
@@ -250,7 +250,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
                         // and is enabled.
                         if (x.SelfId > 0)
                         {
-                            asse.Categories.Add(new CorrectionCategoryModel()
+                            assembly.Categories.Add(new CorrectionCategoryModel()
                             {
                                 Index = x.SelfId,
                                 CategoryName = x.Name,
@@ -261,7 +261,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
                     });
 
                     var list = mistakeList.ToList().Where(x => x.IsCorrect).ToList();
-                    asse.Categories.Add(new CorrectionCategoryModel(MistakeCategoryTypes.Ignore, list.Count, true, false));
+                    assembly.Categories.Add(new CorrectionCategoryModel(MistakeCategoryTypes.Ignore, list.Count, true, false));
 
                     var count = mistakeList.ToList().Where(x => !x.IsCorrect).GroupBy(x => x.Type.belongId);
 
@@ -278,7 +278,7 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
                         // dropped from the totals.
                         if (parentType != null)
                         {
-                            var category = asse.Categories.FirstOrDefault(x => x.Index == parentType.SelfId);
+                            var category = assembly.Categories.FirstOrDefault(x => x.Index == parentType.SelfId);
                             if (category != null)
                             {
                                 category.ItemCount += itemCount;
@@ -300,10 +300,10 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
 
             // Shares the assembly's collection so the task panel and this view show the same
             // counts.
-            this.Categories = asse.Categories;
+            this.Categories = assembly.Categories;
 
             // Stamped even when no mistakes were found.
-            asse.LatestCorrectTime = DateTime.Now;
+            assembly.LatestCorrectTime = DateTime.Now;
 
             CorrectTextCommand = new CommandBase();
             CorrectTextCommand.CommandAction = DoCorrectText;
@@ -311,16 +311,16 @@ namespace TortaZa.ViewModels.Presentations.Page.Correct
 
         private void DoCorrectText()
         {
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
 
             // MistakesCount stays 0 when there were no mistakes, so the task panel opens in its
             // empty mode.
             if (MistakesCount > 0)
             {
-                asse.ShowTaskPanel(true);
+                assembly.ShowTaskPanel(true);
             }else
             {
-                asse.ShowTaskPanel(false);
+                assembly.ShowTaskPanel(false);
             }
             // Sets the dialog result before closing so the caller of ShowDialog sees success.
             host.DialogResult = true;

@@ -129,7 +129,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         {
             base.Initialize(mistakes, isSaved, industry, depth);
             Log.Information("AIPolishViewModel Initialize Start");
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
             mistakeLevelModifing = false;
             IsShowProcessing = false;
             if (MistakeList != null && MistakeList.Count > 0)
@@ -143,7 +143,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                     polishMistake.SetSuggestionText();
                     // The range must be bound to the host document before the modify and ignore
                     // texts are set, and before any rendering uses GetFirstRange.
-                    polishMistake.InitRange(asse.Host);
+                    polishMistake.InitRange(assembly.Host);
                     polishMistake.SetModifyText();
                     polishMistake.SetIgnoreText();
                 });
@@ -398,7 +398,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
 
         public override void RenderMistakes(List<CorrectionMistake> mistakes)
         {
-            DocumentAssembly asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            DocumentAssembly assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
             bool findInSource = false;
             if (SelectedMistakeLevel.CategoryID == MistakeCategoryTypes.UNMARK)
             {
@@ -411,10 +411,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             {
                 if (!item.IsPremium)
                 {
-                    item.DispatchMarkMistake(SelectedMistakeLevel?.CategoryID ?? 0, onlyShow, findInSource, asse.Host);
+                    item.DispatchMarkMistake(SelectedMistakeLevel?.CategoryID ?? 0, onlyShow, findInSource, assembly.Host);
                     // The marking edits are accepted right away as revisions, so the marks do not
                     // appear as tracked changes.
-                    AcceptRevision(item.GetFirstRange(), asse);
+                    AcceptRevision(item.GetFirstRange(), assembly);
                 }
                 // IsShow is set for every item, premium ones too. In the UNMARK slice it is set to
                 // true, and otherwise to false.
@@ -471,7 +471,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
 
         protected override void ModifiedHandler(CorrectionMistake mistake, CorrectionMistakeModifiedEvents _event)
         {
-            var asse = Globals.ThisAddIn.GetActiveDocumentAssembly();
+            var assembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
             Range range = mistake.GetFirstRange() as Range;
             // The end is read before the fix changes the range and is used to move the next range
             // and to place the caret.
@@ -505,9 +505,9 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                         break;
                 }
                 mistake.IsShow = false;
-                AcceptRevision(mistake.GetFirstRange(), asse);
+                AcceptRevision(mistake.GetFirstRange(), assembly);
                 setTaskPanelStatusAndMessage();
-                var document = asse.CurrentDocument;
+                var document = assembly.CurrentDocument;
                 Range startRange = document.Range(range.End, range.End);
                 // The caret goes to the end of the fixed text. Errors are only logged, so a failed
                 // adjustment leaves the panel state partly updated.
