@@ -104,8 +104,8 @@ namespace IxtaTor.Converters
                 var item = paras[i];
                 if (item.Contains(':'))
                 {
-                    var item1 = item.Split(':');
-                    dic.Add(item1[0], item1[1]);
+                    var pair = item.Split(':');
+                    dic.Add(pair[0], pair[1]);
                 } else
                 {
                     dic.Add(item, "");

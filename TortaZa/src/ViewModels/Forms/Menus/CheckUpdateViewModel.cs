@@ -90,29 +90,29 @@ namespace TortaZa.ViewModels.Forms.Menus
             System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
 
             System.Version v = asm.GetName().Version;
-            string[] v1 = v.ToString().Split('.');
-            string[] v2 = latestVersion.Split('.');
-            bool wherev2Bigger = false;
+            string[] currentParts = v.ToString().Split('.');
+            string[] latestParts = latestVersion.Split('.');
+            bool latestIsNewer = false;
             // Compares the parts left to right, with the server version in latestPart. The first
             // difference decides, e.g. 1.2.10 against 1.2.9 is newer. Equal versions stay not
             // newer. Only the server version's parts are walked.
-            for (int i = 0; i < v2.Length; i++)
+            for (int i = 0; i < latestParts.Length; i++)
             {
-                int latestPart = int.Parse(v2[i]);
-                int currentPart = int.Parse(v1[i]);
+                int latestPart = int.Parse(latestParts[i]);
+                int currentPart = int.Parse(currentParts[i]);
                 if (latestPart > currentPart)
                 {
-                    wherev2Bigger = true;
+                    latestIsNewer = true;
                     break;
                 }
                 else if (latestPart < currentPart)
                 {
-                    wherev2Bigger = false;
+                    latestIsNewer = false;
                     break;
                 }
             }
             
-            if (wherev2Bigger)
+            if (latestIsNewer)
             {
                 AddinHost hostName = Globals.ThisAddIn.GetHostCollection().Host;
                 Globals.Ribbons.Quadalor_Menu.btnCheckUpdate.Image = Image.FromFile(assemblyPath + @"\Resources\Images\" + hostName + "\\updateNew.png");

@@ -129,25 +129,25 @@ namespace TortaZa.ViewModels.Forms.Menus
         /// </summary>
         private ExportMistakeItem CreateItem(Quadalor_Common.Models.Corrections.CorrectionMistake mistake)
         {
-            ExportMistakeItem temp = new ExportMistakeItem();
+            ExportMistakeItem item = new ExportMistakeItem();
             //获取错误信息
-            temp.context = mistake.Context;
-            temp.word = mistake.Word;
+            item.context = mistake.Context;
+            item.word = mistake.Word;
             //获取错误页面
             int pageNumber = DocumentAssembly.GetIndexPageNumber((Range)mistake.GetFirstRange());
-            temp.page = pageNumber < 0 ? "" : pageNumber.ToString();
+            item.page = pageNumber < 0 ? "" : pageNumber.ToString();
             //获取html
-            temp.wordHtml = mistake.WordHtml;
+            item.wordHtml = mistake.WordHtml;
             //获取建议数组
-            temp.suggest = mistake.Suggestions.Select(x => x.Suggestion).ToArray();
+            item.suggest = mistake.Suggestions.Select(x => x.Suggestion).ToArray();
             // Enum fields are sent as integers.
-            temp.handle_status = mistake.CorrectType.EnumToInt();
-            temp.position = mistake.PositionStart;
-            temp.type = mistake.Type;
+            item.handle_status = mistake.CorrectType.EnumToInt();
+            item.position = mistake.PositionStart;
+            item.type = mistake.Type;
 
-            temp.contextInfo = mistake.ContextInfo;
-            temp.um_error_level = mistake.Confidence.EnumToInt();
-            return temp;
+            item.contextInfo = mistake.ContextInfo;
+            item.um_error_level = mistake.Confidence.EnumToInt();
+            return item;
         }
         /// <summary>
         /// 选择文件

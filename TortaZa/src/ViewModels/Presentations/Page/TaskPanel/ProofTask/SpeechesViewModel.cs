@@ -86,10 +86,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         {
             // Name must be a full type name resolvable from this assembly, and the type needs a
             // public parameterless constructor; otherwise construction fails here.
-            Type _type = Type.GetType(Name);
-            object temp = _type.Assembly.CreateInstance(_type.FullName);
-            FrameworkElement _control = (FrameworkElement)temp;
-            Control = _control;
+            Type type = Type.GetType(Name);
+            object instance = type.Assembly.CreateInstance(type.FullName);
+            FrameworkElement control = (FrameworkElement)instance;
+            Control = control;
         }
 
         public SpeechesViewModel()

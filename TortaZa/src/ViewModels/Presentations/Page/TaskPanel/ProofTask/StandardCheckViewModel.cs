@@ -1056,28 +1056,28 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       Range firstRange = (Range) mistake.GetFirstRange();
       int end = firstRange.End;
       int index = this.SourceMistakes.IndexOf(mistake);
-      int index1;
+      int groupIndex;
       try
       {
         switch (_event)
         {
           case CorrectionMistakeModifiedEvents.Accept:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0 && this.MistakeList[index1].MistakeList.Count == 0)
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex) && groupIndex >= 0 && this.MistakeList[groupIndex].MistakeList.Count == 0)
             {
-              this.MistakeList[index1].IsShow = false;
-              this.MistakeList[index1].IsCorrect = true;
+              this.MistakeList[groupIndex].IsShow = false;
+              this.MistakeList[groupIndex].IsCorrect = true;
             }
             break;
           // A revoked occurrence rejoins its group. If the next source mistake starts at or before
           // this one's end, it is unmarked and trimmed to begin at that end, so the two marks do
           // not overlap.
           case CorrectionMistakeModifiedEvents.Revocation:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0)
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex) && groupIndex >= 0)
             {
-              this.MistakeList[index1].AddMistake(mistake);
+              this.MistakeList[groupIndex].AddMistake(mistake);
               mistake.IsShow = false;
-              this.MistakeList[index1].SetIsCorrect();
-              this.MistakeList[index1].SetIsShow();
+              this.MistakeList[groupIndex].SetIsCorrect();
+              this.MistakeList[groupIndex].SetIsShow();
             }
             if (index + 1 < this.SourceMistakes.Count)
             {
@@ -1095,10 +1095,10 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             }
             break;
           case CorrectionMistakeModifiedEvents.Fix:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0 && this.MistakeList[index1].MistakeList.Count == 0)
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex) && groupIndex >= 0 && this.MistakeList[groupIndex].MistakeList.Count == 0)
             {
-              this.MistakeList[index1].IsShow = false;
-              this.MistakeList[index1].IsCorrect = true;
+              this.MistakeList[groupIndex].IsShow = false;
+              this.MistakeList[groupIndex].IsCorrect = true;
             }
             break;
           case CorrectionMistakeModifiedEvents.Unmark:
@@ -1107,13 +1107,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
           // level, word and first suggestion) remains. RemoveAt shifts later indices, so the key
           // table is then rebuilt.
           case CorrectionMistakeModifiedEvents.Erase:
-            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out index1) && index1 >= 0)
+            if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex) && groupIndex >= 0)
             {
-              this.MistakeList[index1].MistakeList.Remove(mistake);
+              this.MistakeList[groupIndex].MistakeList.Remove(mistake);
               this.SourceMistakes.Remove(mistake);
               if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => this.GetSameMistakeKey(x) == sameMistakeKey)).Count<CorrectionMistake>() == 0)
               {
-                this.MistakeList.RemoveAt(index1);
+                this.MistakeList.RemoveAt(groupIndex);
                 this.UpdateSameMistakeTable();
               }
             }
