@@ -453,12 +453,12 @@ namespace TortaZa.Model.HostApplications
             }, cancelTokenSource.Token);
             // Closing the window cancels the token. The polish loops check it and stop by throwing
             // TaskCanceledException.
-            viewModle.Host.ViewModel.WindowClosingCommand.CommandAction = (Action)(() =>
+            viewModle.Host.ViewModel.WindowClosingCommand.CommandAction = () =>
             {
                 viewModle.Host.ViewModel.DoWindowClosing();
                 cancelTokenSource.Cancel();
                 correctionTask.Dispose();
-            });
+            };
         }
 
         private async void DoPolishAsync(PolishingViewModel viewModle, CancellationTokenSource cancellationToken = null)
@@ -886,14 +886,14 @@ namespace TortaZa.Model.HostApplications
             }, cancelTokenSource.Token);
             // Closing the window cancels both the dictionary and the correction loops, which check
             // the same token.
-            viewModle.Host.ViewModel.WindowClosingCommand.CommandAction = (Action)(() =>
+            viewModle.Host.ViewModel.WindowClosingCommand.CommandAction = () =>
             {
                 viewModle.Host.ViewModel.DoWindowClosing();
                 cancelTokenSource.Cancel();
                 // Cancelling is cooperative, so each task is disposed once it has finished.
                 correctionTask.ContinueWith(t => t.Dispose());
                 dictionaryTask.ContinueWith(t => t.Dispose());
-            });
+            };
         }
 
         public void GenerateCorrectionDictionaryNew(CorrectingViewModel viewModel, CancellationTokenSource cancellationToken = null)

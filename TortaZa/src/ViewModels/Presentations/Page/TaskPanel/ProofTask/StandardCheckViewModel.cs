@@ -32,7 +32,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
   public class StandardCheckViewModel : ProofTaskSubOption, ICorrectionMistakeActor
   {
     private string oemName = "";
-    private string dealAllMistakeButtonText = (string) Application.Current.FindResource((object) "ProofTaskCorrectionMistakeItemsReplaceAllTitle");
+    private string dealAllMistakeButtonText = (string) Application.Current.FindResource("ProofTaskCorrectionMistakeItemsReplaceAllTitle");
     private bool mistakeTypeModifing = false;
     private ProofTaskPanelView host;
     private List<MistakeTypeModel> mistakeTypes = new List<MistakeTypeModel>();
@@ -406,7 +406,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
 
     public CommandBase SelectMistakeTypeCommand => new CommandBase()
     {
-      CommandAction = (Action) (() => this.isShowMistakeTypePopup = !this.isShowMistakeTypePopup)
+      CommandAction = () => this.isShowMistakeTypePopup = !this.isShowMistakeTypePopup
     };
 
     protected void SetControl()
@@ -424,7 +424,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       this.Name = this.GetViewFullName(this.GetType());
       this.SetControl();
       this.Title = "文本检测";
-      this.Control.DataContext = (object) this;
+      this.Control.DataContext = this;
       // The order matters: index 0 must stay AllMistakes and the last item must stay ProveadIt.
       // setMistakeCategoriesItemsCount writes the totals into those two positions. Enabled flags
       // for the other levels come from the theme colour settings.
@@ -442,11 +442,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       this.MistakeTypeSwitchCommand.CommandAction = new Action<MistakeTypeModel>(this.DoMistakeTypeSwitch);
       // The switch commands are disabled while a switch is in progress, so the re-render they
       // trigger cannot re-enter.
-      this.MistakeTypeSwitchCommand.CanExecuteFunc = (Func<bool>) (() => !this.mistakeTypeModifing);
+      this.MistakeTypeSwitchCommand.CanExecuteFunc = () => !this.mistakeTypeModifing;
       this.CorrectionTypeSwitchCommand.CommandAction = new Action<CorrectionTypeModel>(this.DoCorrectionTypeSwitch);
-      this.CorrectionTypeSwitchCommand.CanExecuteFunc = (Func<bool>) (() => !this.mistakeTypeModifing);
+      this.CorrectionTypeSwitchCommand.CanExecuteFunc = () => !this.mistakeTypeModifing;
       this.MistakeLevelSwitchCommand.CommandAction = new Action<CorrectionCategoryModel>(this.DoMistakeLevelSwitchCommand);
-      this.MistakeLevelSwitchCommand.CanExecuteFunc = (Func<bool>) (() => !this.mistakeLevelModifing);
+      this.MistakeLevelSwitchCommand.CanExecuteFunc = () => !this.mistakeLevelModifing;
       this.JumpHyperLinkCommand.CommandAction = new Action<string>(this.DoJumpHyperLink);
       this.PopupMistakeTypeSelectorCommand.CommandAction = new Action(this.DoPopupMistakeTypeSelector);
       this.CloseUpdaterCommand = new CommandBase();
@@ -476,7 +476,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       this.mistakeLevelModifing = false;
       this.MistakeList.Clear();
       this.isShowProcessing = false;
-      this.SourceMistakes = mistakes == null ? new ObservableCollection<CorrectionMistake>() : new ObservableCollection<CorrectionMistake>((IEnumerable<CorrectionMistake>) mistakes);
+      this.SourceMistakes = mistakes == null ? new ObservableCollection<CorrectionMistake>() : new ObservableCollection<CorrectionMistake>(mistakes);
       if (mistakes != null && ((ICollection<CorrectionMistake>) mistakes).Count > 0)
       {
         // The isInit overload skips rendering here, because the render at the end of this block
@@ -508,7 +508,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     /// suggestion give one key and so one list entry. A mistake with no suggestions gets an empty
     /// last part from FirstOrDefault.
     /// </summary>
-    public string GetSameMistakeKey(CorrectionMistake mistake) => string.Format("{0}-{1}-{2}-{3}", (object) mistake.Type.belongId, (object) mistake.Confidence, (object) mistake.Word, (object) mistake.Suggestions.FirstOrDefault<CorrectionMistakeSuggestion>());
+    public string GetSameMistakeKey(CorrectionMistake mistake) => string.Format("{0}-{1}-{2}-{3}", mistake.Type.belongId, mistake.Confidence, mistake.Word, mistake.Suggestions.FirstOrDefault<CorrectionMistakeSuggestion>());
 
     /// <summary>
     /// Builds MistakeList and keyValuePairs from SourceMistakes. Premium mistakes are skipped, so
@@ -545,9 +545,9 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             // The first occurrence of a key is cloned to act as the group head. The clone then
             // receives the occurrence itself as its first member.
             WordCorrectionMistake mistake = sourceMistake.Clone<WordCorrectionMistake>();
-            this.MistakeList.Add((CorrectionMistake) mistake);
+            this.MistakeList.Add(mistake);
             // Right after Add, the index is Count - 1, and it is the value stored for the key.
-            int headIndex = this.MistakeList.IndexOf((CorrectionMistake) mistake);
+            int headIndex = this.MistakeList.IndexOf(mistake);
             mistake.ModifiedEventPublisher.CorrectionMistakeModified += new CorrectionMistakeModifiedEventPublisher.CorrectionMistakeModifiedDelegate(this.ModifiedHandler);
             this.MistakeList[headIndex].AddMistake(sourceMistake);
             this.keyValuePairs.Add(sameMistakeKey, headIndex);
@@ -585,7 +585,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       bool selectPart = false)
     {
       List<CorrectionMistake> correctionMistakeList = findInSource ? this.SourceMistakes.ToList<CorrectionMistake>() : this.MistakeList.ToList<CorrectionMistake>();
-      if (!((IEnumerable<CorrectionMistake>) correctionMistakeList).Any<CorrectionMistake>())
+      if (!correctionMistakeList.Any<CorrectionMistake>())
         return new List<CorrectionMistake>();
       string[] strArray = DocumentAssembly.GetAbility(this.MistakeTypes).Split(',');
       return correctionMistakeList.Where<CorrectionMistake>(this.GetMistakeFilterLambda(selectPart)).ToList<CorrectionMistake>();
@@ -601,16 +601,16 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       if (selectPart)
       {
         if (this.SelectedMistakeLevel.CategoryID == MistakeCategoryTypes.ProveadIt)
-          return (Func<CorrectionMistake, bool>) (x => x.IsCorrect && x.IsShow && !x.IsPremium);
+          return x => x.IsCorrect && x.IsShow && !x.IsPremium;
         if (this.SelectedMistakeLevel.CategoryID == MistakeCategoryTypes.AllMistakes)
-          return (Func<CorrectionMistake, bool>) (x => !x.IsCorrect && x.IsShow && !x.IsPremium);
-        return (Func<CorrectionMistake, bool>) (x => !x.IsCorrect && x.Confidence == this.SelectedMistakeLevel.CategoryID && x.IsShow && !x.IsPremium);
+          return x => !x.IsCorrect && x.IsShow && !x.IsPremium;
+        return x => !x.IsCorrect && x.Confidence == this.SelectedMistakeLevel.CategoryID && x.IsShow && !x.IsPremium;
       }
       if (this.SelectedMistakeLevel.CategoryID == MistakeCategoryTypes.ProveadIt)
-        return (Func<CorrectionMistake, bool>) (x => !x.IsPremium && x.IsCorrect || x.IsShow);
+        return x => !x.IsPremium && x.IsCorrect || x.IsShow;
       if (this.SelectedMistakeLevel.CategoryID == MistakeCategoryTypes.AllMistakes)
-        return (Func<CorrectionMistake, bool>) (x => !x.IsPremium && !x.IsCorrect || x.IsShow);
-      return (Func<CorrectionMistake, bool>) (x => x.IsShow || !x.IsCorrect && x.Confidence == this.SelectedMistakeLevel.CategoryID && !x.IsPremium);
+        return x => !x.IsPremium && !x.IsCorrect || x.IsShow;
+      return x => x.IsShow || !x.IsCorrect && x.Confidence == this.SelectedMistakeLevel.CategoryID && !x.IsPremium;
     }
 
     /// <summary>
@@ -642,7 +642,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       if (selected == null || selected.IsReadOnly)
         return;
       this.mistakeTypeModifing = selected.IsReadOnly;
-      Console.WriteLine((object) selected);
+      Console.WriteLine(selected);
       this.selectedMistakeTypes.Clear();
       this.CorrectionType.GetAbilities(this.selectedMistakeTypes);
       this.SelectedTypeCount = this.selectedMistakeTypes.Count;
@@ -663,7 +663,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       if (model != null)
       {
         if (model.list != null && model.list.Count > 0)
-          model.list.ToList<MistakeTypeModel>().ForEach((Action<MistakeTypeModel>) (x => x.IsChecked = model.IsChecked));
+          model.list.ToList<MistakeTypeModel>().ForEach(x => x.IsChecked = model.IsChecked);
       }
       else if (model == null)
       {
@@ -702,12 +702,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       StandardCheckView control = this.Control as StandardCheckView;
       if (model.CategoryID == MistakeCategoryTypes.ProveadIt)
       {
-        this.DealAllMistakeButtonText = (string) Application.Current.FindResource((object) "ProofTaskCorrectionMistakeItemsRevocationAllTitle");
+        this.DealAllMistakeButtonText = (string) Application.Current.FindResource("ProofTaskCorrectionMistakeItemsRevocationAllTitle");
         control.lsBxMistakes.ItemsSource = (IEnumerable) this.SourceMistakes;
       }
       else
       {
-        this.DealAllMistakeButtonText = (string) Application.Current.FindResource((object) "ProofTaskCorrectionMistakeItemsReplaceAllTitle");
+        this.DealAllMistakeButtonText = (string) Application.Current.FindResource("ProofTaskCorrectionMistakeItemsReplaceAllTitle");
         control.lsBxMistakes.ItemsSource = (IEnumerable) this.MistakeList;
       }
       this.RenderMistakes(this.GetMistakeList());
@@ -728,12 +728,12 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       StandardCheckView control = this.Control as StandardCheckView;
       if (model.CategoryID == MistakeCategoryTypes.ProveadIt)
       {
-        this.DealAllMistakeButtonText = (string) Application.Current.FindResource((object) "ProofTaskCorrectionMistakeItemsRevocationAllTitle");
+        this.DealAllMistakeButtonText = (string) Application.Current.FindResource("ProofTaskCorrectionMistakeItemsRevocationAllTitle");
         control.lsBxMistakes.ItemsSource = (IEnumerable) this.MistakeList;
       }
       else
       {
-        this.DealAllMistakeButtonText = (string) Application.Current.FindResource((object) "ProofTaskCorrectionMistakeItemsReplaceAllTitle");
+        this.DealAllMistakeButtonText = (string) Application.Current.FindResource("ProofTaskCorrectionMistakeItemsReplaceAllTitle");
         control.lsBxMistakes.ItemsSource = (IEnumerable) this.MistakeList;
       }
       if (!isInit)
@@ -810,13 +810,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     public void ClearProofMistakes()
     {
       DocumentAssembly activeDocumentAssembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
-      Serilog.Log.Information("清除所有错误，共计{0}", (object) this.SourceMistakes.Count);
+      Serilog.Log.Information("清除所有错误，共计{0}", this.SourceMistakes.Count);
       foreach (CorrectionMistake sourceMistake in this.SourceMistakes)
       {
         try
         {
           sourceMistake.UnmarkMistake(activeDocumentAssembly.Host);
-          this.AcceptRevision(sourceMistake.GetFirstRange(), (HostAssemblyBase) activeDocumentAssembly);
+          this.AcceptRevision(sourceMistake.GetFirstRange(), activeDocumentAssembly);
         }
         catch (Exception ex)
         {
@@ -834,13 +834,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     {
       base.ClearMistakes();
       DocumentAssembly activeDocumentAssembly = Globals.ThisAddIn.GetActiveDocumentAssembly();
-      Serilog.Log.Information("清除所有错误，共计{0}", (object) this.SourceMistakes.Count);
+      Serilog.Log.Information("清除所有错误，共计{0}", this.SourceMistakes.Count);
       foreach (CorrectionMistake sourceMistake in this.SourceMistakes)
       {
         try
         {
           sourceMistake.UnmarkMistake(activeDocumentAssembly.Host);
-          this.AcceptRevision(sourceMistake.GetFirstRange(), (HostAssemblyBase) activeDocumentAssembly);
+          this.AcceptRevision(sourceMistake.GetFirstRange(), activeDocumentAssembly);
         }
         catch (Exception ex)
         {
@@ -910,7 +910,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
       this.UseCorrectionType = App.UseCorrectionType;
       if (App.UseCorrectionType)
       {
-        IEnumerable<IGrouping<int, CorrectionMistake>> source = this.SourceMistakes.GroupBy<CorrectionMistake, int>((Func<CorrectionMistake, int>) (x => x.Type.belongId));
+        IEnumerable<IGrouping<int, CorrectionMistake>> source = this.SourceMistakes.GroupBy<CorrectionMistake, int>(x => x.Type.belongId);
         if (!source.Any<IGrouping<int, CorrectionMistake>>())
           return;
         // The application tree is cloned and emptied. Only the branches for abilities found in the
@@ -951,7 +951,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             return 1;
           return x.SelfId == y.SelfId ? 0 : -1;
         }));
-        this.CorrectionType.Children = new ObservableCollection<CorrectionTypeModel>((IEnumerable<CorrectionTypeModel>) list);
+        this.CorrectionType.Children = new ObservableCollection<CorrectionTypeModel>(list);
         this.CorrectionType.SetTreeSelected();
         this.selectedMistakeTypes.Clear();
         this.CorrectionType.GetAbilities(this.selectedMistakeTypes);
@@ -966,7 +966,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         {
           foreach (MistakeTypeModel sub in mistakeType.list)
           {
-            List<CorrectionMistake> typeMistakes = this.SourceMistakes.Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => sub.ability_ids != null && ((IEnumerable<int>) sub.ability_ids).First<int>() == x.Type.belongId)).ToList<CorrectionMistake>();
+            List<CorrectionMistake> typeMistakes = this.SourceMistakes.Where<CorrectionMistake>(x => sub.ability_ids != null && sub.ability_ids.First<int>() == x.Type.belongId).ToList<CorrectionMistake>();
             if (typeMistakes != null && typeMistakes.Count > 0)
             {
               MistakeTypeModel subTypeClone = sub.Clone();
@@ -1001,11 +1001,11 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 {
                   list.Add(subTypeClone);
                   listedSubType = subTypeClone;
-                  this.selectedMistakeTypes.Add(((IEnumerable<int>) subTypeClone.ability_ids).FirstOrDefault<int>().ToString());
+                  this.selectedMistakeTypes.Add(subTypeClone.ability_ids.FirstOrDefault<int>().ToString());
                   this.MistakeTypes[index].list = list;
                 }
                 List<CorrectionMistake> correctionMistakeList = new List<CorrectionMistake>();
-                typeMistakes.ForEach((Action<CorrectionMistake>) (x => correctionMistakeList.Add(x)));
+                typeMistakes.ForEach(x => correctionMistakeList.Add(x));
                 listedSubType.Mistakes = correctionMistakeList;
               }
             }
@@ -1032,7 +1032,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         if (!mistake.IsPremium)
         {
           mistake.DispatchMarkMistake(this.SelectedMistakeLevel?.CategoryID ?? MistakeCategoryTypes.AllMistakes, this.selectedMistakeTypes.ToArray(), new bool?(isProofread), activeDocumentAssembly.Host);
-          this.AcceptRevision(mistake.GetFirstRange(), (HostAssemblyBase) activeDocumentAssembly);
+          this.AcceptRevision(mistake.GetFirstRange(), activeDocumentAssembly);
           string sameMistakeKey = this.GetSameMistakeKey(mistake);
           int groupIndex;
           if (this.keyValuePairs.TryGetValue(sameMistakeKey, out groupIndex) && groupIndex >= 0 && groupIndex < this.MistakeList.Count)
@@ -1090,7 +1090,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
                 sourceMistake.SetRanges(new Type[1]
                 {
                   typeof (Range)
-                }, new object[1]{ (object) nextRange });
+                }, new object[1]{ nextRange });
               }
             }
             break;
@@ -1111,7 +1111,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             {
               this.MistakeList[groupIndex].MistakeList.Remove(mistake);
               this.SourceMistakes.Remove(mistake);
-              if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => this.GetSameMistakeKey(x) == sameMistakeKey)).Count<CorrectionMistake>() == 0)
+              if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>(x => this.GetSameMistakeKey(x) == sameMistakeKey).Count<CorrectionMistake>() == 0)
               {
                 this.MistakeList.RemoveAt(groupIndex);
                 this.UpdateSameMistakeTable();
@@ -1119,7 +1119,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
             }
             break;
         }
-        this.AcceptRevision(mistake.GetFirstRange(), (HostAssemblyBase) activeDocumentAssembly);
+        this.AcceptRevision(mistake.GetFirstRange(), activeDocumentAssembly);
         this.setTaskPanelStatusAndMessage();
         activeDocumentAssembly.CurrentDocument.Range(firstRange.End, firstRange.End).Select();
       }
@@ -1138,13 +1138,13 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     {
       if (this.SourceMistakes.Count > 0)
       {
-        if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => x.IsShow)).ToList<CorrectionMistake>().Count == 0)
+        if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>(x => x.IsShow).ToList<CorrectionMistake>().Count == 0)
         {
           if (this.allTypeCount == 0)
             this.Message = "所选错误类型下暂无错误";
-          else if (this.allTypeCount > 0 && this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => this.selectedMistakeTypes.Contains(x.Type.belongId.ToString()))).ToList<CorrectionMistake>().Count == 0)
+          else if (this.allTypeCount > 0 && this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>(x => this.selectedMistakeTypes.Contains(x.Type.belongId.ToString())).ToList<CorrectionMistake>().Count == 0)
             this.Message = "未选择错误类型";
-          else if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => x.Confidence == this.SelectedMistakeLevel.CategoryID && x.IsShow)).ToList<CorrectionMistake>().Count == 0)
+          else if (this.SourceMistakes.ToList<CorrectionMistake>().Where<CorrectionMistake>(x => x.Confidence == this.SelectedMistakeLevel.CategoryID && x.IsShow).ToList<CorrectionMistake>().Count == 0)
             this.Message = "所选错误级别暂无错误";
           this.Status = TaskPanelStatusEum.Completed;
         }
@@ -1166,14 +1166,14 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
     /// </summary>
     protected override void setMistakeCategoriesItemsCount()
     {
-      this.MistakeLevels.ToList<CorrectionCategoryModel>().ForEach((Action<CorrectionCategoryModel>) (x => x.ItemCount = 0));
+      this.MistakeLevels.ToList<CorrectionCategoryModel>().ForEach(x => x.ItemCount = 0);
       int openCount = 0;
       int correctedCount = 0;
       foreach (CorrectionMistake sourceMistake in (Collection<CorrectionMistake>) this.SourceMistakes)
       {
         if (!sourceMistake.IsCorrect && this.selectedMistakeTypes.ToList<string>().Contains(sourceMistake.Type.belongId.ToString()))
         {
-          CorrectionCategoryModel correctionCategoryModel = this.MistakeLevels.ToList<CorrectionCategoryModel>().Where<CorrectionCategoryModel>((Func<CorrectionCategoryModel, bool>) (x => x.CategoryID == sourceMistake.Confidence && x.IsEnabled)).FirstOrDefault<CorrectionCategoryModel>();
+          CorrectionCategoryModel correctionCategoryModel = this.MistakeLevels.ToList<CorrectionCategoryModel>().Where<CorrectionCategoryModel>(x => x.CategoryID == sourceMistake.Confidence && x.IsEnabled).FirstOrDefault<CorrectionCategoryModel>();
           if (correctionCategoryModel == null)
             continue;
           ++correctionCategoryModel.ItemCount;
@@ -1281,7 +1281,7 @@ namespace TortaZa.ViewModels.Presentations.Page.TaskPanel.ProofTask
         CorrectionMistake checkedMistake;
         this.CheckSelectIndex(out totalMistake, out shownMistakes, out checkedMistake);
         Range firstRange = mistake.GetFirstRange() as Range;
-        CorrectionMistake correctionMistake = shownMistakes.Where<CorrectionMistake>((Func<CorrectionMistake, bool>) (x => x.InRange(firstRange.Start, firstRange.End) != null)).FirstOrDefault<CorrectionMistake>();
+        CorrectionMistake correctionMistake = shownMistakes.Where<CorrectionMistake>(x => x.InRange(firstRange.Start, firstRange.End) != null).FirstOrDefault<CorrectionMistake>();
         if (correctionMistake != null)
         {
           int index = totalMistake.IndexOf(correctionMistake);
